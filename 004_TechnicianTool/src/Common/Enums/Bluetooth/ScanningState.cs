@@ -1,0 +1,12 @@
+namespace TechnicianTool.Common.Enums.Bluetooth
+{
+    /// <summary>
+    /// Bluetooth scan lifecycle state.
+    /// </summary>
+    public enum ScanningState
+    {
+        Initial,
+        Scanning,
+        Stopped
+    }
+}

@@ -1,0 +1,15 @@
+namespace TechnicianTool.Common.Enums
+{
+    /// <summary>
+    /// Outcome of a permission request.
+    /// </summary>
+    public enum PermissionResponse
+    {
+        Denied,
+        Disabled,
+        Granted,
+        Restricted,
+        Unknown,
+        TakenToSettings
+    }
+}

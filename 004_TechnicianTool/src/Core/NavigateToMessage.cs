@@ -1,0 +1,9 @@
+using MvvmCross.Plugins.Messenger;
+
+namespace TechnicianTool.Core
+{
+    public class NavigateToMessage : MvxMessage
+    {
+        public NavigateToMessage(object sender) : base(sender) { }
+    }
+}

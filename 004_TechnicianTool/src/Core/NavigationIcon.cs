@@ -1,0 +1,12 @@
+namespace TechnicianTool.Core
+{
+    /// <summary>
+    /// None is 0, so it is the default value.
+    /// </summary>
+    public enum NavigationIcon
+    {
+        None,
+        Menu,
+        Back
+    }
+}

@@ -1,0 +1,7 @@
+namespace TechnicianTool.Core
+{
+    public class StaticUSerObject:IStaticUserObject
+    {
+        public bool IsPriratorUser { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using Android.Widget;
+
+namespace TechnicianTool.Droid.Classes.Extensions
+{
+    public static class LabelExtensions
+    {
+        public static string BindTextColor(this TextView field)
+        {
+            return "BindTextColor";
+        }
+    }
+}
