@@ -328,7 +328,8 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
             Exterior,
             Dashboard,
             Other,
-            Signature
+            Signature,
+            All
         }
 
         /// <summary>
@@ -338,7 +339,8 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
         {
             Unknown,
             PreInspection,
-            PostInspection
+            PostInspection,
+            All
         }
 
         /// <summary>
