@@ -13,7 +13,6 @@ using TechnicianTool.Mobile.Api.Shared.Models.Config;
 using TechnicianTool.Mobile.Api.Shared.Models.Fleet;
 using TechnicianTool.Mobile.Api.Shared.Models.Common;
 using TechnicianTool.Mobile.Api.Shared.Models.HelloWorld;
-using TechnicianTool.Mobile.Api.Shared.Models.Logging;
 using TechnitionTool.Mobile.Api.Shared.Models.Common;
 
 namespace TechnicianTool.Mobile.Api.Client
@@ -67,7 +66,7 @@ namespace TechnicianTool.Mobile.Api.Client
         /// The width and height defaults match GetAssetSummary, so the returned model carries an
         /// image of the same size.
         /// </summary>
-        Task<AssetModel> UpdateAssetImage(string environment, long assetId, Enums.AllowedImageType imageType, byte[] imageByteArray,
+        Task<AssetModel> UpdateAssetImage(string environment, long assetId, Shared.Common.Enums.AllowedImageType imageType, byte[] imageByteArray,
             int imageWith = 500, int imageHeight = 500);
 
         Task<AssetModel> UpdateAssetDetails(string environment, AssetModel model);

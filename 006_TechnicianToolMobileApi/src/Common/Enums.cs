@@ -9,7 +9,7 @@ namespace TechnicianTool.Mobile.Api.Common
     /// Container for the enums shared between the app and the server; nested so each is referenced
     /// as Enums.Name.
     /// </summary>
-    public class Enums
+    namespace Enums
     {
         /// <summary>
         /// Serialized as the EnumMember string rather than the number, so renaming a member's Value

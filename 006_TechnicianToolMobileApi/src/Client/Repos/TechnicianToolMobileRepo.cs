@@ -20,7 +20,7 @@ namespace TechnicianTool.Mobile.Api.Client.Repos
     /// </summary>
     public sealed class TechnicianToolMobileRepo : RepoBase, ITechnicianToolMobileRepo
     {
-        public TechnicianToolMobileRepo(ServerDetail techToolMobileServer) : base(techToolMobileServer) { }
+        public TechnicianToolMobileRepo(ServerDetail techToolMobileServer) : base(techToolMobileServer, null) { }
 
         public async Task<Alive> Ping(DateTimeOffset clientTimestamp)
         {

@@ -1,3 +1,5 @@
+using WebMethodRequestType = TechnicianTool.Mobile.Api.Common.Constants.HttpVerbs;
+
 namespace TechnicianTool.Mobile.Api.Common.Routes
 {
     /// <summary>

@@ -6,7 +6,7 @@ namespace TechnicianTool.Mobile.Api.Shared.Common
     /// Groups the shared enums; the explicit numeric values and short backing types look like a
     /// wire contract, so existing values should not be renumbered.
     /// </summary>
-    public class Enums
+    namespace Enums
     {
         public enum UnitModelDataType : short
         {

@@ -207,7 +207,7 @@ namespace TechnicianTool.Mobile.Api.Shared.Core
 
             var data = await response.Content.ReadAsStringAsync().ConfigureAwait(continueOnCapturedContext: false);
             MobileExeceptionType exceptionType = data.Contains("Validation Error") ?
-                            MobileExeceptionType.ValidationError :
+                            MobileExeceptionType.ValidationException :
                             MobileExeceptionType.GeneralException;
 
             if (!response.IsSuccessStatusCode)

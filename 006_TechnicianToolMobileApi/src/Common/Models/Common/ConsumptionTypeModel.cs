@@ -1,6 +1,6 @@
 namespace TechnicianTool.Mobile.Api.Common.Models.Common
 {
-    using TechnicianTool.Mobile.Api.Common.Models.Enums;
+    using TechnicianTool.Mobile.Api.Common.Enums;
 
     /// <summary>
     /// Pairs a consumption type with display text; both are fixed at construction but stay

@@ -3,7 +3,7 @@ namespace TechnicianTool.Mobile.Api.Common.Models.Common
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using TechnicianTool.Mobile.Api.Common.Models.Enums;
+    using TechnicianTool.Mobile.Api.Common.Enums;
 
     /// <summary>
     /// Date format choice whose Value holds {0} placeholders that the chosen separator replaces.

@@ -3,7 +3,7 @@ namespace TechnicianTool.Mobile.Api.Common.Models.Common
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using TechnicianTool.Mobile.Api.Common.Models.Enums;
+    using TechnicianTool.Mobile.Api.Common.Enums;
 
     /// <summary>
     /// Date separator choice with a user-facing example string.

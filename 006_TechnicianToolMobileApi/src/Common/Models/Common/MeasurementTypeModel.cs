@@ -1,6 +1,6 @@
 namespace TechnicianTool.Mobile.Api.Common.Models.Common
 {
-    using TechnicianTool.Mobile.Api.Common.Models.Enums;
+    using TechnicianTool.Mobile.Api.Common.Enums;
 
     /// <summary>
     /// Pairs a measurement type with display text.

@@ -2,7 +2,7 @@ namespace TechnicianTool.Mobile.Api.Common.Models.Common
 {
     using System.Collections.Generic;
     using System.Linq;
-    using TechnicianTool.Mobile.Api.Common.Models.Enums;
+    using TechnicianTool.Mobile.Api.Common.Enums;
 
     /// <summary>
     /// Time format choice whose Value is a .NET custom time pattern.

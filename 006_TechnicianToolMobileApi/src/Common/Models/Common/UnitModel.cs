@@ -2,7 +2,7 @@ namespace TechnicianTool.Mobile.Api.Common.Models.Common
 {
     using System;
     using System.Globalization;
-    using TechnicianTool.Mobile.Api.Common.Models.Enums;
+    using TechnicianTool.Mobile.Api.Common.Enums;
     using TechnicianTool.Mobile.Api.Common.Utils;
 
     /// <summary>

@@ -1,6 +1,6 @@
 namespace TechnicianTool.Mobile.Api.Common.Models.Common
 {
-    using TechnicianTool.Mobile.Api.Common.Models.Enums;
+    using TechnicianTool.Mobile.Api.Common.Enums;
 
     /// <summary>
     /// User locale, time zone and display format preferences as returned by the service.

@@ -1,6 +1,6 @@
 namespace TechnicianTool.Mobile.Api.Common.Models.Config
 {
-    using TechnicianTool.Mobile.Api.Common.Models.Enums;
+    using TechnicianTool.Mobile.Api.Common.Enums;
 
     /// <summary>
     /// Result of assigning an IMEI, pairing the unit with its statuses and the config request

@@ -8,7 +8,7 @@ namespace TechnicianTool.Mobile.Api.Common.Models.Config
 	/// </summary>
 	public class DiagnosticDataModelOld
 	{
-		public unitTypes2 UnitType { get; set; }
+		public string UnitType { get; set; }
 
 		public string CanPickDriverUpdateDate { get; set; }
 

@@ -1,7 +1,7 @@
 namespace TechnicianTool.Mobile.Api.Common.Models.Config
 {
     using System.Collections.Generic;
-    using TechnicianTool.Mobile.Api.Common.Models.Enums;
+    using TechnicianTool.Mobile.Api.Common.Enums;
 
     /// <summary>
     /// Install summary for one mobile device, with its configuration group lines.

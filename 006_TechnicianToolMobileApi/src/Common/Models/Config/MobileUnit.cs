@@ -1,6 +1,6 @@
 namespace TechnicianTool.Mobile.Api.Common.Models.Config
 {
-    using TechnicianTool.Mobile.Api.Common.Models.Enums;
+    using TechnicianTool.Mobile.Api.Common.Enums;
 
     /// <summary>
     /// Tracking unit record linking asset, template, library and configuration group by id.

@@ -1,4 +1,4 @@
-using TechnicianTool.Mobile.Api.Common.Models.Enums;
+using TechnicianTool.Mobile.Api.Common.Enums;
 
 namespace TechnicianTool.Mobile.Api.Common.Models.Fleet
 {
