@@ -23,6 +23,7 @@ namespace Servers
             var data = new ServerData(dataFile ?? Path.Combine(System.AppContext.BaseDirectory, "data.json"));
             app.Lifetime.ApplicationStarted.Register(() => data.SetBaseUrl(BaseUrl(app)));
 
+            SalesForceApi.Map(app, data);
             app.MapGet("/Environments/serverslist.json", () => Results.Text(data.Root["serverList"].ToJsonString(), "application/json"));
 
             app.StartAsync().GetAwaiter().GetResult();

@@ -110,6 +110,11 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
             {
                 return SalesForceEnums.EnvironmentType.Production;
             }
+            // A server on this machine (the stand-in of a run or test) takes the development settings.
+            if (Uri.TryCreate(serverUrlInfo, UriKind.Absolute, out var localUri) && localUri.IsLoopback)
+            {
+                return SalesForceEnums.EnvironmentType.Development;
+            }
 
             throw new Exception(ErrorUnknownEnvironment);
         }
