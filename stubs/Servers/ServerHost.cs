@@ -25,6 +25,7 @@ namespace Servers
 
             SalesForceApi.Map(app, data);
             app.MapGet("/Environments/serverslist.json", () => Results.Text(data.Root["serverList"].ToJsonString(), "application/json"));
+            MobileApi.Map(app, data);
 
             app.StartAsync().GetAwaiter().GetResult();
             return app;
