@@ -69,7 +69,7 @@ namespace TechnicianTool.Core
 
             // Profiles are read from this assembly. Resolvers and converters come from the IoC
             // container.
-            Mvx.RegisterSingleton<IMapper>(new Mapper(new MapperConfiguration(cfg => cfg.AddProfiles(Assembly.GetExecutingAssembly())),
+            Mvx.RegisterSingleton<IMapper>(new Mapper(new MapperConfiguration(cfg => cfg.AddMaps(Assembly.GetExecutingAssembly())),
                 type => Mvx.Resolve(type)));
 
             Mvx.ConstructAndRegisterSingleton<IUserSettings, UserSettings>();            

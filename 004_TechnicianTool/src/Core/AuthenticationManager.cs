@@ -11,8 +11,6 @@ using TechnicianTool.Mobile.Api.Shared.Models.Fleet;
 using TechnicianTool.Core.Services.Contracts;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
-using Credentials = TechnicianTool.Mobile.Api.Client.Credentials;
-using ServerConnection = TalsaTix.SalesForce.Api.Client.Core.Models.ServerConnection;
 using MvvmCross.Platform;
 
 namespace TechnicianTool.Core
@@ -83,8 +81,8 @@ namespace TechnicianTool.Core
                 {
                     if (_userSettings.OldUsername.ToLowerInvariant() != username.ToLowerInvariant())
                     {
-                        _userSettings.MeasurementType = MeasurementType.None.ToString();
-                        _userSettings.ConsumptionType = ConsumptionType.None.ToString();
+                        _userSettings.MeasurementType = MeasurementType.Unknown.ToString();
+                        _userSettings.ConsumptionType = ConsumptionType.Unknown.ToString();
                     }
                     _userSettings.Username = _userSettings.OldUsername = username;
                     _userSettings.Password = password;
@@ -176,7 +174,7 @@ namespace TechnicianTool.Core
             {
                 _authenticateResult = await _apiService.PriratorLogin(username, password, serverName, true, false);
                 
-                if (_authenticateResult.Status == AuthenticateResultStatus.Successful)
+                if (_authenticateResult.Status == AuthenticateResultStatus.Success)
                 {
                     _userSettings.Username = _userSettings.OldUsername = username;
                     _userSettings.Password = password;
@@ -192,12 +190,12 @@ namespace TechnicianTool.Core
                 Mvx.Resolve<IUserInteraction>().Alert(LanguageResolver.InvalidCredentials, null, LanguageResolver.AuthenticateFailedTitle, LanguageResolver.Ok);
             }
 
-            return _authenticateResult?.Status ?? AuthenticateResultStatus.Fail;
+            return _authenticateResult?.Status ?? default(AuthenticateResultStatus);
         }
 
         public async Task<AuthenticateResultStatus> TryPriratorAutoLogin()
         {
-            var result = AuthenticateResultStatus.Fail;
+            var result = default(AuthenticateResultStatus);
             if (_userSettings.AutoLogin)
             {
                 await InitializeServers();

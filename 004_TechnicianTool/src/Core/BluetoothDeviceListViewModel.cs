@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using TechnicianTool.Core.Services.Contracts;
 using TechnicianTool.Common.Enums.Bluetooth;
-using TechnicianTool.Core.StaticContracts;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Platform;
 using System.Net.NetworkInformation;

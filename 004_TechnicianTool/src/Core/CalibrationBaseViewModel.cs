@@ -20,9 +20,9 @@ namespace TechnicianTool.Core
         }
 
         /// <summary>
-        /// Any frequency parameter other than SYS_FREQ_INPUT_CFG_1 maps to FREQUENCY2_INPUT.
+        /// Any frequency parameter other than Frequency1 maps to FREQUENCY2_INPUT.
         /// </summary>
-        public SystemSource DeviceSystemSpeedSource { get => (_calibrationService.FrequencyParameter == DeviceParameter.SYS_FREQ_INPUT_CFG_1) ? SystemSource.FREQUENCY1_INPUT : SystemSource.FREQUENCY2_INPUT; }
+        public SystemSource DeviceSystemSpeedSource { get => (_calibrationService.FrequencyParameter == DeviceParameter.Frequency1) ? SystemSource.FREQUENCY1_INPUT : SystemSource.FREQUENCY2_INPUT; }
 
         public bool CanCalibrate
         {

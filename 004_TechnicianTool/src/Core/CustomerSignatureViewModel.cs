@@ -491,11 +491,11 @@ namespace TechnicianTool.Core
             {
                 if(IsCompletedJob)
                 {
-                    await _dataService.UpdateWorkOrderStatus(WorkOrderStatus.Complete);
+                    await _dataService.UpdateWorkOrderStatus(WorkOrderStatus.Completed);
                 }
                 else
                 {
-                    await _dataService.UpdateWorkOrderStatus(WorkOrderStatus.PartiallyCompleted);
+                    await _dataService.UpdateWorkOrderStatus(WorkOrderStatus.Reschedule);
                 }
                 Messenger.Publish(new NavigateToMessage(GetType()));
             }

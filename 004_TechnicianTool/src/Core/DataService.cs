@@ -10,6 +10,7 @@ namespace TechnicianTool.Core
     using Common;
     using TalsaTix.SalesForce.Api.Client.Core.Models;
     using TalsaTix.SalesForce.Api.Client.Core.Utils;
+    using static TalsaTix.SalesForce.Api.Client.Core.Utils.SalesForceEnums;
     using Mobile.Api.Client;
     using Mobile.Api.Shared.Common.Enums;
     using Mobile.Api.Shared.Exceptions;
@@ -18,7 +19,6 @@ namespace TechnicianTool.Core
     using Mobile.Api.Shared.Models.Fleet;
     using MvvmCross.Plugins.Messenger;
     using Plugin.Connectivity;
-    using Localize.Core;
     using TechnitionTool.Mobile.Api.Shared.Models.Common;
     using ViewModels;
     using MvvmCross.Platform;
@@ -362,9 +362,9 @@ namespace TechnicianTool.Core
             {
                 string environment = CurrentWorkOrder == null ? CurrentEnvironment : CurrentWorkOrder.EnvironmentKey;
                 // The asset is chosen by user type, but the environment and organisation are
-                // chosen by whether a work order exists. An Enterprise user therefore needs a
+                // chosen by whether a work order exists. A Prirator user therefore needs a
                 // selected asset, and any other user needs CurrentWorkOrder set.
-                var assetId = _apiDataService.UserProfile.LoggedInUser == UserType.Enterprise ? SelectedAsset.Id : CurrentWorkOrder.AssetId;
+                var assetId = _apiDataService.UserProfile.LoggedInUser == UserType.Prirator ? SelectedAsset.Id : CurrentWorkOrder.AssetId;
                 long orgId = CurrentWorkOrder == null ?
                 (await GetSelectedOrganisation()).Id
                 : CurrentWorkOrder.OrganisationId;
@@ -392,9 +392,9 @@ namespace TechnicianTool.Core
             {
                 string environment = CurrentWorkOrder == null ? CurrentEnvironment : CurrentWorkOrder.EnvironmentKey;
                 // This follows the same user-type rule as GetMobileUnitConfiguration. A user who
-                // is not an Enterprise user must have CurrentWorkOrder set, or the catch returns
+                // is not a Prirator user must have CurrentWorkOrder set, or the catch returns
                 // false.
-                long assetId = _apiDataService.UserProfile.LoggedInUser == UserType.Enterprise ? SelectedAsset.Id : CurrentWorkOrder.AssetId;
+                long assetId = _apiDataService.UserProfile.LoggedInUser == UserType.Prirator ? SelectedAsset.Id : CurrentWorkOrder.AssetId;
                 return await _apiDataService.IsEngineHoursEnabled(environment, assetId);
             }
             catch (Exception ex)
@@ -438,7 +438,7 @@ namespace TechnicianTool.Core
                 return false;
             }
 
-            if (InspectionType == InspectionType.Post)
+            if (InspectionType == InspectionType.PostInspection)
             {
                 if (_postInspection != null && _postInspection.Sections != null && _postInspection.Sections.Count > 0)
                 {
@@ -467,7 +467,7 @@ namespace TechnicianTool.Core
                     return false;
                 }
 
-                if (InspectionType == InspectionType.Post)
+                if (InspectionType == InspectionType.PostInspection)
                 {
                     _postInspection.Sections = sections;
                 }
@@ -507,7 +507,7 @@ namespace TechnicianTool.Core
                 // those for this section.
                 var notes = await _apiDataService.GetInspectionSectionNotes(sectionId);
 
-                if (InspectionType == InspectionType.Post)
+                if (InspectionType == InspectionType.PostInspection)
                 {
                     _postInspection.Notes = notes;
                 }
@@ -519,7 +519,7 @@ namespace TechnicianTool.Core
                 // This requires GetInspectionSections to have run for the current type. If
                 // sectionId is not in the list, the loop below fails and reports "notes not
                 // fetched".
-                var section = (InspectionType == InspectionType.Post ? _postInspection.Sections : _preInspection.Sections)
+                var section = (InspectionType == InspectionType.PostInspection ? _postInspection.Sections : _preInspection.Sections)
                     .FirstOrDefault(s => s.Id == sectionId);
 
                 foreach (var note in notes)
@@ -575,7 +575,7 @@ namespace TechnicianTool.Core
 
             try
             {
-                if (InspectionType == InspectionType.Post)
+                if (InspectionType == InspectionType.PostInspection)
                 {
                     // A signature that already has a server Id is treated as loaded. The
                     // one-millisecond delay only keeps this path asynchronous.
@@ -605,7 +605,7 @@ namespace TechnicianTool.Core
                     return false;
                 }
 
-                if (InspectionType == InspectionType.Post)
+                if (InspectionType == InspectionType.PostInspection)
                 {
                     _postInspection.Signature = signature;
                 }
@@ -636,7 +636,7 @@ namespace TechnicianTool.Core
                 return false;
             }
 
-            if (InspectionType == InspectionType.Post)
+            if (InspectionType == InspectionType.PostInspection)
             {
                 // This assumes GetInspectionSignature or CreateInspection has already set a
                 // Signature for the current type. No image URL means there is nothing to download,
@@ -657,7 +657,7 @@ namespace TechnicianTool.Core
             try
             {
                 var imageBytes = await _apiDataService.GetImageBodyAsync(
-                    InspectionType == InspectionType.Post
+                    InspectionType == InspectionType.PostInspection
                         ? _postInspection.Signature.ImageDataUrl
                         : _preInspection.Signature.ImageDataUrl);
 
@@ -667,7 +667,7 @@ namespace TechnicianTool.Core
                     return false;
                 }
 
-                if (InspectionType == InspectionType.Post)
+                if (InspectionType == InspectionType.PostInspection)
                 {
                     _postInspection.Signature.ImageData = imageBytes;
                 }
@@ -1288,7 +1288,7 @@ namespace TechnicianTool.Core
             try
             {
                 List<ModelInspectionSectionNote> notes;
-                if (InspectionType == InspectionType.Post)
+                if (InspectionType == InspectionType.PostInspection)
                 {
                     // Notes are matched by section type, not by Id, so new notes added before the
                     // section had an Id are included. Every matching note is then re-pointed at
@@ -1333,7 +1333,7 @@ namespace TechnicianTool.Core
 
                 // The success toast appears only when the section is complete. Saves in progress
                 // stay silent.
-                if (section.SectionStatus == InspectionSectionStatus.Complete)
+                if (section.SectionStatus == InspectionSectionStatus.Failed)
                 {
                     Mvx.Resolve<IUserInteraction>().ToastAlert(LanguageResolver.InspectionNotesSaved);
                 }
@@ -1355,7 +1355,7 @@ namespace TechnicianTool.Core
             }
             try
             {
-                await _apiDataService.SaveWorkOrderInspection(InspectionType == InspectionType.Post
+                await _apiDataService.SaveWorkOrderInspection(InspectionType == InspectionType.PostInspection
                     ? _postInspection
                     : _preInspection);
                 Mvx.Resolve<IUserInteraction>().ToastAlert(LanguageResolver.InspectionSaved);
@@ -1377,7 +1377,7 @@ namespace TechnicianTool.Core
             }
             try
             {
-                var resultId = await _apiDataService.SaveInspectionSignature(InspectionType == InspectionType.Post
+                var resultId = await _apiDataService.SaveInspectionSignature(InspectionType == InspectionType.PostInspection
                     ? _postInspection.Signature
                     : _preInspection.Signature);
 
@@ -1391,7 +1391,7 @@ namespace TechnicianTool.Core
                     return false;
                 }
 
-                if (InspectionType == InspectionType.Post)
+                if (InspectionType == InspectionType.PostInspection)
                 {
                     _postInspection.Signature.Id = resultId;
                 }
@@ -1636,19 +1636,19 @@ namespace TechnicianTool.Core
                 }
                 if (consumptionType.ToLower() == notSet || consumptionType.ToLower() == unknown)
                 {
-                    consumptionType = ConsumptionType.LitersPer100Km.ToString(); //default
+                    consumptionType = ConsumptionType.VolumeUnitsPer100DistanceUnits.ToString(); //default
                 }
                 if (dateSeparatorType.ToLower().Equals(notSet) || dateSeparatorType.ToLower().Equals(unknown))
                 {
-                    dateSeparatorType = DateSeparatorType.Slash.ToString(); //default
+                    dateSeparatorType = DateSeparatorType.SepForward.ToString(); //default
                 }
                 if (dateFormatType.ToLower().Equals(notSet) || dateFormatType.ToLower().Equals(unknown))
                 {
-                    dateFormatType = DateFormatType.YearMonthDay.ToString(); // default
+                    dateFormatType = DateFormatType.DateYYYYMMDD.ToString(); // default
                 }
                 if (timeFormatType.ToLower().Equals(notSet) || timeFormatType.ToLower().Equals(unknown))
                 {
-                    timeFormatType = TimeFormatType.HourMinuteSeconds.ToString(); // default
+                    timeFormatType = TimeFormatType.Time24Hour.ToString(); // default
                 }
 
                 // Any other value that does not match a member name throws here. The catch shows
@@ -1731,7 +1731,7 @@ namespace TechnicianTool.Core
             _selectedSite = await _cacheManager.GetOrFetchObject("SelectedSite", async () => _selectedSite, CacheExpiry.Never);
             // Permissions are scoped to the site, so they are reloaded every time the site
             // changes. LoadPriratorPermissions does nothing for a null site or for users who are
-            // not Enterprise users.
+            // not Prirator users.
             await LoadPriratorPermissions(_selectedSite);
 
         }
@@ -1769,8 +1769,8 @@ namespace TechnicianTool.Core
                 return;
             }
 
-            // only for enteprise users - workorder user should be loaded already
-            if (_userSettings.UserType == UserType.Enterprise.ToString())
+            // only for Prirator users - workorder user should be loaded already
+            if (_userSettings.UserType == UserType.Prirator.ToString())
             {
                 // The site Id is held as a string. A value that does not parse as a long skips the
                 // permission load without an error rather than sending siteId 0.
@@ -1779,7 +1779,7 @@ namespace TechnicianTool.Core
                 {
                     // Permissions are loaded against CurrentEnvironment, which is set only through
                     // UpdateCurrentEnvironment. That call must happen before a site is selected.
-                    await _apiDataService.LoadPermissions(CurrentEnvironment, (short)ApplicationType.Prirator, siteId);
+                    await _apiDataService.LoadPermissions(CurrentEnvironment, (short)UserType.Prirator, siteId);
                 }
             }
         }
@@ -1846,7 +1846,7 @@ namespace TechnicianTool.Core
             }
             // After clearing, the service goes back to the pre-job inspection, matching the else
             // branches used elsewhere.
-            InspectionType = InspectionType.Pre;
+            InspectionType = InspectionType.PreInspection;
         }
 
         public bool ForceFetch { get; set; }
@@ -1885,11 +1885,11 @@ namespace TechnicianTool.Core
         {
             get
             {
-                return InspectionType == InspectionType.Post ? _postInspection : _preInspection;
+                return InspectionType == InspectionType.PostInspection ? _postInspection : _preInspection;
             }
             set
             {
-                if (InspectionType == InspectionType.Post)
+                if (InspectionType == InspectionType.PostInspection)
                 {
                     _postInspection = value;
                 }
@@ -1904,7 +1904,7 @@ namespace TechnicianTool.Core
         {
             get
             {
-                if (InspectionType == InspectionType.Post)
+                if (InspectionType == InspectionType.PostInspection)
                 {
                     // Only the post-job branch checks for a missing Signature. The pre-job branch
                     // assumes one exists, as it does after CreateInspection.
@@ -1923,7 +1923,7 @@ namespace TechnicianTool.Core
         {
             get
             {
-                if (InspectionType == InspectionType.Post)
+                if (InspectionType == InspectionType.PostInspection)
                 {
                     return _postInspection.Signature != null
                            && !string.IsNullOrEmpty(_postInspection.Signature.Id);
@@ -1970,13 +1970,13 @@ namespace TechnicianTool.Core
         /// </summary>
         private void CreateInspection()
         {
-            if (InspectionType == InspectionType.Post)
+            if (InspectionType == InspectionType.PostInspection)
             {
                 _postInspection = new ModelWorkOrderInspection();
                 _postInspection.Notes = new List<ModelInspectionSectionNote>();
                 _postInspection.Signature = new ModelInspectionSignature
                 {
-                    InspectionType = InspectionType.Post
+                    InspectionType = InspectionType.PostInspection
                 };
             }
             else
@@ -1985,7 +1985,7 @@ namespace TechnicianTool.Core
                 _preInspection.Notes = new List<ModelInspectionSectionNote>();
                 _preInspection.Signature = new ModelInspectionSignature()
                 {
-                    InspectionType = InspectionType.Pre
+                    InspectionType = InspectionType.PreInspection
                 };
             }
         }

@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using TechnicianTool.Common;
-using TechnicianTool.Core.Enum;
 using TechnicianTool.Mobile.Api.Shared.Common.Enums;
 using TechnicianTool.Mobile.Api.Shared.Models.Common;
 
@@ -402,13 +401,13 @@ namespace TechnicianTool.Core
             if (originalOdoValue != updatedOdoValue)
             {
                 // The raw text with a dot separator is sent, not the parsed decimal.
-                configDetailModel.Odometer = new UnitModel(OdometerValue.Replace(",", "."), vm.OdometerUnit, UnitModelDataType.Model);
+                configDetailModel.Odometer = new UnitModel(OdometerValue.Replace(",", "."), vm.OdometerUnit, UnitModelDataType.Decimal);
                 configDetailModel.CanUpdateOdo = vm.CanUpdateOdo;
             }
 
             if (originalEngineValue != updatedEngineValue)
             {
-                configDetailModel.EngineHours = new UnitModel(EngineHoursValue.Replace(",", "."), vm.EngineHoursUnit, UnitModelDataType.Model);
+                configDetailModel.EngineHours = new UnitModel(EngineHoursValue.Replace(",", "."), vm.EngineHoursUnit, UnitModelDataType.Decimal);
                 configDetailModel.CanUpdateEngineHours = vm.CanUpdateEngineHours;
             }
 

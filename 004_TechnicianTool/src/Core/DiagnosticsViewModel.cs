@@ -143,8 +143,8 @@ namespace TechnicianTool.Core
 
             // A field technician resuming a work order already in IPT has passed these checks
             // before, so they are pre-ticked.
-            if (_userSettings.UserType == nameof(UserType.FieldTechnician)
-                && _dataService.CurrentWorkOrder.WorkOrderEnumsStatus == SalesForceEnums.WorkOrderStatus.IPT)
+            if (_userSettings.UserType == UserType.SalesForce.ToString()
+                && _dataService.CurrentWorkOrder.WorkOrderEnumsStatus == SalesForceEnums.WorkOrderStatus.InProgress)
             {
                 IsAllLinesSelected = true;
                 IsTestTripSelected = true;
@@ -201,7 +201,7 @@ namespace TechnicianTool.Core
                     EngineHours = new UnitModel(
                         "N/A",
                         "",
-                        UnitModelDataType.String
+                        UnitModelDataType.None
                     );
                 }
             }
@@ -1270,7 +1270,7 @@ namespace TechnicianTool.Core
             }
         }
 
-        public bool IsSalesForceUser => _userSettings.UserType == nameof(UserType.FieldTechnician);
+        public bool IsSalesForceUser => _userSettings.UserType == UserType.SalesForce.ToString();
         #endregion
 
         #region Commands
@@ -1477,8 +1477,8 @@ namespace TechnicianTool.Core
         {
             // Going back from diagnostics restores the Installation type. This undoes the
             // Verification type that DoNext sets.
-            if (_dataService.InspectionType == SalesForceEnums.InspectionType.Verification)
-                _dataService.InspectionType = SalesForceEnums.InspectionType.Installation;
+            if (_dataService.InspectionType == SalesForceEnums.InspectionType.PostInspection)
+                _dataService.InspectionType = SalesForceEnums.InspectionType.PreInspection;
            Mvx.Resolve<IDataService>().MustAutoConnect = false;
         }
 
@@ -1510,13 +1510,13 @@ namespace TechnicianTool.Core
         /// </summary>
         async Task DoNext()
 		{
-            if (_userSettings.UserType == nameof(UserType.FieldTechnician))
+            if (_userSettings.UserType == UserType.SalesForce.ToString())
 			{
                 IsLoading = true;
 
-                if (_dataService.CurrentWorkOrder.WorkOrderEnumsStatus != SalesForceEnums.WorkOrderStatus.IPT)
+                if (_dataService.CurrentWorkOrder.WorkOrderEnumsStatus != SalesForceEnums.WorkOrderStatus.InProgress)
                 {
-                    await _dataService.UpdateWorkOrderStatus(SalesForceEnums.WorkOrderStatus.IPT);
+                    await _dataService.UpdateWorkOrderStatus(SalesForceEnums.WorkOrderStatus.InProgress);
                 }
                 
                 IsLoading = false;
@@ -1524,7 +1524,7 @@ namespace TechnicianTool.Core
                 // This is set before navigating so the bound view drops the Bluetooth link when it
                 // leaves.
                 DisconnectBluetooth = true;
-                _dataService.InspectionType = SalesForceEnums.InspectionType.Verification;
+                _dataService.InspectionType = SalesForceEnums.InspectionType.PostInspection;
                 await NavigationService.Navigate<InspectionViewModel>();
             }
             else

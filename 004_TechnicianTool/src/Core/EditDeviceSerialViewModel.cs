@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using TalsaTix.SalesForce.Api.Client.Core.Models;
 
 using MvvmCross.Core.ViewModels;
-using MvvmCross.Localization;
 using MvvmCross.Platform;
 using MvvmCross.Platform.UI;
 

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using TalsaTix.SalesForce.Api.Client.Core.Models;
 
 using MvvmCross.Core.ViewModels;
-using MvvmCross.Localization;
 using MvvmCross.Platform;
 using MvvmCross.Platform.UI;
 

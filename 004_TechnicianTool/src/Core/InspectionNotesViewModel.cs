@@ -59,7 +59,7 @@ namespace TechnicianTool.Core
         {
             get
             {
-                return Mvx.Resolve<IDataService>().InspectionType == SalesForceEnums.InspectionType.Post ? 
+                return Mvx.Resolve<IDataService>().InspectionType == SalesForceEnums.InspectionType.PostInspection ? 
                     LanguageResolver.AssetInspectionPost.ToUpperInvariant() : LanguageResolver.AssetInspectionPre.ToUpperInvariant();
             }
         }
@@ -69,7 +69,7 @@ namespace TechnicianTool.Core
             {
                 if (_section == null)
                     return string.Empty;
-                return String.Format(LanguageResolver.NoteInfo, _section.SectionType, Mvx.Resolve<IDataService>().InspectionType == SalesForceEnums.InspectionType.Pre ? "pre-inspection" : "post inspection");
+                return String.Format(LanguageResolver.NoteInfo, _section.SectionType, Mvx.Resolve<IDataService>().InspectionType == SalesForceEnums.InspectionType.PreInspection ? "pre-inspection" : "post inspection");
             }
         }
 
@@ -150,13 +150,13 @@ namespace TechnicianTool.Core
 					}
 					_allList.Remove(noteToRemove);
 					RaisePropertyChanged(() => AllList);
-					// Emptying a completed section sets it back to NotStarted and saves it, so the
+					// Emptying a completed section sets it back to None and saves it, so the
 					// back-end never holds a Completed section with no notes.
 					if (AllList.Count == 0)
 					{
-						if (_section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Completed)
+						if (_section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed)
 						{
-							_section.SectionStatus = SalesForceEnums.InspectionSectionStatus.NotStarted;
+							_section.SectionStatus = SalesForceEnums.InspectionSectionStatus.None;
                             await _dataService.SaveInspectionSection(_section);
 						}
 						NextEnabled = false;
@@ -207,12 +207,12 @@ namespace TechnicianTool.Core
 			}
 			if (AllList == null || AllList.Count == 0)
 			{
-				_section.SectionStatus = SalesForceEnums.InspectionSectionStatus.NotStarted;
+				_section.SectionStatus = SalesForceEnums.InspectionSectionStatus.None;
 				await NavigationService.Close(this);
 			}
 			else
 			{
-				_section.SectionStatus = SalesForceEnums.InspectionSectionStatus.Completed;
+				_section.SectionStatus = SalesForceEnums.InspectionSectionStatus.Failed;
 				// The section's notes in Inspection.Notes are replaced as a whole. Remove-then-add
 				// keeps a single set per SectionType.
 				var items = _mapper.Map<IList<InspectionNoteViewModel>,List<ModelInspectionSectionNote>>(this._allList.ToList());

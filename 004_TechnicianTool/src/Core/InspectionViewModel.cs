@@ -54,7 +54,7 @@ namespace TechnicianTool.Core
         {
             get
             {
-                return Mvx.Resolve<IDataService>().InspectionType == SalesForceEnums.InspectionType.PostWorkOrder
+                return Mvx.Resolve<IDataService>().InspectionType == SalesForceEnums.InspectionType.PostInspection
                     ? LanguageResolver.AssetInspectionPost.ToUpperInvariant() : LanguageResolver.AssetInspectionPre.ToUpperInvariant();
             }
         }
@@ -374,60 +374,60 @@ namespace TechnicianTool.Core
 
                 foreach (var section in dataService.Inspection.Sections)
                 {
-                    // NotStarted leaves both flags false and both colours grey. Any other status
-                    // sets at most one flag: Checked sets the tick and Crossed sets the cross. A
+                    // None leaves both flags false and both colours grey. Any other status
+                    // sets at most one flag: Passed sets the tick and Failed sets the cross. A
                     // status that is neither leaves both off even though it counts as started.
-                    var isCheckedOrCrossed = section.SectionStatus != SalesForceEnums.InspectionSectionStatus.NotStarted;
+                    var isCheckedOrCrossed = section.SectionStatus != SalesForceEnums.InspectionSectionStatus.None;
                     switch (section.SectionType)
                     {
                         case SalesForceEnums.InspectionSectionType.Exterior:
 
-                            IsCheckedExterior = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked : isCheckedOrCrossed;
-                            IsCrossedExterior = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed : isCheckedOrCrossed;
+                            IsCheckedExterior = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed : isCheckedOrCrossed;
+                            IsCrossedExterior = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed : isCheckedOrCrossed;
 
                             // Next is recomputed after each section, not once at the end. The last
                             // section handled decides the final value, and that call reads all
                             // four areas' flags.
                             IsNextEnabled = CheckNextEnable();
 
-                            ExteriorTickedColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked) ? Colors.TalsatixGreen : Colors.Grey : Colors.Grey;
-                            ExteriorCrossColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed) ? Colors.Red : Colors.Grey : Colors.Grey;
+                            ExteriorTickedColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed) ? Colors.TalsatixGreen : Colors.Grey : Colors.Grey;
+                            ExteriorCrossColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed) ? Colors.Red : Colors.Grey : Colors.Grey;
 
                             break;
 
                         case SalesForceEnums.InspectionSectionType.Interior:
 
-                            IsCheckedInterior = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked : isCheckedOrCrossed;
-                            IsCrossedInterior = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed : isCheckedOrCrossed;
+                            IsCheckedInterior = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed : isCheckedOrCrossed;
+                            IsCrossedInterior = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed : isCheckedOrCrossed;
 
                             IsNextEnabled = CheckNextEnable();
 
-                            InteriorTickedColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked) ? Colors.TalsatixGreen : Colors.Grey : Colors.Grey;
-                            InteriorCrossColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed) ? Colors.Red : Colors.Grey : Colors.Grey;
+                            InteriorTickedColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed) ? Colors.TalsatixGreen : Colors.Grey : Colors.Grey;
+                            InteriorCrossColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed) ? Colors.Red : Colors.Grey : Colors.Grey;
 
                             break;
 
                         case SalesForceEnums.InspectionSectionType.Dashboard:
 
-                            IsCheckedDashboard = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked : isCheckedOrCrossed;
-                            IsCrossedDashboard = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed : isCheckedOrCrossed;
+                            IsCheckedDashboard = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed : isCheckedOrCrossed;
+                            IsCrossedDashboard = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed : isCheckedOrCrossed;
 
                             IsNextEnabled = CheckNextEnable();
 
-                            DashboardTickedColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked) ? Colors.TalsatixGreen : Colors.Grey : Colors.Grey;
-                            DashboardCrossColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed) ? Colors.Red : Colors.Grey : Colors.Grey;
+                            DashboardTickedColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed) ? Colors.TalsatixGreen : Colors.Grey : Colors.Grey;
+                            DashboardCrossColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed) ? Colors.Red : Colors.Grey : Colors.Grey;
 
                             break;
 
                         case SalesForceEnums.InspectionSectionType.Other:
 
-                            IsCheckedOther = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked : isCheckedOrCrossed;
-                            IsCrossedOther = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed : isCheckedOrCrossed;
+                            IsCheckedOther = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed : isCheckedOrCrossed;
+                            IsCrossedOther = isCheckedOrCrossed ? section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed : isCheckedOrCrossed;
 
                             IsNextEnabled = CheckNextEnable();
 
-                            OtherTickedColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked) ? Colors.TalsatixGreen : Colors.Grey : Colors.Grey;
-                            OtherCrossColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed) ? Colors.Red : Colors.Grey : Colors.Grey;
+                            OtherTickedColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed) ? Colors.TalsatixGreen : Colors.Grey : Colors.Grey;
+                            OtherCrossColor = isCheckedOrCrossed ? (section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed) ? Colors.Red : Colors.Grey : Colors.Grey;
 
                             break;
                     }
@@ -461,7 +461,7 @@ namespace TechnicianTool.Core
 
             if (IsNextEnabled)
             {
-                if (_dataService.InspectionType == SalesForceEnums.InspectionType.PostWorkOrder)
+                if (_dataService.InspectionType == SalesForceEnums.InspectionType.PostInspection)
                 {
                     if (!Mvx.Resolve<IDataService>().IsSaved)
                     {
@@ -489,7 +489,7 @@ namespace TechnicianTool.Core
 
             // A crossed section cannot be turned into a checked one from here. Its failure notes
             // stay the record until changed on the notes screen.
-            var isCrossed = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed;
+            var isCrossed = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed;
             if (isCrossed)
             {
                 return;
@@ -497,7 +497,7 @@ namespace TechnicianTool.Core
 
             // The section object is updated first so the model matches what is shown. The flags
             // are then set before CheckNextEnable, because that method reads them.
-            section.SectionStatus = SalesForceEnums.InspectionSectionStatus.Checked;
+            section.SectionStatus = SalesForceEnums.InspectionSectionStatus.Passed;
 
             IsCheckedInterior = true;
             IsCrossedInterior = false;
@@ -524,7 +524,7 @@ namespace TechnicianTool.Core
 
             var section = _dataService.Inspection.Sections.FirstOrDefault(s => s.SectionType == SalesForceEnums.InspectionSectionType.Interior);
 
-            var isChecked = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked;
+            var isChecked = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed;
             // Crossing a section that is already checked is refused only once the inspection is
             // saved. Before that, a checked section can still be failed.
             if (_dataService.IsSaved && isChecked)
@@ -548,13 +548,13 @@ namespace TechnicianTool.Core
             var section = _dataService.Inspection.Sections.FirstOrDefault(s => s.SectionType == SalesForceEnums.InspectionSectionType.Exterior);
 
 
-            var isCrossed = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed;
+            var isCrossed = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed;
             if (isCrossed)
             {
                 return;
             }
 
-            section.SectionStatus = SalesForceEnums.InspectionSectionStatus.Checked;
+            section.SectionStatus = SalesForceEnums.InspectionSectionStatus.Passed;
 
             IsCheckedExterior = true;
             IsCrossedExterior = false;
@@ -579,7 +579,7 @@ namespace TechnicianTool.Core
 
             var section = _dataService.Inspection.Sections.FirstOrDefault(s => s.SectionType == SalesForceEnums.InspectionSectionType.Exterior);                        
 
-            var isChecked = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked;
+            var isChecked = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed;
             if (_dataService.IsSaved && isChecked)
             {
                 return;
@@ -598,12 +598,12 @@ namespace TechnicianTool.Core
 
             var section = _dataService.Inspection.Sections.FirstOrDefault(s => s.SectionType == SalesForceEnums.InspectionSectionType.Dashboard);
             
-            var isCrossed = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed;
+            var isCrossed = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed;
             if (isCrossed)
             {
                 return;
             }
-            section.SectionStatus = SalesForceEnums.InspectionSectionStatus.Checked;
+            section.SectionStatus = SalesForceEnums.InspectionSectionStatus.Passed;
 
             IsCheckedDashboard = true;
             IsCrossedDashboard = false;
@@ -628,7 +628,7 @@ namespace TechnicianTool.Core
 
             var section = _dataService.Inspection.Sections.FirstOrDefault(s => s.SectionType == SalesForceEnums.InspectionSectionType.Dashboard);
 
-            var isChecked = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked;
+            var isChecked = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed;
             if(_dataService.IsSaved && isChecked)
             {
                 return;
@@ -647,12 +647,12 @@ namespace TechnicianTool.Core
 
             var section = _dataService.Inspection.Sections.FirstOrDefault(s => s.SectionType == SalesForceEnums.InspectionSectionType.Other);
             
-            var isCrossed = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Crossed;
+            var isCrossed = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Failed;
             if (isCrossed)
             {
                 return;
             }
-            section.SectionStatus = SalesForceEnums.InspectionSectionStatus.Checked;
+            section.SectionStatus = SalesForceEnums.InspectionSectionStatus.Passed;
 
             IsCheckedOther = true;
             IsCrossedOther = false;
@@ -677,7 +677,7 @@ namespace TechnicianTool.Core
 
             var section = _dataService.Inspection.Sections.FirstOrDefault(s => s.SectionType == SalesForceEnums.InspectionSectionType.Other);
 
-            var isChecked = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Checked;
+            var isChecked = section.SectionStatus == SalesForceEnums.InspectionSectionStatus.Passed;
             if (_dataService.IsSaved && isChecked)
             {
                 return;

@@ -10,7 +10,6 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using TechnicianTool.Common;
-using TechnicianTool.Mobile.Api.Client.Models;
 
 namespace TechnicianTool.Core
 {

@@ -6,11 +6,9 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using TechnicianTool.Common;
-using TechnicianTool.Mobile.Api.Client.Models;
 using TechnicianTool.Core.Messages;
 using TechnicianTool.Core.Models;
 using TechnicianTool.Mobile.Api.Client;
-using TechnicianTool.Mobile.Api.Client.Enums;
 
 using Akavache;
 using System.Runtime.CompilerServices;
@@ -210,7 +208,7 @@ namespace TechnicianTool.Core
                     Mvx.Resolve<IDataService>().IsItemQuantityUpdated = true;
                     Mvx.Resolve<IDataService>().ItemQuantityIndex = Index;
                     Mvx.Resolve<IDataService>().ItemQuantityValueString = ItemValue;
-                    Mvx.Resolve<IDataService>().ItemQuantity = ItemValue.ToInt();
+                    Mvx.Resolve<IDataService>().ItemQuantity = int.Parse(ItemValue);
                     var messageHub = Mvx.Resolve<IMvxMessenger>();
                     Mvx.Resolve<IDataService>().IsItemQuantityUpdated = true; // signal that data is ready to update
                     // ParentId receives this row's own Id.

@@ -1,6 +1,5 @@
 using AutoMapper;
 using TalsaTix.SalesForce.Api.Client.Core;
-using TalsaTix.SalesForce.Api.Client.Core.Enums;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
@@ -12,15 +11,10 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using TechnicianTool.Common;
-using TechnicianTool.Common.Exceptions;
-using TechnicianTool.Common.Logger;
 using TechnicianTool.Core.Messages;
 using TechnicianTool.Core.ViewModels;
 using TechnicianTool.Mobile.Api.Client;
-using TechnicianTool.Mobile.Api.Shared.Blobbing.Options;
 using TechnicianTool.Mobile.Api.Shared.Common.Enums;
-using TechnicianTool.Mobile.Api.Shared.Configuration;
-using TechnicianTool.Mobile.Api.Shared.Prirator;
 using TechnicianTool.Mobile.Api.Shared.Models.Fleet;
 using TechnicianTool.Mobile.Api.Shared.Models.SalesForce;
 
@@ -28,7 +22,7 @@ namespace TechnicianTool.Core
 {
     /// <summary>
     /// Login screen state for both sign-in types. The stored UserType string decides the flow:
-    /// TypeNotSelected goes to the selection screen, Salesforce and Prirator each have their own
+    /// None goes to the selection screen, Salesforce and Prirator each have their own
     /// login and auto-login paths.
     /// </summary>
     public class LoginViewModel : ValidationViewModel
@@ -111,7 +105,7 @@ namespace TechnicianTool.Core
         {
             base.ViewAppearing();
 
-            if (_userSettings.UserType == UserType.TypeNotSelected.ToString())
+            if (_userSettings.UserType == UserType.None.ToString())
             {
                 await GotoLoginSelectionsScreen();
             }
@@ -119,7 +113,7 @@ namespace TechnicianTool.Core
             {
                 if (_userSettings.AutoLogin)
                 {
-                    if (_userSettings.UserType == UserType.Salesforce.ToString())
+                    if (_userSettings.UserType == UserType.SalesForce.ToString())
                     {
                         await SalesForceAutoLogin();
                     }
@@ -142,7 +136,7 @@ namespace TechnicianTool.Core
         {
             // When AutoLogin is true, the widgets are not touched here; the auto-login methods
             // hide them and show them again only on failure.
-            if (_userSettings.UserType == UserType.TypeNotSelected.ToString())
+            if (_userSettings.UserType == UserType.None.ToString())
             {
                 SetWidgetsVisiblity(false);
             }
@@ -408,8 +402,8 @@ namespace TechnicianTool.Core
 
         private void DoToggleUserType()
         {
-            // Any value other than Prirator, including TypeNotSelected, toggles to Prirator.
-            _userSettings.UserType = _userSettings.UserType == UserType.Prirator.ToString() ? UserType.Salesforce.ToString() : UserType.Prirator.ToString();
+            // Any value other than Prirator, including None, toggles to Prirator.
+            _userSettings.UserType = _userSettings.UserType == UserType.Prirator.ToString() ? UserType.SalesForce.ToString() : UserType.Prirator.ToString();
 
             // Stored credentials belong to the previous user type, so they are wiped to stop a
             // later auto-login with the wrong account.
@@ -436,7 +430,7 @@ namespace TechnicianTool.Core
 
         private async Task ShowSalesforceLogin()
         {
-            _userSettings.UserType = UserType.Salesforce.ToString();
+            _userSettings.UserType = UserType.SalesForce.ToString();
 
             ClearUserSettings();
 
@@ -488,7 +482,7 @@ namespace TechnicianTool.Core
                 {
                     // Salesforce sign-in does not need a server. Only the Prirator path requires
                     // SelectedServer.
-                    if (_userSettings.UserType == UserType.Salesforce.ToString())
+                    if (_userSettings.UserType == UserType.SalesForce.ToString())
                     {
                         IsLoading = true;
                         IsNextEnabled = false;
@@ -797,7 +791,7 @@ namespace TechnicianTool.Core
 
             switch (statusResult)
             {
-                case AuthenticateResultStatus.TemporaryPasswordExpired:
+                case AuthenticateResultStatus.TemporyPasswordExpired:
                     message = LanguageResolver.TemporaryPasswordExpired;
                     break;
                 case AuthenticateResultStatus.InvalidCredentials:
@@ -809,7 +803,7 @@ namespace TechnicianTool.Core
                 case AuthenticateResultStatus.Disabled:
                     message = LanguageResolver.Disabled;
                     break;
-                case AuthenticateResultStatus.AccountUnauthorised:
+                case AuthenticateResultStatus.Unauthorised:
                     message = LanguageResolver.AccountUnauthorised;
                     break;
                 case AuthenticateResultStatus.Unverified:
@@ -818,7 +812,7 @@ namespace TechnicianTool.Core
                 case AuthenticateResultStatus.Inactive:
                     message = LanguageResolver.Inactive;
                     break;
-                case AuthenticateResultStatus.UnableToLogin:
+                case default(AuthenticateResultStatus):
                     message = LanguageResolver.LoginError;
                     Mvx.Resolve<IUserInteraction>().Alert(message, null, LanguageResolver.AuthenticateFailedTitle, LanguageResolver.Ok);
                     return;

@@ -1,7 +1,4 @@
-using MvvmCross.ViewModels;
-using System.Reactive.Subjects;
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
+using MvvmCross.Core.ViewModels;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels.Interfaces;
 

@@ -2,7 +2,7 @@ using MvvmCross.Core.Navigation;
 
 namespace TechnicianTool.Core
 {
-	public class MenuViewModel : BaseMenuViewModel
+	public class MenuViewModel : MenuBaseViewModel
 	{
 		private Section _section;
 		public System.Type ViewModelType;

@@ -174,9 +174,9 @@ namespace TechnicianTool.Core
             {
                 string environmentKey = string.Empty;
                 long AssetId = -1;
-                // FormAssembly users work from the current environment and the selected asset; all
+                // Prirator users work from the current environment and the selected asset; all
                 // other users work from the current work order.
-                if (_userSettings.UserType == UserType.FormAssembly.ToString())
+                if (_userSettings.UserType == UserType.Prirator.ToString())
                 {
                     environmentKey = _dataService.CurrentEnvironment;
                 }
@@ -184,7 +184,7 @@ namespace TechnicianTool.Core
                 {
                     environmentKey = _dataService.CurrentWorkOrder.EnvironmentKey;
                 }
-                if (_userSettings.UserType == UserType.FormAssembly.ToString())
+                if (_userSettings.UserType == UserType.Prirator.ToString())
                 {
                     AssetId = _dataService.SelectedAsset.Id;
                 }
@@ -296,12 +296,12 @@ namespace TechnicianTool.Core
                 // The status is moved to Assigned only when the work order is neither in progress
                 // nor in use, so work that is already running is left as it is.
                 if (!_dataService.CurrentWorkOrder.Status.Contains(WorkOrderStatus.InProgress.ToString())
-                    && _dataService.CurrentWorkOrder.WorkOrderEnumsStatus != WorkOrderStatus.InUse)
+                    && _dataService.CurrentWorkOrder.WorkOrderEnumsStatus != WorkOrderStatus.InProgress)
                 {
-                    await _dataService.UpdateWorkOrderStatus(WorkOrderStatus.Assigned);
+                    await _dataService.UpdateWorkOrderStatus(WorkOrderStatus.Accepted);
                 }
                 // Next always begins with the pre-inspection for SalesForce users.
-                _dataService.InspectionType = InspectionType.Pre;
+                _dataService.InspectionType = InspectionType.PreInspection;
                 await NavigationService.Navigate<InspectionViewModel>();
             }
             else

@@ -461,7 +461,7 @@ namespace TechnicianTool.Core
             var userSettings = Mvx.Resolve<IUserSettings>();
             // Only Salesforce users get the work-order flow; every other user type starts on
             // Selections.
-            if (userSettings.UserType.Equals(UserType.Salesforce.ToString()))
+            if (userSettings.UserType.Equals(UserType.SalesForce.ToString()))
             {
                 if (IsTermsViewSelected == true)
                 {
@@ -494,7 +494,7 @@ namespace TechnicianTool.Core
         public static void SelectFirstViewStatic(IMvxNavigationService navigationService)
         {
             var userSettings = Mvx.Resolve<IUserSettings>();
-            if (userSettings.UserType.Equals(UserType.Salesforce.ToString()))
+            if (userSettings.UserType.Equals(UserType.SalesForce.ToString()))
             {
                 if (userSettings.IsSalesforceFirstTimeLogin == true)
                     navigationService.Navigate<SettingsViewModel>();

@@ -1,12 +1,10 @@
 using MvvmCross.Core.ViewModels;
 
 using System.Linq.Expressions;
-using TalsaTix.SalesForce.Api.Client.Core.Utils.SalesForceEnums;
+using static TalsaTix.SalesForce.Api.Client.Core.Utils.SalesForceEnums;
 
 namespace TechnicianTool.Core
 {
-	using TechnicianTool.Mobile.Api.Client.Models;
-
 	/// <summary>
 	/// Order view model.
 	/// </summary>

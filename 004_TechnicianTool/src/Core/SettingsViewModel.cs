@@ -9,7 +9,6 @@ using MvvmCross.Platform;
 using TechnicianTool.Common;
 using TechnicianTool.Core.Models;
 using TechnicianTool.Mobile.Api.Shared.Common.Enums;
-using TechnicianTool.Mobile.Api.Models;
 
 namespace TechnicianTool.Core
 {
@@ -24,15 +23,15 @@ namespace TechnicianTool.Core
 
         private readonly IDataService _dataService;
         private readonly IUserSettings _userSettings;
-        private readonly MeasurementType _defaultMeasurementType = MeasurementType.USA;
-        private readonly DateSeparatorType _defaultDateSeparatorType = DateSeparatorType.Slash;
-        private readonly DateFormatType _defaultDateFormatType = DateFormatType.MonthDayYear;
-        private readonly TimeFormatType _defaultTimeFormatType = TimeFormatType.HourMinute12;
+        private readonly MeasurementType _defaultMeasurementType = MeasurementType.USImperial;
+        private readonly DateSeparatorType _defaultDateSeparatorType = DateSeparatorType.SepForward;
+        private readonly DateFormatType _defaultDateFormatType = DateFormatType.DateMMDDYYYY;
+        private readonly TimeFormatType _defaultTimeFormatType = TimeFormatType.Time12Hour;
 
         private MeasurementType _userSettingsMeasurementType;
         /// <summary>
         /// Never assigned, so it keeps the enum's zero value and is the consumption fallback used
-        /// when the stored consumption type is NotSelected.
+        /// when the stored consumption type is Unknown.
         /// </summary>
         private ConsumptionType _defaultConsumptionType;
         private ConsumptionType _userSettingsConsumptionType;
@@ -115,10 +114,10 @@ namespace TechnicianTool.Core
                 MeasurementTypeData.Clear();
                 MeasurementTypeData.AddRange(measurementTypeList);
                 RaisePropertyChanged(() => MeasurementTypeData);
-                if (_userSettingsMeasurementType != MeasurementType.NotSelected)
+                if (_userSettingsMeasurementType != MeasurementType.Unknown)
                 {
                     // FirstOrDefault gives null when the stored type is not among the fetched
-                    // options; DoSave then stores NotSelected for it.
+                    // options; DoSave then stores Unknown for it.
                     CurrentMeasurementType = MeasurementTypeData.FirstOrDefault(x => (MeasurementType)x.SettingEnum == _userSettingsMeasurementType);
                 }
                 else
@@ -147,7 +146,7 @@ namespace TechnicianTool.Core
                 ConsumptionTypeData.Clear();
                 ConsumptionTypeData.AddRange(consumptionTypeList);
                 RaisePropertyChanged(() => ConsumptionTypeData);
-                if (_userSettingsConsumptionType != ConsumptionType.NotSelected)
+                if (_userSettingsConsumptionType != ConsumptionType.Unknown)
                 {
                     CurrentConsumptionType = ConsumptionTypeData.FirstOrDefault(x => (ConsumptionType)x.SettingEnum == _userSettingsConsumptionType);
                 }
@@ -178,7 +177,7 @@ namespace TechnicianTool.Core
                 // stored value missing from the list leaves the selection null instead of the
                 // default.
                 CurrentDateSeparatorType = DateSeparatorTypeData.FirstOrDefault(x => (DateSeparatorType)x.SettingEnum == _defaultDateSeparatorType);
-                // Compares against the enum's zero value rather than naming NotSelected as the
+                // Compares against the enum's zero value rather than naming Unknown as the
                 // measurement and consumption fetches do.
                 if (_userSettingsDateSeparatorType != 0)
                 {
@@ -516,13 +515,13 @@ namespace TechnicianTool.Core
         /// <returns>The save.</returns>
         private async Task DoSave()
         {
-            // A missing selection is stored as the NotSelected member name, which InitUserSettings
+            // A missing selection is stored as the Unknown member name, which InitUserSettings
             // parses back and the fetches treat as no stored choice.
-            _userSettings.MeasurementType = CurrentMeasurementType != null ? CurrentMeasurementType.SettingEnum.ToString() : MeasurementType.NotSelected.ToString();
-            _userSettings.ConsumptionType = CurrentConsumptionType != null ? CurrentConsumptionType.SettingEnum.ToString() : ConsumptionType.NotSelected.ToString();
-            _userSettings.DateSeparatorType = CurrentDateSeparatorType != null ? CurrentDateSeparatorType.SettingEnum.ToString() : DateSeparatorType.NotSelected.ToString();
-            _userSettings.DateFormatType = CurrentDateFormatType != null ? CurrentDateFormatType.SettingEnum.ToString() : DateFormatType.NotSelected.ToString();
-            _userSettings.TimeFormatType = CurrentTimeFormatType != null ? CurrentTimeFormatType.SettingEnum.ToString() : TimeFormatType.NotSelected.ToString();
+            _userSettings.MeasurementType = CurrentMeasurementType != null ? CurrentMeasurementType.SettingEnum.ToString() : MeasurementType.Unknown.ToString();
+            _userSettings.ConsumptionType = CurrentConsumptionType != null ? CurrentConsumptionType.SettingEnum.ToString() : ConsumptionType.Unknown.ToString();
+            _userSettings.DateSeparatorType = CurrentDateSeparatorType != null ? CurrentDateSeparatorType.SettingEnum.ToString() : DateSeparatorType.Unknown.ToString();
+            _userSettings.DateFormatType = CurrentDateFormatType != null ? CurrentDateFormatType.SettingEnum.ToString() : DateFormatType.Unknown.ToString();
+            _userSettings.TimeFormatType = CurrentTimeFormatType != null ? CurrentTimeFormatType.SettingEnum.ToString() : TimeFormatType.Unknown.ToString();
 
             // The settings are sent once regardless of the platform check, and a second time
             // before leaving when IsAllSettings holds.
@@ -539,10 +538,10 @@ namespace TechnicianTool.Core
             Mvx.Resolve<IApplicationConfigurationService>();
             // On the first login of this user type the flag is cleared and the app moves to its
             // first view instead of closing; later calls just close this page.
-            if (_userSettings.UserType.Equals(UserType.SalesforceUser.ToString()) &&  _userSettings.IsSalesforceFirstTimeLogin )
+            if (_userSettings.UserType.Equals(UserType.SalesForce.ToString()) &&  _userSettings.IsSalesforceFirstTimeLogin )
             {
                 _userSettings.IsSalesforceFirstTimeLogin = false;
-                NavigationViewModel.SelectFirstViewStatic(this);
+                NavigationViewModel.SelectFirstViewStatic(NavigationService);
             }
             else
             {

@@ -10,7 +10,6 @@ using TechnicianTool.Core.Validators.Calibration.Automatic;
 using TechnicianTool.Core.ViewModels;
 using System.Windows.Input;
 using TechnicianTool.Mobile.Api.Shared.Common.Enums;
-using TechnicianTool.Mobile.Api.Shared.DriveType.Requests;
 
 namespace TechnicianTool.Core
 {

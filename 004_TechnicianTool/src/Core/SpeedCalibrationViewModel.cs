@@ -53,19 +53,15 @@ namespace TechnicianTool.Core
             MeasurementType enumMeasurementType = (MeasurementType)System.Enum.Parse(typeof(MeasurementType), _userSettings.MeasurementType);
             switch (enumMeasurementType)
             {
-                // Unknown is treated as English, so an unset type gives 20 mi/h.
+                // Unknown is treated as imperial, so an unset type gives 20 mi/h.
                 case MeasurementType.Unknown:
-                case MeasurementType.English:
-                case MeasurementType.EnglishNoPulseVerification:
-                case MeasurementType.EnglishPulses1_4096:
+                case MeasurementType.Imperial:
+                case MeasurementType.USImperial:
                     CalibrationSpeed = 20;
                     DisplayUnits = "mi/h";
                     break;
                 case MeasurementType.Metric:
-                case MeasurementType.Metric50:
-                case MeasurementType.MetricNoPulseVerification:
-                case MeasurementType.MetricPulses1_4000:
-                case MeasurementType.Metric125:
+                case MeasurementType.MetricHiRes:
                     CalibrationSpeed = 40;
                     DisplayUnits = "km/h";
                     break;

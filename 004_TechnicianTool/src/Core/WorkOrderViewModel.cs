@@ -177,7 +177,7 @@ namespace TechnicianTool.Core
 
                 // A PriraTor user gets fixed placeholder text instead of a service call; the early
                 // return still passes through finally and marks this fetch as done.
-                if (userType == UserType.PriraTor.ToString())
+                if (userType == UserType.Prirator.ToString())
                 {
                     SpecialInstructions = "PriraTor UserType, override MobileDeviceType";
                     ContactName = "Contoso";
@@ -224,7 +224,7 @@ namespace TechnicianTool.Core
             {
                 var userType = Mvx.Resolve<IUserSettings>().UserType;
 
-                if (userType == UserType.PriraTor.ToString()) return;
+                if (userType == UserType.Prirator.ToString()) return;
 
                 var assetSummary = await Mvx.Resolve<IDataService>().GetAssetSummary(Order.EnvironmentKey, Order.AssetId);
 

@@ -6,6 +6,8 @@ namespace TechnicianTool.Common.Enums
     public enum NavigationMode
     {
         ToViewModel,    /// Navigating to the selection ViewModel
-        BackToViewModel    /// Navigating back from the selections into the main ViewModel
+        BackToViewModel,    /// Navigating back from the selections into the main ViewModel
+        BackTo = BackToViewModel,
+        Back = BackToViewModel
     }
 }

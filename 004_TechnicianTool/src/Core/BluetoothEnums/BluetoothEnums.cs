@@ -15,7 +15,8 @@ namespace TechnicianTool.Core.BluetoothEnums
         Degree16 = 5,
         Bool = 6,
         Binary = 7,
-        String = 8
+        String = 8,
+        Undefined = -1
     };
 
     /// <summary>
@@ -31,7 +32,8 @@ namespace TechnicianTool.Core.BluetoothEnums
         ThirtyTwoBit = 32,
         SixteenBit = 16,
         EightBit = 8,
-        Zero = 0
+        Zero = 0,
+        Undefined = -1
     }
 
     /// <summary>
@@ -64,7 +66,10 @@ namespace TechnicianTool.Core.BluetoothEnums
         FrequencyInput2Configuration,
         SystemTime,
         GPSFixStatus,
-        System_RPM
+        System_RPM,
+        OdometerAbsoluteSet,
+        EngineHoursAbsoluteSet,
+        MyNumberOfPulses
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Globalization;
-using TechnicianTool.Common.Catalogue;
 using TechnicianTool.Common.Constants;
 using TechnicianTool.Core.BluetoothEnums;
 using TechnicianTool.Core.Extensions;

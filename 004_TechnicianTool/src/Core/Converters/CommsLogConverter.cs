@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TechnicianTool.Common.Catalogue.Enums;
 namespace TechnicianTool.Core.Converters
 {
     /// <summary>

@@ -1,6 +1,6 @@
 using System.Globalization;
-using Color = System.Drawing.Color;
-using MvvmCross.Plugin.Color;
+using MvvmCross.Platform.UI;
+using MvvmCross.Plugins.Color;
 
 namespace TechnicianTool.Core.Converters
 {
@@ -9,15 +9,15 @@ namespace TechnicianTool.Core.Converters
     /// </summary>
     public class EditableTextColorRedValueConverter : MvxColorValueConverter<bool>
     {
-        protected override Color Convert(bool value, object parameter, CultureInfo culture)
+        protected override MvxColor Convert(bool value, object parameter, CultureInfo culture)
         {
             if (value == false)
             {
-                return Color.FromArgb(99, 98, 100);
+                return new MvxColor(99, 98, 100);
             }
             else
             {
-                return Color.FromArgb(255, 0, 0);
+                return new MvxColor(255, 0, 0);
             }
         }
     }

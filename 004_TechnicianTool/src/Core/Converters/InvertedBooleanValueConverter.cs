@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using MvvmCross.Converters;
+using MvvmCross.Platform.Converters;
 
 namespace TechnicianTool.Core.Converters
 {

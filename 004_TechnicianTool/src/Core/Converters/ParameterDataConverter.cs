@@ -104,7 +104,7 @@ namespace TechnicianTool.Core.Converters
                                 {
                                     Value = ((int)speedConverted).ToString(),
                                     Unit = UnitOfMeasureConverter.GetSpeedUnit(measurementConfig),
-                                    ValueDataType = UnitModelDataType.Numeric_Int
+                                    ValueDataType = UnitModelDataType.Int
                                 };
 
                                 _diagnosticVM.GpsVelocity = speedModel;
@@ -348,8 +348,8 @@ namespace TechnicianTool.Core.Converters
 
                         foreach (var structureItem in structureList)
                         {
-                            // APN fields are character buffers, so their structure length is used
-                            // directly as a count of hex digits, not divided by 4.
+                            // APN fields are character buffers, so their structure length is a
+                            // count of bytes, not of bits.
                             var extractedParameter = ExtractParameterString(ref parameterHexString, (int)structureItem.Item2, true);
 
                             // Each pair of hex digits becomes one character. Decoding stops at a
@@ -470,7 +470,7 @@ namespace TechnicianTool.Core.Converters
                                     {
                                         Value = ((int)speedConverted).ToString(),
                                         Unit = UnitOfMeasureConverter.GetSpeedUnit(measurementConfig),
-                                        ValueDataType = UnitModelDataType.Numeric_Int
+                                        ValueDataType = UnitModelDataType.Int
                                     };
                                 }
                                 break;
@@ -495,7 +495,7 @@ namespace TechnicianTool.Core.Converters
                                     {
                                         Value = convertedValue,
                                         Unit = "rpm",
-                                        ValueDataType = UnitModelDataType.Numeric_Int
+                                        ValueDataType = UnitModelDataType.Int
                                     };
                                 }
                                 break;
@@ -888,8 +888,8 @@ namespace TechnicianTool.Core.Converters
                                 break;
                             // Both inputs write the same property, so when both are present the
                             // one enumerated later wins.
-                            case DeviceParameter.FrequencyInput1:
-                            case DeviceParameter.FrequencyInput2:
+                            case DeviceParameter.FrequencyInput1Configuration:
+                            case DeviceParameter.FrequencyInput2Configuration:
                                 calibrationConfigData.FrequencyInputConfiguration = GetFrequencyInputConfig(parameter, structureList, parameterHexString);
                                 break;
                         }
@@ -927,8 +927,8 @@ namespace TechnicianTool.Core.Converters
 
                         switch (parameter.Key)
                         {
-                            case DeviceParameter.FrequencyInput1:
-                            case DeviceParameter.FrequencyInput2:
+                            case DeviceParameter.FrequencyInput1Configuration:
+                            case DeviceParameter.FrequencyInput2Configuration:
                                 freqInputConfig = GetFrequencyInputConfig(parameter, structureList, parameterHexString);
                                 break;
                         }
@@ -1013,7 +1013,8 @@ namespace TechnicianTool.Core.Converters
 
                 switch (parameter.Key)
                 {
-                    case CalibrationParameter.Frequency:
+                    case CalibrationParameter.Frequency1:
+                    case CalibrationParameter.Frequency2:
 
                         foreach (var structureItem in structureList)
                         {
@@ -1055,7 +1056,8 @@ namespace TechnicianTool.Core.Converters
         /// <summary>
         /// Takes the next field off the front of the hex string and shortens the string by the same
         /// amount. For numbers the length is in bits and is divided by 4 to get hex digits: a
-        /// 32-bit field takes 8 digits. For string buffers the length is already in hex digits.
+        /// 32-bit field takes 8 digits. For string buffers the length is in bytes, two hex digits
+        /// each.
         /// </summary>
         private string ExtractParameterString(ref string parameterHexString, int parameterLength, bool isStringBuffer = false)
         {
@@ -1075,8 +1077,8 @@ namespace TechnicianTool.Core.Converters
                     }
                     else
                     {
-                        parameter = parameterHexString.Substring(0, parameterLength);
-                        parameterHexString = parameterHexString.Remove(0, parameterLength);
+                        parameter = parameterHexString.Substring(0, parameterLength * 2);
+                        parameterHexString = parameterHexString.Remove(0, parameterLength * 2);
                     }
                 }
             }

@@ -594,15 +594,15 @@ namespace TechnicianTool.Core.Converters
 
             switch (measurementType)
             {
-                // None shares mph with the imperial and US systems, while unknown enum values fall
+                // Unknown shares mph with the imperial and US systems, while unknown enum values fall
                 // through to km/h.
-                case MeasurementType.UsCustomary:
+                case MeasurementType.USImperial:
                 case MeasurementType.Imperial:
-                case MeasurementType.None:
+                case MeasurementType.Unknown:
                     speedUnit = "mph";
                     break;
                 // Returns m/min, whose multiplier of 1/60 makes 60 m/min equal 1 m/s.
-                case MeasurementType.MetricMinutes:
+                case MeasurementType.MetricHiRes:
                     speedUnit = "m/min";
                     break;
                 case MeasurementType.Metric:

@@ -6,6 +6,7 @@ using MvvmCross.Platform;
 using MvvmCross.Core.Navigation;
 using TechnicianTool.Core.BluetoothEnums;
 using TechnicianTool.Core.Models;
+using TechnicianTool.Core.ViewModels;
 using AutoMapper;
 using System.Linq;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
-using MvvmCross;
-using MvvmCross.Plugin.Messenger;
+using MvvmCross.Platform;
+using MvvmCross.Plugins.Messenger;
 using TechnicianTool.Core.Services.Contracts;
 using TechnicianTool.Core.Messages.Bluetooth;
 
@@ -9,13 +9,15 @@ namespace TechnicianTool.Core.Services
 {
     /// <summary>
     /// Bluetooth state shared across screens: cancellation token sources, reconnect prompts, and
-    /// one connection-state subscription.
+    /// one connection-state subscription. The state both services hold is kept by
+    /// ISharedBluetoothLeService, so a value written through either is read through both.
     /// </summary>
     public class SharedBluetoothLEService : ISharedBluetoothLEService
     {
         private IMvxMessenger _messenger;
         private IUserInteraction _userInteraction;
         private IDataService _dataService;
+        private ISharedBluetoothLeService _shared;
         /// <summary>
         /// Resolves its dependencies from the IoC container, so they must be registered before this
         /// is created.
@@ -25,14 +27,14 @@ namespace TechnicianTool.Core.Services
             _messenger = Mvx.IoCProvider.Resolve<IMvxMessenger>();
             _userInteraction = Mvx.IoCProvider.Resolve<IUserInteraction>();
             _dataService = Mvx.IoCProvider.Resolve<IDataService>();
-            ConnectionStateMessageToken = null;
+            _shared = Mvx.IoCProvider.Resolve<ISharedBluetoothLeService>();
             NavigateAfterReconnect = false;
         }
 
         public CancellationTokenSource DiagnosticsCancelTokenSource { get; set; }
         public bool NavigateAfterReconnect { get; set; }
         public CancellationTokenSource CalibrationCancelTokenSource { get; set; }
-        public MvxSubscriptionToken ConnectionStateMessageToken { get; set; }
+        public MvxSubscriptionToken ConnectionStateMessageToken { get => _shared.ConnectionStateMessageToken; set => _shared.ConnectionStateMessageToken = value; }
 
         public void ConnectionStateMessageSubscribe(Action<ConnectionStateMessage> action)
         {
@@ -51,13 +53,13 @@ namespace TechnicianTool.Core.Services
             }
         }
 
-        public bool IsInitialized { get; set; }
+        public bool IsInitialized { get => _shared.IsInitialized; set => _shared.IsInitialized = value; }
 
-        public bool SkipBLEScanning { get; set; }
+        public bool SkipBLEScanning { get => _shared.SkipBLEScanning; set => _shared.SkipBLEScanning = value; }
 
-        public string DeviceAddress { get; set; }
+        public string DeviceAddress { get => _shared.DeviceAddress; set => _shared.DeviceAddress = value; }
 
-        public string DeviceName { get; set; }
+        public string DeviceName { get => _shared.DeviceName; set => _shared.DeviceName = value; }
 
         /// <summary>
         /// isTryAgain picks the wording of the prompt; the text for both cases includes the device

@@ -7,7 +7,6 @@ using TechnicianTool.Core.BluetoothEnums;
 using TechnicianTool.Core.Messages.Bluetooth;
 using TechnicianTool.Core.Models;
 using TechnicianTool.Core.Services.Contracts;
-using TechnicianTool.Core.Services.DataService;
 
 namespace TechnicianTool.Core.Services
 {

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using TechnicianTool.Core.Messages;
-using TechnicianTool.Core.Utilities;
 using TechnicianTool.Core.ViewModels.Interfaces;
 using TechnicianTool.Mobile.Api.Shared.Models.Fleet;
 

@@ -9,6 +9,8 @@ using TechnicianTool.Core.Services.Contracts;
 
 namespace TechnicianTool.Core.ViewModels
 {
+    using Timer = System.Timers.Timer;
+
     /// <summary>
     /// Shown while connecting to the tracking unit; services are resolved from the container
     /// instead of injected.

@@ -1,5 +1,3 @@
-using TechnicianTool.Mobile.Api.Client.Models.Install;
-using TechnicianTool.Mobile.Api.Client.Models.Install.Types;
 using System;
 using System.Threading.Tasks;
 using MvvmCross.Platform;

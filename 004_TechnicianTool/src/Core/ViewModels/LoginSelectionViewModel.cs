@@ -164,13 +164,13 @@ namespace TechnicianTool.Core.ViewModels
         /// </summary>
         public void NavigateToSalesforceLogin()
         {
-            userSettings.UserType = UserType.Salesforce.ToString();
+            userSettings.UserType = UserType.SalesForce.ToString();
             NavigationService.Close(this);
         }
 
         private void NavigateToPriraTorLogin()
         {
-            userSettings.UserType = UserType.GallaRoManager.ToString();
+            userSettings.UserType = UserType.Prirator.ToString();
             NavigationService.Close(this);
         }
 

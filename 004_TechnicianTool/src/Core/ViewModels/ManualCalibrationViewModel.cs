@@ -2,9 +2,7 @@ using System;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.Messenger;
 using TechnicianTool.Common;
-using TechnicianTool.Common.Generators;
 using TechnicianTool.Core.BluetoothEnums;
-using TechnicianTool.Core.Factories;
 using TechnicianTool.Core.Models;
 using TechnicianTool.Core.Services.Contracts;
 

@@ -32,7 +32,7 @@ namespace TechnicianTool.Core.Extensions.Converters
 
         public static SiteViewModel ToViewModel(this SiteModel site)
         {
-            var asSite = new SiteViewModel();
+            var asSite = new SiteViewModel(MvvmCross.Platform.Mvx.Resolve<MvvmCross.Plugins.Messenger.IMvxMessenger>());
 
             if (site == null)
             {

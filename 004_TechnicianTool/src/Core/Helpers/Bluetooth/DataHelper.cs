@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using TechnicianTool.Common.Catalogue;
 using TechnicianTool.Core.Extensions;
 
 namespace TechnicianTool.Core.Helpers.Bluetooth

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TechnicianTool.Common.Catalogue;
 using TechnicianTool.Core.BluetoothEnums;
 using TechnicianTool.Core.Models;
 using TechnicianTool.Core.Models.Bluetooth;

@@ -1,6 +1,6 @@
 using System;
 using System.Threading;
-using MvvmCross.Plugin.Messenger;
+using MvvmCross.Plugins.Messenger;
 using TechnicianTool.Core.Messages.Bluetooth;
 
 namespace TechnicianTool.Core.Services.Contracts

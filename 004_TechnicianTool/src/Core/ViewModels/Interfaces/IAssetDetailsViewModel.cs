@@ -2,23 +2,16 @@ namespace TechnicianTool.Core.ViewModels.Interfaces
 {
     using System;
     using System.Threading.Tasks;
-    using MvvmCross.Commands;
-    using MvvmCross.Navigation;
+    using MvvmCross.Core.ViewModels;
+    using MvvmCross.Core.Navigation;
     using TechnicianTool.Common.Constants;
     using TechnicianTool.Common.Enums;
     using TechnicianTool.Common.Enums.Bluetooth;
-    using TechnicianTool.Common.Helpers;
-    using TechnicianTool.Common.Models;
-    using TechnicianTool.Common.Models.WebServices;
-    using TechnicianTool.Common.Resources;
     using TechnicianTool.Core.Extensions;
     using TechnicianTool.Core.Models.Bluetooth;
     using TechnicianTool.Core.Services.Contracts;
     using TechnicianTool.Core.ViewModels;
-    using TechnicianTool.Device.CommsCore.Models;
-    using TechnicianTool.Device.CommsCore.Services.Contracts;
     using TechnicianTool.Mobile.Api.Common.Models;
-    using TechnicianTool.Mobile.Api.Common.Models.Assets;
 
     /// <summary>
     /// Asset details shared by the login, asset and mobile settings screens. AssetConverter.ToModel
