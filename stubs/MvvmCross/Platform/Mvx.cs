@@ -36,11 +36,6 @@ namespace MvvmCross.Platform
             IoCProvider.RegisterSingleton<TInterface>(IoCProvider.IoCConstruct<TType>());
         }
 
-        public static void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
-        {
-            IoCProvider.RegisterSingleton<TInterface>(() => IoCProvider.IoCConstruct<TType>());
-        }
-
         public static void RegisterType<TInterface, TType>() where TInterface : class where TType : class, TInterface => IoCProvider.RegisterType<TInterface, TType>();
 
         public static void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class => IoCProvider.RegisterType(constructor);

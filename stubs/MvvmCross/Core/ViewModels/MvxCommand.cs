@@ -10,10 +10,6 @@ namespace MvvmCross.Core.ViewModels
     public interface IMvxCommand : ICommand
     {
         void RaiseCanExecuteChanged();
-
-        void Execute();
-
-        bool CanExecute();
     }
 
     public interface IMvxCommand<T> : IMvxCommand
@@ -26,15 +22,11 @@ namespace MvvmCross.Core.ViewModels
     public interface IMvxAsyncCommand : IMvxCommand
     {
         Task ExecuteAsync(object parameter = null);
-
-        void Cancel();
     }
 
     public interface IMvxAsyncCommand<T> : IMvxCommand<T>
     {
         Task ExecuteAsync(T parameter);
-
-        void Cancel();
     }
 
     public abstract class MvxCommandBase
@@ -71,22 +63,12 @@ namespace MvvmCross.Core.ViewModels
             return _canExecute == null || _canExecute();
         }
 
-        public bool CanExecute()
-        {
-            return CanExecute(null);
-        }
-
         public void Execute(object parameter)
         {
             if (CanExecute(parameter))
             {
                 _execute();
             }
-        }
-
-        public void Execute()
-        {
-            Execute(null);
         }
     }
 
@@ -111,11 +93,6 @@ namespace MvvmCross.Core.ViewModels
             return _canExecute == null || _canExecute(parameter);
         }
 
-        public bool CanExecute()
-        {
-            return CanExecute(null);
-        }
-
         public void Execute(object parameter)
         {
             Execute(Cast<T>(parameter));
@@ -128,11 +105,6 @@ namespace MvvmCross.Core.ViewModels
                 _execute(parameter);
             }
         }
-
-        public void Execute()
-        {
-            Execute(null);
-        }
     }
 
     /// <summary>
@@ -143,7 +115,6 @@ namespace MvvmCross.Core.ViewModels
     public abstract class MvxAsyncCommandBase : MvxCommandBase
     {
         private readonly bool _allowConcurrentExecutions;
-        private CancellationTokenSource _cancellation = new CancellationTokenSource();
         private int _running;
 
         protected MvxAsyncCommandBase(bool allowConcurrentExecutions)
@@ -152,14 +123,6 @@ namespace MvvmCross.Core.ViewModels
         }
 
         public bool IsRunning => _running > 0;
-
-        protected CancellationToken CancelToken => _cancellation.Token;
-
-        public void Cancel()
-        {
-            _cancellation.Cancel();
-            _cancellation = new CancellationTokenSource();
-        }
 
         protected bool CanRun()
         {
@@ -173,9 +136,6 @@ namespace MvvmCross.Core.ViewModels
             try
             {
                 await execute();
-            }
-            catch (OperationCanceledException)
-            {
             }
             catch (Exception e)
             {
@@ -192,15 +152,10 @@ namespace MvvmCross.Core.ViewModels
 
     public class MvxAsyncCommand : MvxAsyncCommandBase, IMvxAsyncCommand
     {
-        private readonly Func<CancellationToken, Task> _execute;
+        private readonly Func<Task> _execute;
         private readonly Func<bool> _canExecute;
 
         public MvxAsyncCommand(Func<Task> execute, Func<bool> canExecute = null, bool allowConcurrentExecutions = false)
-            : this(token => execute(), canExecute, allowConcurrentExecutions)
-        {
-        }
-
-        public MvxAsyncCommand(Func<CancellationToken, Task> execute, Func<bool> canExecute = null, bool allowConcurrentExecutions = false)
             : base(allowConcurrentExecutions)
         {
             _execute = execute;
@@ -212,19 +167,9 @@ namespace MvvmCross.Core.ViewModels
             return CanRun() && (_canExecute == null || _canExecute());
         }
 
-        public bool CanExecute()
-        {
-            return CanExecute(null);
-        }
-
         public void Execute(object parameter)
         {
             ExecuteAsync(parameter);
-        }
-
-        public void Execute()
-        {
-            Execute(null);
         }
 
         public Task ExecuteAsync(object parameter = null)
@@ -234,22 +179,16 @@ namespace MvvmCross.Core.ViewModels
                 return Task.CompletedTask;
             }
 
-            var token = CancelToken;
-            return Run(() => _execute(token));
+            return Run(_execute);
         }
     }
 
     public class MvxAsyncCommand<T> : MvxAsyncCommandBase, IMvxAsyncCommand<T>
     {
-        private readonly Func<T, CancellationToken, Task> _execute;
+        private readonly Func<T, Task> _execute;
         private readonly Func<T, bool> _canExecute;
 
         public MvxAsyncCommand(Func<T, Task> execute, Func<T, bool> canExecute = null, bool allowConcurrentExecutions = false)
-            : this((parameter, token) => execute(parameter), canExecute, allowConcurrentExecutions)
-        {
-        }
-
-        public MvxAsyncCommand(Func<T, CancellationToken, Task> execute, Func<T, bool> canExecute = null, bool allowConcurrentExecutions = false)
             : base(allowConcurrentExecutions)
         {
             _execute = execute;
@@ -266,11 +205,6 @@ namespace MvvmCross.Core.ViewModels
             return CanRun() && (_canExecute == null || _canExecute(parameter));
         }
 
-        public bool CanExecute()
-        {
-            return CanExecute(null);
-        }
-
         public void Execute(object parameter)
         {
             ExecuteAsync(Cast<T>(parameter));
@@ -281,11 +215,6 @@ namespace MvvmCross.Core.ViewModels
             ExecuteAsync(parameter);
         }
 
-        public void Execute()
-        {
-            Execute(null);
-        }
-
         public Task ExecuteAsync(T parameter)
         {
             if (!CanExecute(parameter))
@@ -293,8 +222,7 @@ namespace MvvmCross.Core.ViewModels
                 return Task.CompletedTask;
             }
 
-            var token = CancelToken;
-            return Run(() => _execute(parameter, token));
+            return Run(() => _execute(parameter));
         }
     }
 }

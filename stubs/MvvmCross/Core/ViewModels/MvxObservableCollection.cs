@@ -1,8 +1,6 @@
-// Stand-in for MvvmCross 5's MvxObservableCollection (MvvmCross.Core.ViewModels): an observable collection with range changes.
+// Stand-in for MvvmCross 5's MvxObservableCollection (MvvmCross.Core.ViewModels), an observable collection.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.ComponentModel;
 
 namespace MvvmCross.Core.ViewModels
 {
@@ -15,39 +13,6 @@ namespace MvvmCross.Core.ViewModels
         public MvxObservableCollection(IEnumerable<T> items)
             : base(items)
         {
-        }
-
-        public void AddRange(IEnumerable<T> items)
-        {
-            foreach (var item in items)
-            {
-                Items.Add(item);
-            }
-
-            RaiseReset();
-        }
-
-        public void RemoveRange(IEnumerable<T> items)
-        {
-            foreach (var item in items)
-            {
-                Items.Remove(item);
-            }
-
-            RaiseReset();
-        }
-
-        public void ReplaceWith(IEnumerable<T> items)
-        {
-            Items.Clear();
-            AddRange(items);
-        }
-
-        private void RaiseReset()
-        {
-            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
-            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
     }
 }

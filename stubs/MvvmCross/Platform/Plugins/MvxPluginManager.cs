@@ -25,8 +25,6 @@ namespace MvvmCross.Platform.Plugins
         void EnsurePluginLoaded<TLoader>() where TLoader : IMvxPluginLoader;
 
         void EnsurePlatformAdaptionLoaded<TLoader>() where TLoader : IMvxPluginLoader;
-
-        bool IsPluginLoaded<TLoader>() where TLoader : IMvxPluginLoader;
     }
 
     public class MvxPluginManager : IMvxPluginManager
@@ -44,14 +42,6 @@ namespace MvvmCross.Platform.Plugins
             lock (_lock)
             {
                 _platformAdaptions[typeof(TLoader)] = plugin;
-            }
-        }
-
-        public bool IsPluginLoaded<TLoader>() where TLoader : IMvxPluginLoader
-        {
-            lock (_lock)
-            {
-                return _loaded.Contains(typeof(TLoader));
             }
         }
 
