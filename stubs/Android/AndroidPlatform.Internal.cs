@@ -208,7 +208,13 @@ namespace Android.App
                 activities.Remove(activity);
                 dialogs.RemoveAll(d => d.OwnerActivity == activity);
             }
+            HandResult(activity);
+        }
+
+        static void HandResult(Activity activity)
+        {
             var to = activity.ResultTo;
+            activity.ResultTo = null;
             if (to != null && !to.IsDestroyed)
                 to.PendingResults.Add((activity.RequestCode, activity.ResultCode, activity.ResultData));
         }
@@ -220,14 +226,13 @@ namespace Android.App
             activity.IsFinishing = true;
             if (activity.LifecycleState == Activity.State.Resumed) activity.PerformPause();
             var next = Top;
+            HandResult(activity);
             if (wasTop && next != null)
             {
                 if (next.LifecycleState == Activity.State.Stopped) { next.PerformRestart(); next.PerformStart(); }
-                Destroy(activity);
                 Resume(next);
             }
-            else
-                Destroy(activity);
+            Destroy(activity);
         });
 
         static void DeliverResults(Activity activity)

@@ -247,6 +247,9 @@ namespace Android.App
         bool created;
 
         public Dialog(Context context) : this(context, 0) { }
+        protected Dialog(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { Window = new Window(this); }
+        protected Dialog(Context context, bool cancelable, IDialogInterfaceOnCancelListener cancelListener) : this(context, 0) { Cancelable = cancelable; this.cancelListener = cancelListener; }
+        protected Dialog(Context context, bool cancelable, EventHandler cancelHandler) : this(context, 0) { Cancelable = cancelable; if (cancelHandler != null) CancelEvent += cancelHandler; }
         public Dialog(Context context, int themeResId)
         {
             Context = context;
@@ -257,7 +260,7 @@ namespace Android.App
         public Window Window { get; }
         public bool IsShowing { get; private set; }
         internal bool Cancelable { get; private set; } = true;
-        internal Activity OwnerActivity => Context as Activity;
+        public Activity OwnerActivity => Context as Activity;
         public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
 
         public event EventHandler CancelEvent;

@@ -21,7 +21,7 @@ namespace Android.Graphics
         public byte G => (byte)(argb >> 8);
         public byte B => (byte)argb;
         public int ToArgb() => argb;
-        public static explicit operator int(Color color) => color.argb;
+        public static implicit operator int(Color color) => color.argb;
         public static Color Rgb(int r, int g, int b) => new Color(r, g, b);
         public static Color Argb(int a, int r, int g, int b) => new Color(r, g, b, a);
         public static Color ParseColor(string colorString) => new Color(ResourceTable.ParseColor(colorString));

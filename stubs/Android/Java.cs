@@ -178,11 +178,19 @@ namespace Java.Text
     }
 }
 
+namespace Android.Runtime
+{
+    public static class Extensions
+    {
+        public static T JavaCast<T>(this IJavaObject instance) where T : class => Java.Interop.JavaObjectExtensions.JavaCast<T>(instance);
+    }
+}
+
 namespace Java.Interop
 {
     public static class JavaObjectExtensions
     {
-        public static T JavaCast<T>(this IJavaObject instance) where T : class, IJavaObject
+        public static T JavaCast<T>(this IJavaObject instance) where T : class
         {
             if (instance == null) return null;
             return instance as T ?? throw new InvalidCastException($"Unable to convert instance of type '{instance.GetType().FullName}' to type '{typeof(T).FullName}'.");

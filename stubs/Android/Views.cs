@@ -162,6 +162,7 @@ namespace Android.Views
             MeasuredHeight = LayoutParameters?.Height > 0 ? LayoutParameters.Height : MeasureSpec.GetSize(heightMeasureSpec);
         }
         public virtual void RequestLayout() { }
+        public void ForceLayout() { }
         public void Invalidate() { }
         public void StartAnimation(Animation animation) { Animation = animation; }
         public void ClearAnimation() { Animation = null; }
@@ -557,6 +558,7 @@ namespace Android.Views
     public enum WindowManagerFlags
     {
         KeepScreenOn = 128,
+        LayoutNoLimits = 512,
         Fullscreen = 1024,
         TranslucentStatus = 67108864,
         TranslucentNavigation = 134217728,

@@ -131,6 +131,7 @@ namespace Android.Widget
                 var filtered = filter.FilterFormatted(new Java.Lang.String(replacement), 0, replacement.Length, dest, start, end);
                 if (filtered != null) { replacement = filtered.ToString(); source = null; }
             }
+            if (typed && replacement.Length == 0 && start == end) return;
             var old = text;
             var oldSeq = new Java.Lang.String(old);
             foreach (var w in watchers.ToList()) w.BeforeTextChanged(oldSeq, start, end - start, replacement.Length);
