@@ -39,6 +39,7 @@ namespace Android.App
         /// launcher activity ([Activity(MainLauncher = true)]), as Android does when the user opens the app.</summary>
         public static void Launch(Assembly app)
         {
+            if (AppAssembly != app) Android.Content.Res.ResourceTable.Reset();
             AppAssembly = app;
             var launcher = app.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                 ?? throw new InvalidOperationException("No activity with MainLauncher = true in " + app.GetName().Name);
@@ -115,14 +116,14 @@ namespace Android.App
         }
 
         /// <summary>Typing on the soft keyboard into a text field: it takes focus, its text is cleared (when
-        /// <paramref name="replace"/>), then each character goes in at the cursor with the text events it raises.</summary>
+        /// <paramref name="replace"/>), then each character goes in at the end with the text events it raises.</summary>
         public static void Type(TextView view, string text, bool replace = true) => RunOnUiThread(() =>
         {
             view.RequestFocus();
             if (replace && view.Text.Length > 0)
                 view.ReplaceText(0, view.Text.Length, string.Empty);
             foreach (var c in text)
-                view.ReplaceText(view.SelectionStart, view.SelectionEnd, c.ToString());
+                view.ReplaceText(view.Text.Length, view.Text.Length, c.ToString());
         });
 
         /// <summary>Pulling the view's content down: the SwipeRefreshLayout it is in (or is) refreshes.</summary>

@@ -42,6 +42,16 @@ namespace Android.Content.Res
 
         internal static string Folder { get { Load(); return folder; } }
 
+        /// <summary>Forgets what was read, so the next lookup reads the (new) app's resources.</summary>
+        internal static void Reset()
+        {
+            lock (gate)
+            {
+                loaded = false;
+                byId.Clear(); byName.Clear(); frameworkByName.Clear(); values.Clear(); arrays.Clear();
+            }
+        }
+
         static void Load()
         {
             lock (gate)
