@@ -3,7 +3,8 @@
 // them with its ScanRecord about once a second; a BluetoothGatt made by ConnectGatt forwards connect, service
 // discovery, characteristic reads and writes and MTU requests to its BluetoothDevice, whose virtual methods a
 // stand-in unit overrides, and calls the app's BluetoothGattCallback back on a background thread, one operation
-// at a time, as Android does. A plain BluetoothDevice accepts no connection. No device is registered here.
+// at a time, as Android does. A plain BluetoothDevice accepts no connection. The adapter puts the stand-in units of
+// TelematicsUnits.json (TelematicsUnit.cs) in range when first used and again on Reset; a host or test may add more.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -111,7 +112,11 @@ namespace Android.Bluetooth
         readonly List<BluetoothDevice> remoteDevices = new List<BluetoothDevice>();
         bool enabled = true;
 
-        BluetoothAdapter() { BluetoothLeScanner = new BluetoothLeScanner(this); }
+        BluetoothAdapter()
+        {
+            BluetoothLeScanner = new BluetoothLeScanner(this);
+            remoteDevices.AddRange(TelematicsUnit.Load());
+        }
 
         public static BluetoothAdapter DefaultAdapter { get; } = new BluetoothAdapter();
 
@@ -155,7 +160,7 @@ namespace Android.Bluetooth
         {
             scanner.StopAll();
             foreach (var d in RemoteDevices) d.Disconnect();
-            lock (gate) remoteDevices.Clear();
+            lock (gate) { remoteDevices.Clear(); remoteDevices.AddRange(TelematicsUnit.Load()); }
             enabled = true;
         }
 
