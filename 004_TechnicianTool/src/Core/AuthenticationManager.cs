@@ -21,7 +21,8 @@ namespace TechnicianTool.Core
         private IDataService _dataService;
         private AuthenticationResultModel _authenticateResult;
         private IUserSettings _userSettings;
-        private const string server = "https://api.fleet-servers.example/Environments/serverslist.json";
+        // The server list address: the setting TECHNICIANTOOL_SERVER_LIST (environment), else the published list.
+        private static string server => System.Environment.GetEnvironmentVariable("TECHNICIANTOOL_SERVER_LIST") ?? "https://api.fleet-servers.example/Environments/serverslist.json";
 
         public AuthenticationManager(ITechnicianToolMobileApiClient apiService)
         {
