@@ -110,11 +110,11 @@ namespace TechnicianTool.Droid
                     {
                         _quantityValueField.SetTextColor(Colors.Red);
                         quantityUnderline.SetBackgroundColor(Colors.Red);
-                        Mvx.Resolve<IUserInteraction>().ToastErrorAlert(LanguageResolver.InvalidQuantityError, ToastGravity.Default, 2000);
+                        Mvx.Resolve<IUserInteraction>().ToastErrorAlert(LanguageResolver.InvalidQuantityError, ToastGravity.Bottom, 2000);
                     }
                     else
                     {
-                        Mvx.Resolve<IUserInteraction>().ToastErrorAlert("The item value is invalid, please select a valid value", ToastGravity.Default, 2000);
+                        Mvx.Resolve<IUserInteraction>().ToastErrorAlert("The item value is invalid, please select a valid value", ToastGravity.Bottom, 2000);
                     }
                 }
             };
@@ -168,7 +168,7 @@ namespace TechnicianTool.Droid
                 _inventoryLabels = new List<string>();
                 _selectedItem = new InventoryItemViewModel(_unitVM._messenger);
 
-                Mvx.Resolve<IUserInteraction>().ToastAlert(LanguageResolver.InventoryListUnavailable, ToastGravity.Default, 2000);
+                Mvx.Resolve<IUserInteraction>().ToastAlert(LanguageResolver.InventoryListUnavailable, ToastGravity.Bottom, 2000);
             }
             else
             {

@@ -13,7 +13,6 @@ using MvvmCross.Droid.Support.V4;
 using MvvmCross.Droid.Views.Attributes;
 using MvvmCross.Platform;
 using TechnicianTool.Core;
-using TechnicianTool.Droid.Models;
 
 namespace TechnicianTool.Droid
 {

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using Android.Content;
 using Android.Views;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
-using MvvmCross.Platforms.Android.Binding.Views;
+using MvvmCross.Binding.Droid.BindingContext;
+using MvvmCross.Binding.Droid.Views;
 using TechnicianTool.Core;
 using TechnicianTool.Core.Services.Contracts;
 

@@ -96,6 +96,11 @@ namespace TechnicianTool.Droid
         }
 
 
+        public void SetGattCharacteristics()
+        {
+            bluetoothLeManager?.SetGattCharacteristics();
+        }
+
         public void SendDataToUI(string action, string extra)
         {
             var intent = new Intent(action);

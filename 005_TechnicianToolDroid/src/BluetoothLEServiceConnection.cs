@@ -1,20 +1,22 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Bluetooth;
 using Android.Content;
 using Android.OS;
-using MvvmCross;
+using MvvmCross.Platform;
 using TechnicianTool.Core;
-using TechnicianTool.Core.Bluetooth;
 using TechnicianTool.Core.Bluetooth.Interfaces;
 using TechnicianTool.Core.BluetoothEnums;
+using TechnicianTool.Core.Converters;
+using TechnicianTool.Core.Models;
 using TechnicianTool.Core.Models.Bluetooth;
 using TechnicianTool.Core.Services.Contracts;
 using TechnicianTool.Droid.Classes.Bluetooth;
-using TechnicianTool.Droid.Views.Bluetooth;
+using TechnicianTool.Droid.Views;
 
 namespace TechnicianTool.Droid
 {
@@ -53,7 +55,7 @@ namespace TechnicianTool.Droid
                 // Both the binder type and its Service must be present; otherwise nothing is
                 // forwarded and the view is not asked to connect.
                 IsConnected = (Binder != null && Binder.Service != null);
-                if (IsConnected) BluetoothConnectionView?.ConnectToDevice();
+                if (IsConnected) BluetoothConnectionView?.OnBluetoothServiceConnected();
             }
             catch (Exception ex)
             {
@@ -89,7 +91,7 @@ namespace TechnicianTool.Droid
                     // awaiting reads and writes do not keep waiting on a dropped link.
                     _sharedBluetoothLeService?.CancelBLETokens();
                     // Notify UI to update
-                    BluetoothConnectionView.PromptReconnect();
+                    BluetoothConnectionView.OnGattDisconnected();
                     break;
                 case BluetoothAdapter.ActionStateChanged:
                     // int.MinValue as the default means a missing extra never matches State.Off.
@@ -169,13 +171,21 @@ namespace TechnicianTool.Droid
                 : new Dictionary<DeviceParameter, string>();
         }
 
+        /// <summary>
+        /// The manager connects and discovers the services in one go; the view is then told the
+        /// services are discovered.
+        /// </summary>
         public async Task<bool> Connect()
         {
-            return IsConnected && await Binder.Service.Connect();
+            ConnectionState = IsConnected && await Binder.Service.Connect() ? State.Connected : State.Disconnected;
+            if (ConnectionState == State.Connected)
+                BluetoothConnectionView?.OnGattServicesDiscovered();
+            return ConnectionState == State.Connected;
         }
 
         public async Task<bool> Disconnect()
         {
+            ConnectionState = State.Disconnected;
             return IsConnected && await Binder.Service.Disconnect();
         }
 
@@ -226,6 +236,60 @@ namespace TechnicianTool.Droid
                 // is nulled out since the service no longer exists
                 BluetoothLE.ServiceConnection = null;
             }
+        }
+
+        #endregion
+
+        #region The older calls of the views, served by the manager above
+
+        public State ConnectionState { get; set; } = State.Disconnected;
+
+        public void SetGattCharacteristics()
+        {
+            if (IsConnected) Binder.Service.SetGattCharacteristics();
+        }
+
+        public void DisconnectFromAsset()
+        {
+            Task.Run(Unbind);
+        }
+
+        /// <summary>
+        /// Reads the parameters queued in the shared service; the values reach the views as a
+        /// BluetoothDataMessage. "Success" means the read has started.
+        /// </summary>
+        public string GetParameterData()
+        {
+            if (!IsConnected) return State.Disconnected.ToString();
+            var parameters = Mvx.Resolve<ISharedBluetoothLeService>().DeviceParameters.Select(p => p.ParameterEntity).ToList();
+            Task.Run(async () => Publish(await GetParameters(parameters, CancellationToken.None)));
+            return "Success";
+        }
+
+        /// <summary>
+        /// Writes the queued parameters that carry items, then reads every queued parameter back
+        /// for the views. "Success" means the write has started.
+        /// </summary>
+        public string SaveParameterValues()
+        {
+            if (!IsConnected) return State.Disconnected.ToString();
+            var queued = Mvx.Resolve<ISharedBluetoothLeService>().DeviceParameters;
+            var toSave = queued.Where(p => p.ParameterItems != null).Select(p => new Parameter
+            {
+                Name = p.ParameterEntity,
+                Fields = p.ParameterItems.Select(i => new ParameterField(i.Type, i.Value, i.Length)).ToList()
+            }).ToList();
+            Task.Run(async () =>
+            {
+                await SaveParameters(toSave, CancellationToken.None);
+                Publish(await GetParameters(queued.Select(p => p.ParameterEntity).ToList(), CancellationToken.None));
+            });
+            return "Success";
+        }
+
+        private void Publish(Dictionary<DeviceParameter, string> values)
+        {
+            BluetoothConnectionView?.PublishMessage(JsonConverterBase<Dictionary<DeviceParameter, string>>.Serialize(values));
         }
 
         #endregion

@@ -5,12 +5,12 @@ using Android.Content;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using MvvmCross;
-using MvvmCross.Base;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Core;
 using MvvmCross.Binding.BindingContext;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
-using MvvmCross.Platforms.Android.Binding.Views;
-using MvvmCross.ViewModels;
+using MvvmCross.Binding.Droid.BindingContext;
+using MvvmCross.Binding.Droid.Views;
+using MvvmCross.Core.ViewModels;
 
 namespace TechnicianTool.Droid
 {

@@ -18,7 +18,6 @@ using MvvmCross.Droid.Views.Attributes;
 using MvvmCross.Platform;
 using Object = Java.Lang.Object;
 using TechnicianTool.Core;
-using TechnicianTool.Core.Strings;
 using Xamarin.Controls.EventArgs;
 
 namespace TechnicianTool.Droid
@@ -303,7 +302,7 @@ namespace TechnicianTool.Droid
             {
                 Bitmap signatureImage = _signature.GetImage(_signature.StrokeColor, false, true);
                 this.ViewModel.ImageArray = this.BitmapToByteArray(signatureImage);
-                Mvx.Resolve<IDataService>().Inspection.Signature.ImageType = TalsaTix.SalesForce.Api.Client.Core.Utils.SalesForceEnums.ImageType.Signature;
+                Mvx.Resolve<IDataService>().Inspection.Signature.ImageType = TalsaTix.SalesForce.Api.Client.Core.Utils.SalesForceEnums.ImageType.Png;
                 this.ViewModel.IsSignatureCaptured = true;
             }
             else

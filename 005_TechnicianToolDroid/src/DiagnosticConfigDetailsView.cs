@@ -12,7 +12,6 @@ using MvvmCross.Droid.Views.Attributes;
 using MvvmCross.Binding.Droid.BindingContext;
 using TechnicianTool.Core;
 
-using TechnicianTool.Mobile.Api.Client.Models;
 using Android.InputMethodServices;
 using System.Globalization;
 using MvvmCross.Plugins.Color;
@@ -243,7 +242,7 @@ namespace TechnicianTool.Droid
     public class BoolToColorConverter : MvxColorValueConverter
     {
         // true
-        private static readonly MvxColor TrueBGColor = Colors.AccentColor;
+        private static readonly MvxColor TrueBGColor = Core.Colors.AccentColor;
 
         // false
         private static readonly MvxColor FalseBGColor = new MvxColor(85, 85, 85, 0xFF);

@@ -27,7 +27,6 @@ using TechnicianTool.Core.Messages.Bluetooth;
 using TechnicianTool.Core.Models;
 using TechnicianTool.Core.Services.Contracts;
 using TechnicianTool.Droid.Classes.Bluetooth;
-using TechnicianTool.Droid.Models;
 
 namespace TechnicianTool.Droid
 {
@@ -253,9 +252,9 @@ namespace TechnicianTool.Droid
                 {
                     foreach (DeviceParameter param in Enum.GetValues(typeof(DeviceParameter)))
                     {
-                        // The local unit's serial and part number are excluded from the parameters
-                        // requested.
-                        if (param == DeviceParameter.LocalUnitSerial || param == DeviceParameter.LocalUnitPartNumber)
+                        // The frequency input configurations are fetched singly, not with the
+                        // diagnostics.
+                        if (param == DeviceParameter.FrequencyInput1Configuration || param == DeviceParameter.FrequencyInput2Configuration)
                         {
                             continue;
                         }
@@ -271,7 +270,7 @@ namespace TechnicianTool.Droid
                 //Populate MUC parameters with bluetooth data
                 if (BluetoothLE.ServiceConnection.GetParameterData() != "Success")
                 {
-                    Mvx.Resolve<IUserInteraction>().ToastErrorAlert(LanguageResolver.DataExtractError,ToastGravity.Default,2000);
+                    Mvx.Resolve<IUserInteraction>().ToastErrorAlert(LanguageResolver.DataExtractError,ToastGravity.Bottom,2000);
                     ViewModel.IsLoading = false;
                     ViewModel.IsFetchingData = false;
                 }

@@ -22,7 +22,6 @@ using System;
 using System.Threading.Tasks;
 using TechnicianTool.Common;
 using TechnicianTool.Core;
-using TechnicianTool.Droid.Constants;
 using Java.IO;
 using Java.Text;
 using Java.Util;

@@ -9,6 +9,7 @@ using Android.Widget;
 using Android.Content.Res;
 using Android.Support.V4.Content;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Droid.Support.V4;
 using MvvmCross.Droid.Support.V7.AppCompat;
 using TechnicianTool.Core;
 using MvvmCross.Droid.Views.Attributes;

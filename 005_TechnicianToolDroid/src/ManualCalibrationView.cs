@@ -15,6 +15,7 @@ using TechnicianTool.Core;
 using TechnicianTool.Core.BluetoothEnums;
 using TechnicianTool.Core.Messages.Bluetooth;
 using TechnicianTool.Core.Models;
+using TechnicianTool.Core.ViewModels;
 using TechnicianTool.Droid.Views;
 using TechnicianTool.Common;
 using TechnicianTool.Common.Enums.Bluetooth;
@@ -229,7 +230,7 @@ namespace TechnicianTool.Droid
                         // A reply with either frequency input configuration counts as the
                         // read-back; replies without one are ignored in this branch and only clear
                         // IsLoading.
-                        if (parameterDict.ContainsKey(DeviceParameter.FrequencyInputConfig) || parameterDict.ContainsKey(DeviceParameter.FrequencyInput2Config))
+                        if (parameterDict.ContainsKey(DeviceParameter.FrequencyInput1Configuration) || parameterDict.ContainsKey(DeviceParameter.FrequencyInput2Configuration))
                         {
                             ViewModel.FrequencyInputConfiguration = converter.ConvertFrequencyInputConfig(parameterDict);
                             if (ViewModel.IsCalibrationSuccessful)
@@ -249,13 +250,13 @@ namespace TechnicianTool.Droid
                         // Before initial calibration, this reply supplies the configuration that
                         // DoDone depends on; a missing configuration shows a two-second toast
                         // instead of an alert.
-                        if (parameterDict.ContainsKey(DeviceParameter.FrequencyInputConfig) || parameterDict.ContainsKey(DeviceParameter.FrequencyInput2Config))
+                        if (parameterDict.ContainsKey(DeviceParameter.FrequencyInput1Configuration) || parameterDict.ContainsKey(DeviceParameter.FrequencyInput2Configuration))
                         {
                             ViewModel.FrequencyInputConfiguration = converter.ConvertFrequencyInputConfig(parameterDict);
                         }
                         else
                         {
-                            _userInteraction.ToastErrorAlert(LanguageResolver.FreqInputConfigNotFetchedText, ToastGravity.CENTER, 2000);
+                            _userInteraction.ToastErrorAlert(LanguageResolver.FreqInputConfigNotFetchedText, ToastGravity.Center, 2000);
                         }
                     }
                 }

@@ -31,14 +31,10 @@ using TechnicianTool.Common;
 using TechnicianTool.Core;
 using TechnicianTool.Core.Converters;
 using TechnicianTool.Core.Helpers;
-using TechnicianTool.Droid.Constants;
-using TechnicianTool.Droid.Dialogs;
-using TechnicianTool.Core.Api.Dtos;
 using Java.IO;
 using Android.Media;
 using TechnicianTool.Mobile.Api.Shared.Common.Enums;
 using Android.Net;
-using TechnicianTool.Droid.Models;
 
 namespace TechnicianTool.Droid
 {

@@ -8,8 +8,6 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.Views.Attributes;
 using TechnicianTool.Core;
 using TechnicianTool.Core.Converters;
-using TechnicianTool.Droid.Controls;
-using TechnicianTool.Droid.Views.Holders;
 
 namespace TechnicianTool.Droid
 {

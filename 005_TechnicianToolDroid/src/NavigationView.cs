@@ -16,6 +16,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.Support.V4;
@@ -34,7 +35,7 @@ using TechnicianTool.Mobile.Api.Shared.Common.Enums;
 namespace TechnicianTool.Droid
 {
 	/// <summary>
-	/// Single activity hosting every screen as a fragment in fragment_container; SingleTask keeps
+	/// Single activity hosting every screen as a fragment in content_frame; SingleTask keeps
 	/// one instance, which the static Instance relies on.
 	/// </summary>
 	[MvxActivityPresentation]
@@ -88,7 +89,7 @@ namespace TechnicianTool.Droid
 			if (keyCode == Keycode.Back)
 			{
 				//1st of all find the current fragment
-				var fragment = this.SupportFragmentManager.FindFragmentById(Resource.Id.fragment_container);
+				var fragment = this.SupportFragmentManager.FindFragmentById(Resource.Id.content_frame);
 				if (fragment != null)
 				{
 					//it might be a fragment with overridden behaviour
@@ -219,7 +220,7 @@ namespace TechnicianTool.Droid
 		/// </summary>
 		public override bool OnOptionsItemSelected(IMenuItem item)
 		{
-			var fragment = this.SupportFragmentManager.FindFragmentById(Resource.Id.fragment_container);
+			var fragment = this.SupportFragmentManager.FindFragmentById(Resource.Id.content_frame);
 			NavigationIcon iconToSet = NavigationIcon.None;
 
 			var mvxFragment = fragment as MvxFragment;
@@ -309,16 +310,13 @@ namespace TechnicianTool.Droid
 
                 switch (section)
                 {
-                    case Section.Menu:
-                        viewTitle = "MENU";
-                        break;
-                    case Section.Home:
+                    case Section.MyWorkOrders:
                         viewTitle = LanguageResolver.MyWorkOrders.ToUpperInvariant();
                         break;
-                    case Section.AssetIdentificationScan:
-                        // Installers see the order type of the current work order, or MyWorkOrder
+                    case Section.MyWorkOrder:
+                        // SalesForce users see the order type of the current work order, or MyWorkOrder
                         // when there is none. Other users see AssetSummary.
-                        if (Mvx.Resolve<IUserSettings>().UserType == UserType.Installer.ToString())
+                        if (Mvx.Resolve<IUserSettings>().UserType == UserType.SalesForce.ToString())
                         {
                             viewTitle = LanguageResolver.MyWorkOrder.ToUpperInvariant();
                             OrderViewModel workOrder = Mvx.Resolve<IDataService>().CurrentWorkOrder;
@@ -332,17 +330,17 @@ namespace TechnicianTool.Droid
                             viewTitle = LanguageResolver.AssetSummary.ToUpperInvariant();
                         }
                         break;
-                    case Section.MyWorkOrders:
+                    case Section.WorkOrders:
                         viewTitle = LanguageResolver.WorkOrders.ToUpperInvariant();
                         break;
                     case Section.Settings:
                         viewTitle = LanguageResolver.Settings.ToUpperInvariant();
                         break;
-                    case Section.MyWorkOrder:
+                    case Section.WorkOrder:
                         viewTitle = LanguageResolver.WorkOrder.ToUpperInvariant();
                         break;
-                    case Section.AssetInstall:
-                        if (Mvx.Resolve<IUserSettings>().UserType == UserType.Installer.ToString())
+                    case Section.AssetInstallSummary:
+                        if (Mvx.Resolve<IUserSettings>().UserType == UserType.SalesForce.ToString())
                         {
                             viewTitle = LanguageResolver.NewInstallation.ToUpperInvariant();
                         }
@@ -351,24 +349,12 @@ namespace TechnicianTool.Droid
                             viewTitle = LanguageResolver.InstallSummary.ToUpperInvariant();
                         }
                         break;
-                    case Section.AssetInstallAssemblyNumberScan:
-                        // These install steps assume a current work order exists; with none, this
+                    case Section.CustomerSignature:
+                        // The signature step assumes a current work order exists; with none, this
                         // line throws.
                         viewTitle = Mvx.Resolve<IDataService>().CurrentWorkOrder.OrderType.ToUpperInvariant();
                         break;
-                    case Section.AssetInstallPartNumberScan:
-                        viewTitle = Mvx.Resolve<IDataService>().CurrentWorkOrder.OrderType.ToUpperInvariant();
-                        break;
-                    case Section.AssetInstallSummary:
-                        viewTitle = Mvx.Resolve<IDataService>().CurrentWorkOrder.OrderType.ToUpperInvariant();
-                        break;
-                    case Section.AssetInstallPartConfirmation:
-                        viewTitle = Mvx.Resolve<IDataService>().CurrentWorkOrder.OrderType.ToUpperInvariant();
-                        break;
-                    case Section.AssetInstallSignature:
-                        viewTitle = Mvx.Resolve<IDataService>().CurrentWorkOrder.OrderType.ToUpperInvariant();
-                        break;
-                    case Section.FrequencyLineSelection:
+                    case Section.InventoryRequirements:
                         if(Mvx.Resolve<IDataService>().CurrentWorkOrder != null)
                         {
                             viewTitle = Mvx.Resolve<IDataService>().CurrentWorkOrder.OrderType.ToUpperInvariant();
@@ -378,7 +364,7 @@ namespace TechnicianTool.Droid
                             viewTitle = LanguageResolver.InventoryRequirementHeading.ToUpperInvariant();
                         }
                         break;
-                    case Section.BluetoothScanning:
+                    case Section.BluetoothDeviceList:
                         if (Mvx.Resolve<IDataService>().CurrentWorkOrder != null)
                         {
                             viewTitle = Mvx.Resolve<IDataService>().CurrentWorkOrder.OrderType.ToUpperInvariant();
@@ -388,13 +374,13 @@ namespace TechnicianTool.Droid
                             viewTitle = LanguageResolver.BluetoothDeviceList.ToUpperInvariant();
                         }
                         break;
-                    case Section.APN:
+                    case Section.SetApn:
                         viewTitle = LanguageResolver.APN.ToUpperInvariant();
                         // APN and calibration screens lock the drawer shut. CloseFragment unlocks
                         // it again on the way back.
                         _drawer.SetDrawerLockMode(DrawerLayout.LockModeLockedClosed);
                         break;
-                    case Section.InstallationDiagnostics:
+                    case Section.Diagnostics:
                         if (Mvx.Resolve<IDataService>().CurrentWorkOrder != null)
                         {
                             viewTitle = Mvx.Resolve<IDataService>().CurrentWorkOrder.OrderType.ToUpperInvariant();
@@ -406,23 +392,6 @@ namespace TechnicianTool.Droid
                         // Shows the action bar again in case TermsAndConditions hid it.
                         SupportActionBar.Show();
                         break;
-                    case Section.WorkExecution:
-                        if (Mvx.Resolve<IDataService>().CurrentWorkOrder != null)
-                        {
-                            // With no work order, the title stays empty.
-                            viewTitle = string.Empty;
-                        }
-                        break;
-                    case Section.FrequencyCalibrationStart:
-                        if (Mvx.Resolve<IDataService>().CurrentWorkOrder != null)
-                        {
-                            viewTitle = Mvx.Resolve<IDataService>().CurrentWorkOrder.OrderType.ToUpperInvariant();
-                        }
-                        else
-                        {
-                            viewTitle = LanguageResolver.InstallationDiagnostics.ToUpperInvariant();
-                        }
-                        break;
                     case Section.TermsAndConditions:
                         viewTitle = LanguageResolver.TermsAndConditionsTitle;
                         ViewModel.IsTermsViewSelected = true;
@@ -432,7 +401,7 @@ namespace TechnicianTool.Droid
                             SupportActionBar.Hide();
                         }
                         break;
-                    case Section.Selection:
+                    case Section.Selections:
                         if (BluetoothLE.ServiceConnection != null)
                         {
                             BluetoothLE.ServiceConnection.Disconnect();
@@ -445,14 +414,14 @@ namespace TechnicianTool.Droid
                         this.SupportFragmentManager.PopBackStackImmediate(null, 1);
                         viewTitle = LanguageResolver.SelectionViewTitle.ToUpperInvariant();
                         break;
-                    case Section.CalibrationResult:
-                    case Section.CalibrationTearDown:
-                    case Section.CalibrationSetupConfirmation:
-                    case Section.CalibrationSetup:
+                    case Section.SpeedCalibration:
+                    case Section.RPMCalibration:
+                    case Section.SpeedDistanceCalibration:
+                    case Section.ManualCalibration:
                         viewTitle = Mvx.Resolve<ICalibrationService>().CalibrationTypeName;
                         _drawer.SetDrawerLockMode(DrawerLayout.LockModeLockedClosed);
                         break;
-                    case Section.SpeedRpmCalibration:
+                    case Section.CalibrationSelections:
                         // Any value other than "speed" gives the RPM title.
                         if (Mvx.Resolve<ICalibrationService>().SelectedFrequencyLine == "speed")
                         {
@@ -464,16 +433,16 @@ namespace TechnicianTool.Droid
                         }
                         _drawer.SetDrawerLockMode(DrawerLayout.LockModeLockedClosed);
                         break;
-                    case Section.OrganisationSelection:
+                    case Section.Organisations:
                         viewTitle = LanguageResolver.OrganisationsSelectionViewTitle.ToUpperInvariant();
                         break;
-                    case Section.SiteSelection:
+                    case Section.Sites:
                         viewTitle = LanguageResolver.SitesSelectionViewTitle.ToUpperInvariant();
                         break;
-                    case Section.AssetClassSelection:
+                    case Section.AssetsSearch:
                         viewTitle = LanguageResolver.AssetsSearchViewTitle.ToUpperInvariant();
                         break;
-                    case Section.AssetSelection:
+                    case Section.Assets:
                         viewTitle = LanguageResolver.AssetsSearchViewTitle.ToUpperInvariant();
                         break;
                     default:
@@ -489,7 +458,7 @@ namespace TechnicianTool.Droid
 
                 this.SetMenuIconAndBadge(GetNavigationIcon(section));
 				// A section with no menu entry gives index -1.
-				_drawerList.SetItemChecked(ViewModel.MenuItems.FindIndex(m => m.Id == (int)section), true);				
+				_drawerList.SetItemChecked(ViewModel.MenuItems.FindIndex(m => m.Section == section), true);				
 				_previousViewTitle = viewTitle;
 				UpdateCustomTitle(_previousViewTitle);
 				return true;
@@ -506,7 +475,7 @@ namespace TechnicianTool.Droid
 		/// </summary>
 		public bool CloseFragment()
 		{
-			var fragment = this.SupportFragmentManager.FindFragmentById(Resource.Id.fragment_container);
+			var fragment = this.SupportFragmentManager.FindFragmentById(Resource.Id.content_frame);
 			_drawer.SetDrawerLockMode(DrawerLayout.LockModeUnlocked);
 
 			if (fragment is WorkOrderView)
@@ -552,13 +521,13 @@ namespace TechnicianTool.Droid
 		/// </summary>
 		private void UpdateNewFragmentNavigation()
 		{
-			var mvxFragment = this.SupportFragmentManager.FindFragmentById(Resource.Id.fragment_container) as MvxFragment;
+			var mvxFragment = this.SupportFragmentManager.FindFragmentById(Resource.Id.content_frame) as MvxFragment;
 			if(mvxFragment != null)
 			{
 				var viewModelType = mvxFragment.ViewModel.GetType();
 				var section = ViewModel.GetSectionForViewModelType(viewModelType);
 				this.SetMenuIconAndBadge(GetNavigationIcon(section));
-				_drawerList.SetItemChecked(ViewModel.MenuItems.FindIndex(m => m.Id == (int)section), true);
+				_drawerList.SetItemChecked(ViewModel.MenuItems.FindIndex(m => m.Section == section), true);
 			}
 		}
 
@@ -635,13 +604,13 @@ namespace TechnicianTool.Droid
 		/// <summary>
 		/// None clears the navigation icon entirely.
 		/// </summary>
-		public void SetMenuIconAndBadge (NavigationIcon icon = NavigationIcon.Options, bool fromBackgroundService = false)
+		public void SetMenuIconAndBadge (NavigationIcon icon = NavigationIcon.Menu, bool fromBackgroundService = false)
 		{
 			Android.Graphics.Drawables.Drawable menuIcon = null;
 
 			switch (icon)
 			{
-				case NavigationIcon.Options:
+				case NavigationIcon.Menu:
 					menuIcon = ContextCompat.GetDrawable(this, Resource.Drawable.Hamburger);
 					break;
 				case NavigationIcon.Back:
@@ -670,20 +639,20 @@ namespace TechnicianTool.Droid
 		{
 			switch (section)
 			{
-				case Section.OrganisationSelection:
-				case Section.SiteSelection:
-				case Section.AssetClassSelection:
-				case Section.AssetSelection:
+				case Section.Organisations:
+				case Section.Sites:
+				case Section.AssetsSearch:
+				case Section.Assets:
 					return NavigationIcon.Back;
-				case Section.APN:
-				case Section.CalibrationTearDown:
-				case Section.CalibrationResult:
-				case Section.CalibrationSetupConfirmation:
-				case Section.CalibrationSetup:
-				case Section.SpeedRpmCalibration:
+				case Section.SetApn:
+				case Section.RPMCalibration:
+				case Section.SpeedCalibration:
+				case Section.SpeedDistanceCalibration:
+				case Section.ManualCalibration:
+				case Section.CalibrationSelections:
 					return NavigationIcon.None;
 				default:
-					return NavigationIcon.Options;
+					return NavigationIcon.Menu;
 			}
 		}
 
@@ -776,29 +745,26 @@ namespace TechnicianTool.Droid
 
 				switch (itemModel.Section)
 				{
-					case Section.Home:
+					case Section.MyWorkOrders:
 						imgView.SetImageResource(Resource.Drawable.MyJobsIcon);						
 						break;
-					case Section.MyWorkOrders:
+					case Section.WorkOrders:
 						imgView.SetImageResource(Resource.Drawable.all_jobs);						
 						break;
 					case Section.Settings:
 						imgView.SetImageResource(Resource.Drawable.SettingsIcon);						
 						break;
-					case Section.GenerateCoffeeMachineReport:
-						imgView.SetImageResource(Resource.Drawable.categories);						
-						break;
-					case Section.AssetInstall:
+					case Section.AssetInstallSummary:
 						imgView.SetImageResource(Resource.Drawable.InstallIcon);
 						break;
-					case Section.InstallationDiagnostics:
+					case Section.Diagnostics:
 						imgView.SetImageResource(Resource.Drawable.InstallationDiagnostics);						
 						break;
-					case Section.AssetIdentificationScan:
+					case Section.MyWorkOrder:
 						imgView.SetImageResource(Resource.Drawable.AssetIcon);						
 						break;
-					case Section.OrganisationSelection:
-					case Section.Selection:
+					case Section.Organisations:
+					case Section.Selections:
 						imgView.SetImageResource(Resource.Drawable.back_button_layer);
 						break;
 					default:

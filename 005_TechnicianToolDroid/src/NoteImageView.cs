@@ -8,7 +8,6 @@ using MvvmCross.Droid.Support.V4;
 using MvvmCross.Droid.Views;
 using MvvmCross.Droid.Views.Attributes;
 using TechnicianTool.Core;
-using TechnicianTool.Core.Strings;
 
 namespace TechnicianTool.Droid
 {

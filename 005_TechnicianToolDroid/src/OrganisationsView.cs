@@ -18,7 +18,6 @@ using System.Linq.Expressions;
 using System.Net.NetworkInformation;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels;
-using TechnicianTool.Mobile.Api.Client.Exceptions;
 
 namespace TechnicianTool.Droid
 {

@@ -119,7 +119,7 @@ namespace TechnicianTool.Droid
             }
             else
             {
-                Mvx.Resolve<IUserInteraction>().ToastAlert("Fetching...", ToastGravity.Default, 3000);
+                Mvx.Resolve<IUserInteraction>().ToastAlert("Fetching...", ToastGravity.Bottom, 3000);
             }
 
         }

@@ -77,7 +77,7 @@ namespace TechnicianTool.Droid
 			calibrateButton.Click += Calibrate;
 			inputValueEditText.FocusChange += InputValueEditText_FocusChange;
 			inputValueEditText.AfterTextChanged += InputValueEditText_AfterTextChanged;
-			mainView.SetChildrenOnTouchListener(this);
+			Classes.Helpers.ViewGroupsHelper.SetChildrenOnTouchListener(mainView, this);
 		}
 
 		private void InputValueEditText_AfterTextChanged(object sender, AfterTextChangedEventArgs e)
@@ -266,11 +266,11 @@ namespace TechnicianTool.Droid
 						// Once the first calibration step is done, a reply carrying either tach
 						// correction factor is treated as the calibration result and handed to the
 						// base class for fetching.
-						if (parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.TachCorrectionFactor) || parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.TachZeroCorrectionFactor))
+						if (parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.Frequency1) || parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.Frequency2))
 						{
-							await FetchCalibrationDataSet(bdm.HexStringsSerialized, Core.BluetoothEnums.CalibrationType.RPM);
+							await FetchCalibrationDataSet(bdm.HexStringsSerialized, Core.BluetoothEnums.CalibrationType.APP_RPM);
 						}
-						else if (parameters.Count == 1 && parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.PrescalerSelect) || parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.PulseMultiplier))
+						else if (parameters.Count == 1 && parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.FrequencyInput1Configuration) || parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.FrequencyInput2Configuration))
 						{
 							ViewModel.FrequencyInputConfiguration = converter.ConvertFrequencyInputConfig(parameters);
 
@@ -290,7 +290,7 @@ namespace TechnicianTool.Droid
 						// Calibration stays unavailable until the unit reports the prescaler or
 						// pulse multiplier. Any other reply shows a short error toast, but loading
 						// is cleared in both cases so the screen is not left spinning.
-						if (parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.PrescalerSelect) || parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.PulseMultiplier))
+						if (parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.FrequencyInput1Configuration) || parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.FrequencyInput2Configuration))
 						{
 							ViewModel.FrequencyInputConfiguration = converter.ConvertFrequencyInputConfig(parameters);
 							ViewModel.CanCalibrate = true;

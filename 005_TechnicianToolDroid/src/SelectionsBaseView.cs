@@ -11,8 +11,6 @@ using MvvmCross.Binding.Droid.Views;
 using TechnicianTool.Common;
 using MvvmCross.Platform;
 using Android.Views.InputMethods;
-using TechnicianTool.Core.Utilities;
-using MvvmCross.Droid.Support.Fragment;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Droid.BindingContext;
 using Android.Support.V4.App;
@@ -79,7 +77,7 @@ namespace TechnicianTool.Droid
         {
             // OnResume runs before the keyboard is hidden, and _view must already come from
             // CreateView or the WindowToken read fails.
-            OnResume();
+            base.OnResume();
 
             InputMethodManager im = (InputMethodManager)Activity.GetSystemService(Context.InputMethodService);
             im.HideSoftInputFromWindow(_view.WindowToken, HideSoftInputFlags.None);
@@ -361,7 +359,7 @@ namespace TechnicianTool.Droid
                 // Auto-login hides the manual sign-in widgets, and turning it off shows them.
                 ViewModel.SetWidgetsVisiblity(!(_userSettings.AutoLogin));
             }
-            else if (_userSettings.UserType == TechnicianTool.Mobile.Api.Shared.Common.Enums.UserType.TalsaTix.ToString())
+            else if (_userSettings.UserType == TechnicianTool.Mobile.Api.Shared.Common.Enums.UserType.Prirator.ToString())
             {
                 sfLayout.Visibility = ViewStates.Gone;
                 talsatixLayout.Visibility = ViewStates.Visible;

@@ -16,6 +16,7 @@ using TechnicianTool.Droid.Classes.Bluetooth;
 using System.Collections.Generic;
 using TechnicianTool.Core.Models;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Binding.Droid.BindingContext;
 using TechnicianTool.Droid.Classes.Helpers;
 using MvvmCross.Plugins.Messenger;
 using TechnicianTool.Core.Converters;
@@ -93,7 +94,7 @@ namespace TechnicianTool.Droid
 						  {
 							  new BluetoothParameterModel
 							  {
-								  ParameterEntity = BluetoothEnums.DeviceParameter.APN_CONTROL,
+								  ParameterEntity = Core.BluetoothEnums.DeviceParameter.APN,
 								  ParameterItems = new List<ParameterItem>
 								  {
 									  new ParameterItem(typeof(string), ViewModel.ApnName, 130),
@@ -184,19 +185,19 @@ namespace TechnicianTool.Droid
 
 				if (!string.IsNullOrWhiteSpace(bdm.HexStringsSerialized))
 				{
-					var list = JsonConverterBase<Dictionary<BluetoothEnums.DeviceParameter, string>>.Deserialize(bdm.HexStringsSerialized);
+					var list = JsonConverterBase<Dictionary<Core.BluetoothEnums.DeviceParameter, string>>.Deserialize(bdm.HexStringsSerialized);
 					if (list != null && list.Count > 0)
 					{
 						ViewModel.ApnDataResult = converter.GetApnData(list);
 
 						if (ViewModel.IsSavedSuccessful)
 						{
-							Mvx.Resolve<IUserInteraction>().Alert(string.Format(LanguageResolver.ApnSavedSuccess), null, text1: LanguageResolver.ApnCompleteHeader);
+							Mvx.Resolve<IUserInteraction>().Alert(string.Format(LanguageResolver.ApnSavedSuccess), null, headerText: LanguageResolver.ApnCompleteHeader);
 							ViewModel.IsLoading = false;
 						}
 						else
 						{
-							Mvx.Resolve<IUserInteraction>().Alert(LanguageResolver.ApnError, null, text1: LanguageResolver.ApnErrorHeader);
+							Mvx.Resolve<IUserInteraction>().Alert(LanguageResolver.ApnError, null, headerText: LanguageResolver.ApnErrorHeader);
 							ViewModel.IsLoading = false;
 						}
 					}

@@ -21,7 +21,6 @@ using System.Threading.Tasks;
 using TechnicianTool.Core;
 using TechnicianTool.Core.Services.Contracts;
 using TechnicianTool.Core.ViewModels;
-using TechnicianTool.Mobile.Api.Client.Exceptions;
 
 namespace TechnicianTool.Droid
 {

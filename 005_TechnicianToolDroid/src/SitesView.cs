@@ -4,7 +4,6 @@ using Android.Runtime;
 using Android.Views;
 using MvvmCross.Droid.Views.Attributes;
 using MvvmCross.Droid.Support.V4;
-using TechnicianTool.Droid.Views.Holders;
 using TechnicianTool.Core.ViewModels;
 using MvvmCross.Binding.BindingContext;
 using TechnicianTool.Core;

@@ -18,13 +18,11 @@ using MvvmCross.Plugins.Visibility;
 
 using TechnicianTool.Core;
 using TechnicianTool.Core.BluetoothEnums;
-using TechnicianTool.Core.Constants;
+using static TechnicianTool.Core.Constants;
 using TechnicianTool.Core.Converters;
-using TechnicianTool.Core.Enums;
 using TechnicianTool.Core.Messages.Bluetooth;
 using TechnicianTool.Core.Models;
 using TechnicianTool.Core.Services;
-using TechnicianTool.Core.Services.Bluetooth;
 using TechnicianTool.Droid.Classes.Helpers;
 using TechnicianTool.Droid.Views;
 
@@ -276,7 +274,7 @@ namespace TechnicianTool.Droid
                 // its start state and re-enables navigation.
                 if (ViewModel.CalibrationResult.Passed)
                 {
-                    await SaveCalibration(CalibrationType.Speed);
+                    await SaveCalibration(CalibrationType.APP_DISTANCE);
                 }
                 else
                 {
@@ -332,7 +330,7 @@ namespace TechnicianTool.Droid
                         // If either half of the pulse count is present, the reply counts as a
                         // pulse reading. The caption then decides whether it is the start or the
                         // end value.
-                        if (receivedData.ContainsKey(DeviceParameter.CalibrationPulseCountHigh) || receivedData.ContainsKey(DeviceParameter.CalibrationPulseCountLow))
+                        if (receivedData.ContainsKey(DeviceParameter.MyNumberOfPulses))
                         {
                             string pulseCount = _dataConverter.ConvertCalibrationPulse(receivedData);
 
@@ -357,8 +355,8 @@ namespace TechnicianTool.Droid
                                 CalculateCalibration();
                             }
                         }
-                        else if (receivedData.Count == 1 && receivedData.ContainsKey(DeviceParameter.FrequencyInputConfigurationByte1) ||
-                                 receivedData.ContainsKey(DeviceParameter.FrequencyInputConfigurationByte2))
+                        else if (receivedData.Count == 1 && receivedData.ContainsKey(DeviceParameter.FrequencyInput1Configuration) ||
+                                 receivedData.ContainsKey(DeviceParameter.FrequencyInput2Configuration))
                         {
                             // This branch handles the configuration read that follows a
                             // calibration. It reports whether the calibration succeeded and then
@@ -380,7 +378,7 @@ namespace TechnicianTool.Droid
                     }
                     else
                     {
-                        if (receivedData.ContainsKey(DeviceParameter.FrequencyInputConfigurationByte1) || receivedData.ContainsKey(DeviceParameter.FrequencyInputConfigurationByte2))
+                        if (receivedData.ContainsKey(DeviceParameter.FrequencyInput1Configuration) || receivedData.ContainsKey(DeviceParameter.FrequencyInput2Configuration))
                         {
                             ViewModel.FrequencyInputConfiguration = _dataConverter.ConvertFrequencyInputConfig(receivedData);
 

@@ -87,7 +87,7 @@ namespace TechnicianTool.Droid
             // request is pending.
             ViewModel.CanCalibrate = false;
 
-            _sharedBluetoothLeService.SetDeviceParamerters(new List<DeviceParameter> { DeviceParameter.GenericStatusBitfield });
+            _sharedBluetoothLeService.SetDeviceParamerters(new List<DeviceParameter> { DeviceParameter.GPSFixStatus });
 
             await Task.Run(() => ExtractDataFromDevice());
         }
@@ -115,7 +115,7 @@ namespace TechnicianTool.Droid
             {
                 // Sets the calibration status as the parameter to poll before the calibration
                 // starts.
-                ViewModel.ParametersToFetch = new List<DeviceParameter> { DeviceParameter.CalibrationStatus };
+                ViewModel.ParametersToFetch = new List<DeviceParameter> { DeviceParameter.System_Speed };
                 await StartCalibration();
             }
         }
@@ -134,7 +134,7 @@ namespace TechnicianTool.Droid
             {
                 // On a pending reconnect the cached calibration state is cleared, so stale source
                 // or frequency data is not used after reconnecting.
-                if (message.State == ConnectionState.WaitingToConnect)                
+                if (message.State == ConnectionState.Connecting)                
                 {
                     ViewModel.ResetCalibration();
                     ViewModel.FrequencyInputConfiguration = null;
@@ -158,18 +158,19 @@ namespace TechnicianTool.Droid
 
                 if (parameters != null && parameters.Count > 0)
                 {
-                    if (parameters.ContainsKey(DeviceParameter.ProductId) || parameters.ContainsKey(DeviceParameter.SoftwareVersion))
+                    if (parameters.ContainsKey(DeviceParameter.Frequency1) || parameters.ContainsKey(DeviceParameter.Frequency2))
                     {
                         // An identity reply (product id or software version) loads the speed
                         // calibration data set.
-                        await FetchCalibrationDataSet(bdm.HexStringsSerialized, CalibrationType.Speed);
+                        await FetchCalibrationDataSet(bdm.HexStringsSerialized, CalibrationType.APP_SPEED);
                     }
 
                     // there are cases when ECU sends as a response all 3 params for calibration but only 2 relevant,
                     // so check for params not 'erroneous' params count here
                     else if (parameters.Count > 1
-                        && (parameters.ContainsKey(DeviceParameter.FrequencyInputConfiguration)
-                            || parameters.ContainsKey(DeviceParameter.SystemSource)))
+                        && (parameters.ContainsKey(DeviceParameter.FrequencyInput1Configuration)
+                            || parameters.ContainsKey(DeviceParameter.FrequencyInput2Configuration)
+                            || parameters.ContainsKey(DeviceParameter.SystemSelectedSpeedSource)))
                     {
                         var calibData = converter.ConvertCalibrationConfigData(parameters);
 
@@ -212,7 +213,7 @@ namespace TechnicianTool.Droid
                                 if (triggeredOnButtonClick)
                                 {                                        
                                     ViewModel.CanCalibrate = true;
-                                    ViewModel.ParametersToFetch = new List<DeviceParameter> { DeviceParameter.CalibrationStatus };
+                                    ViewModel.ParametersToFetch = new List<DeviceParameter> { DeviceParameter.System_Speed };
                                     // Cleared before awaiting so a later GPS reply restores the
                                     // source instead of starting calibration again.
                                     triggeredOnButtonClick = false;
@@ -239,11 +240,11 @@ namespace TechnicianTool.Droid
                             }
                         }
                     }
-                    else if (parameters.ContainsKey(DeviceParameter.GenericStatusBitfield))
+                    else if (parameters.ContainsKey(DeviceParameter.GPSFixStatus))
                     {
                         // Calibration proceeds only with a GPS fix; otherwise the user is alerted
                         // and the button is enabled again.
-                        if (converter.ConvertGPSFixStatus(parameters) == GPSFixStatus.GPSFixed)
+                        if (converter.ConvertGPSFixStatus(parameters) >= GPSFixStatus.LOCK_2D)
                         {
                             // Not awaited, because Calibrate is async void and its exceptions are
                             // not caught here.

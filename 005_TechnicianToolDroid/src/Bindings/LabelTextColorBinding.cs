@@ -3,7 +3,7 @@ using Android.Widget;
 using MvvmCross.Binding;
 using MvvmCross.Binding.Bindings.Target;
 using MvvmCross.Binding.Bindings.Target.Construction;
-using MvvmCross.Converters;
+using MvvmCross.Platform.Converters;
 
 namespace TechnicianTool.Droid.Bindings
 {

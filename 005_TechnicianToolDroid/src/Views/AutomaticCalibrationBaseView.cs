@@ -8,9 +8,8 @@ using TechnicianTool.Common.Enums;
 using TechnicianTool.Core;
 using TechnicianTool.Core.BluetoothEnums;
 using TechnicianTool.Core.Models;
-using TechnicianTool.Core.Models.MobileDataLayer;
 using TechnicianTool.Core.ViewModels;
-using TechnicianTool.Droid.Classes.Bluetooth.BluetoothLE;
+using static TechnicianTool.Droid.Classes.Bluetooth.BluetoothLE;
 
 namespace TechnicianTool.Droid.Views
 {
@@ -124,7 +123,7 @@ namespace TechnicianTool.Droid.Views
             {
                 ViewModel.DisplayInstructionsText = ViewModel.StartCalibInstructionsText;
 
-                if (calibrationType == CalibrationType.Speed)
+                if (calibrationType == CalibrationType.APP_SPEED)
                 {
                     await ChangeSpeedSource(ViewModel.DeviceSystemSpeedSource);
                 }
@@ -172,7 +171,7 @@ namespace TechnicianTool.Droid.Views
                 {
                     // Any failure becomes a failed result. VerifyCalibrationResult in finally then
                     // still runs, which consumes a retry or triggers the fallback.
-                    ViewModel.CalibrationResult = new CalibrationResult(0, 0, false);
+                    ViewModel.CalibrationResult = new CalibrationResult(0, 0, false, 0);
                     _userInteraction.ToastErrorAlert(LanguageResolver.CalibrationErrorText);
                     ErrorHandler.HandleError(LanguageResolver.CalibrationErrorText, ex, GetType().Name, nameof(FetchCalibrationDataSet));
                 }
@@ -199,7 +198,7 @@ namespace TechnicianTool.Droid.Views
             {
                 new BluetoothParameterModel
                 {
-                    ParameterEntity = DeviceParameter.SpeedSource,
+                    ParameterEntity = DeviceParameter.SystemSelectedSpeedSource,
                     ParameterItems = new List<ParameterItem>
                     {
                         new ParameterItem(typeof(ushort), Convert.ToString((int)systemSource), 4)

@@ -10,6 +10,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.Plugins.Messenger;
@@ -21,7 +22,7 @@ using TechnicianTool.Core.Helpers;
 using TechnicianTool.Core.Messages.Bluetooth;
 using TechnicianTool.Core.Services.Contracts;
 using TechnicianTool.Core.ViewModels;
-using TechnicianTool.Droid.Classes.Bluetooth.BluetoothLE;
+using static TechnicianTool.Droid.Classes.Bluetooth.BluetoothLE;
 using TechnicianTool.Droid.Classes.Helpers;
 
 namespace TechnicianTool.Droid.Views

@@ -120,9 +120,8 @@ namespace TechnicianTool.Droid.Views
 
         public async Task SaveCalibration(CalibrationType calibrationType)
         {
-            // Frequency-and-speed calibrations save even when the result did not pass; every other
-            // type needs a passing result or falls through to the failure toast.
-            if(ViewModel.CalibrationResult.Passed || calibrationType==CalibrationType.FrequencyAndSpeed || calibrationType==CalibrationType.FrequencyAndSpeedAndSetSystemSpeed)
+            // A result that did not pass falls through to the failure toast.
+            if(ViewModel.CalibrationResult.Passed)
             {
                 // A null connection skips the save and reaches the failure toast; the return below
                 // is only hit when a connection exists.
@@ -149,13 +148,13 @@ namespace TechnicianTool.Droid.Views
                                 }
                             };
 
-                            // Only this type adds the speed source;
-                            // FrequencyAndSpeedAndSetSystemSpeed does not add it here.
-                            if(calibrationType==CalibrationType.FrequencyAndSetSystemSpeed)
+                            // The speed calibration, which switched the unit to GPS, also gives
+                            // the unit its own speed source back.
+                            if(calibrationType==CalibrationType.APP_SPEED)
                             {
                                 _sharedBluetoothLeService.DeviceParameters.Add(new BluetoothParameterModel
                                 {
-                                    ParameterEntity=DeviceParameter.SpeedSource,
+                                    ParameterEntity=DeviceParameter.SystemSelectedSpeedSource,
                                     ParameterItems=new List<ParameterItem>()
                                         {
                                                 new ParameterItem(typeof(ushort), Convert.ToString((int)ViewModel.DeviceSystemSpeedSource), 4),

@@ -3,16 +3,15 @@ using Android.Views;
 
 using Android.OS;
 using Android.Runtime;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Droid.Views.Attributes;
 using MvvmCross.Droid.Support.V4;
 
 using Android.Support.V7.Widget;
 using Android.Support.V4.View;
-using Android.Support.V7.Widget.Helper;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels;
-using TechnicianTool.Droid.Adapters;
 
 namespace TechnicianTool.Droid.Views
 {

@@ -11,13 +11,13 @@ using TechnicianTool.Common.Constants;
 using TechnicianTool.Core.BluetoothEnums;
 using Android.Runtime;
 using System.Linq;
-using TechnicianTool.Core.Util;
+using static TechnicianTool.Core.Util;
 using TechnicianTool.Core.Helpers;
 using TechnicianTool.Core.Helpers.Bluetooth;
 using TechnicianTool.Core.Models.Bluetooth;
 using System.Threading;
 using TechnicianTool.Core.Converters;
-using MvvmCross;
+using MvvmCross.Platform;
 using Android.App;
 
 namespace TechnicianTool.Droid.Classes.Bluetooth
@@ -110,16 +110,12 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
             };
             try
             {
-                // CloseGattClient sets BluetoothGatt to null, so the Disconnect call below runs on
-                // a null reference and ends in the catch.
-                CloseGattClient();
-
                 _bluetoothLeService.ConnectionStateChanged += ConnectionStateChangedHandler;
                 BluetoothGatt.Disconnect();
 
                 // WaitForTaskWithTimeout is expected to throw TimeoutException when the time runs
                 // out; awaiting the task again then yields its result.
-                await tcs.Task.WaitForTaskWithTimeout(10000);
+                await TaskHelper.WaitForTaskWithTimeout(tcs.Task, 10000);
 
                 return await tcs.Task;
             }
@@ -133,6 +129,8 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
             finally
             {
                 _bluetoothLeService.ConnectionStateChanged -= ConnectionStateChangedHandler;
+                // Closed once the link is down (or the wait has ended), so no callback is lost.
+                CloseGattClient();
             }
         }
 
@@ -252,7 +250,7 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
                             await WriteCharacteristic(idCharacteristic, cancelToken);
 
                             ParameterDataConverter parameterDataConverter = new ParameterDataConverter();
-                            var parameterDataHexString = parameterDataConverter.GetSaveParamHexString(parameterToSave.Fields);
+                            var parameterDataHexString = parameterDataConverter.GetSaveParamHexString(parameterToSave.Fields.Select(f => new Core.Models.ParameterItem(f.Type, f.Value, f.Length)).ToList());
                             // The hex payload is converted to bytes together with the key, so the
                             // encoding may depend on the parameter.
                             byte[] byteArray = DataHelper.ProcessDeviceResponse(parameterKey, parameterDataHexString);
@@ -372,7 +370,7 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
 
                 BluetoothGatt.ReadCharacteristic(characteristic);
 
-                await tcs.Task.WaitForTaskWithTimeout(timeout);
+                await TaskHelper.WaitForTaskWithTimeout(tcs.Task, timeout);
 
                 string result = await tcs.Task;
 
@@ -420,7 +418,7 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
 
                 BluetoothGatt.WriteCharacteristic(characteristic);
 
-                await tcs.Task.WaitForTaskWithTimeout(timeout);
+                await TaskHelper.WaitForTaskWithTimeout(tcs.Task, timeout);
 
                 bool result = await tcs.Task;
 
@@ -506,7 +504,7 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
                 // values fit into a single read or write.
                 BluetoothGatt.RequestMtu(517);
 
-                await tcs.Task.WaitForTaskWithTimeout(timeout);
+                await TaskHelper.WaitForTaskWithTimeout(tcs.Task, timeout);
 
                 bool result = await tcs.Task;
 
@@ -545,7 +543,7 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
 
                 BluetoothGatt.DiscoverServices();
 
-                await tcs.Task.WaitForTaskWithTimeout(timeout);
+                await TaskHelper.WaitForTaskWithTimeout(tcs.Task, timeout);
 
                 var result = await tcs.Task;
 
@@ -565,7 +563,7 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
         /// Rebuilds the list with only the id and value characteristics from the device service. It
         /// stays empty if the service is absent, and then reads and writes return nothing.
         /// </summary>
-        private void SetGattCharacteristics()
+        public void SetGattCharacteristics()
         {
             GattCharacteristics = new List<BluetoothGattCharacteristic>();
 

@@ -1,13 +1,12 @@
-using MvvmCross;
+using MvvmCross.Platform;
 using MvvmCross.Droid.Support.V7.AppCompat;
-using MvvmCross.Platforms.Android.Presenters.Attributes;
-using MvvmCross.ViewModels;
+using MvvmCross.Droid.Views.Attributes;
+using MvvmCross.Core.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
 using TechnicianTool.Common.Enums;
-using TechnicianTool.Droid.Views.Navigation;
 
 namespace TechnicianTool.Droid.Classes.ViewPresenters
 {

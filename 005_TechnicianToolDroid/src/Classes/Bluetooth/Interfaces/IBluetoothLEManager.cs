@@ -18,7 +18,7 @@ namespace TechnicianTool.Droid.Classes.Bluetooth.Interfaces
         /// <summary>
         /// Defaults to expecting a response from the device.
         /// </summary>
-        void WriteCharacteristic(BluetoothGattCharacteristic characteristic, DeviceActionType actionType=DeviceActionType.Response);
+        void WriteCharacteristic(BluetoothGattCharacteristic characteristic, DeviceActionType actionType=DeviceActionType.Read);
         bool Connect();
         void Disconnect();
         State ConnectionState { get; set; }
