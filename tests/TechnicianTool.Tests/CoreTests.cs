@@ -69,7 +69,7 @@ namespace TechnicianTool.Tests
                 (config.ConversionMultiplier, config.ConversionDivisor, config.InputLowTriggerLevel, config.InputHighTriggerLevel));
         }
 
-        private class TestSetup : MvxSetup
+        internal class TestSetup : MvxSetup
         {
             public readonly RecordingPresenter Presenter = new RecordingPresenter();
             public readonly RecordingUserInteraction UserInteraction = new RecordingUserInteraction();
@@ -90,7 +90,7 @@ namespace TechnicianTool.Tests
             }
         }
 
-        private class RecordingPresenter : IMvxViewPresenter
+        internal class RecordingPresenter : IMvxViewPresenter
         {
             public readonly List<IMvxViewModel> Shown = new List<IMvxViewModel>();
 
@@ -105,7 +105,7 @@ namespace TechnicianTool.Tests
             public Task<bool> Close(IMvxViewModel toClose) => Task.FromResult(Shown.Remove(toClose));
         }
 
-        private class RecordingUserInteraction : IUserInteraction
+        internal class RecordingUserInteraction : IUserInteraction
         {
             public readonly List<string> Alerts = new List<string>();
 
