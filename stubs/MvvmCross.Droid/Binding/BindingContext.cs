@@ -1,5 +1,4 @@
 // Stand-in for MvvmCross 5's binding contexts (MvvmCross.Binding, MvvmCross.Binding.BindingContext): a view's data context and the bindings made against it.
-using System;
 using System.Collections.Generic;
 using MvvmCross.Binding.Bindings;
 
@@ -37,7 +36,7 @@ namespace MvvmCross.Binding.BindingContext
     /// <summary>
     /// Holds the bindings of one view tree; a new DataContext becomes the source of each of them.
     /// </summary>
-    public class MvxBindingContext : IMvxBindingContext, IDisposable
+    public class MvxBindingContext : IMvxBindingContext
     {
         private readonly List<KeyValuePair<object, IMvxUpdateableBinding>> _bindings = new List<KeyValuePair<object, IMvxUpdateableBinding>>();
         private object _dataContext;
@@ -87,28 +86,12 @@ namespace MvvmCross.Binding.BindingContext
             }
         }
 
-        public void Dispose()
-        {
-            ClearAllBindings();
-        }
-
         private List<KeyValuePair<object, IMvxUpdateableBinding>> Bindings()
         {
             lock (_bindings)
             {
                 return new List<KeyValuePair<object, IMvxUpdateableBinding>>(_bindings);
             }
-        }
-    }
-
-    /// <summary>
-    /// A binding context made in code; it behaves as MvxBindingContext.
-    /// </summary>
-    public class MvxTaskBasedBindingContext : MvxBindingContext
-    {
-        public MvxTaskBasedBindingContext(object dataContext = null)
-            : base(dataContext)
-        {
         }
     }
 }

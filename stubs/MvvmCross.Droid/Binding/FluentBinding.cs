@@ -33,11 +33,6 @@ namespace MvvmCross.Binding.BindingContext
             _owner = owner;
         }
 
-        public MvxFluentBindingDescription<TOwningTarget, TSource> Bind()
-        {
-            return Bind(_owner);
-        }
-
         public MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget)
             where TChildTarget : class
         {
@@ -83,15 +78,10 @@ namespace MvvmCross.Binding.BindingContext
             return For(PathOf(targetPropertyPath));
         }
 
-        public MvxFluentBindingDescription<TTarget, TSource> To(string sourcePropertyPath)
-        {
-            Description.SourcePath = sourcePropertyPath;
-            return this;
-        }
-
         public MvxFluentBindingDescription<TTarget, TSource> To(Expression<Func<TSource, object>> sourceProperty)
         {
-            return To(PathOf(sourceProperty));
+            Description.SourcePath = PathOf(sourceProperty);
+            return this;
         }
 
         public MvxFluentBindingDescription<TTarget, TSource> WithConversion(string converterName, object converterParameter = null)
@@ -117,12 +107,6 @@ namespace MvvmCross.Binding.BindingContext
         public MvxFluentBindingDescription<TTarget, TSource> TwoWay()
         {
             Description.Mode = MvxBindingMode.TwoWay;
-            return this;
-        }
-
-        public MvxFluentBindingDescription<TTarget, TSource> OneTime()
-        {
-            Description.Mode = MvxBindingMode.OneTime;
             return this;
         }
 

@@ -10,11 +10,6 @@ namespace MvvmCross.Droid.Views.Attributes
         /// The view the attribute is on (set by the presenter).
         /// </summary>
         public Type ViewType { get; set; }
-
-        /// <summary>
-        /// The view model the view shows, when it is not found by the view's name.
-        /// </summary>
-        public Type ViewModelType { get; set; }
     }
 
     /// <summary>

@@ -21,9 +21,8 @@ using Fragment = Android.Support.V4.App.Fragment;
 namespace MvvmCross.Droid.Support.V7.AppCompat
 {
     /// <summary>
-    /// The view of a view model is the view whose presentation attribute names it, else the view
-    /// named after it (XViewModel: XView), else the view whose ViewModel property has its type,
-    /// among the activities and fragments of the view assemblies. A view without an attribute is
+    /// The view of a view model is the view named after it (XViewModel: XView), else the view whose
+    /// ViewModel property has its type, among the activities and fragments of the view assemblies. A view without an attribute is
     /// shown as an activity, a fragment or a dialog fragment by its kind. An activity is started
     /// with an Intent carrying the request; a fragment replaces the content of its container in
     /// the host activity, which is shown first when it is not in front.
@@ -268,8 +267,7 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
             var name = viewModelType.Name.EndsWith("Model", StringComparison.Ordinal)
                 ? viewModelType.Name.Substring(0, viewModelType.Name.Length - "Model".Length)
                 : viewModelType.Name + "View";
-            return _views.FirstOrDefault(v => v.GetCustomAttributes<MvxBasePresentationAttribute>(true).Any(a => a.ViewModelType == viewModelType))
-                ?? _views.Where(v => v.Name == name).OrderBy(v => v.IsDefined(typeof(MvxBasePresentationAttribute), true) ? 0 : 1).FirstOrDefault()
+            return _views.Where(v => v.Name == name).OrderBy(v => v.IsDefined(typeof(MvxBasePresentationAttribute), true) ? 0 : 1).FirstOrDefault()
                 ?? _views.FirstOrDefault(v => v.GetProperties().Any(p => p.Name == "ViewModel" && p.PropertyType == viewModelType));
         }
     }

@@ -58,10 +58,7 @@ namespace MvvmCross.Droid.Platform
     {
         protected MvxAndroidSetup(Context applicationContext)
         {
-            ApplicationContext = applicationContext;
         }
-
-        public Context ApplicationContext { get; }
 
         public override void Initialize()
         {

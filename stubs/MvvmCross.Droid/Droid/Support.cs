@@ -62,15 +62,7 @@ namespace MvvmCross.Droid.Support.V4
         public IMvxViewModel ViewModel
         {
             get { return DataContext as IMvxViewModel; }
-            set
-            {
-                DataContext = value;
-                OnViewModelSet();
-            }
-        }
-
-        public virtual void OnViewModelSet()
-        {
+            set { DataContext = value; }
         }
 
         public override void OnCreate(Bundle savedInstanceState)
@@ -126,12 +118,6 @@ namespace MvvmCross.Droid.Support.V4
             BindingContext = new MvxAndroidBindingContext(null, new MvxFragmentLayoutInflaterHolder(this));
         }
 
-        protected MvxDialogFragment(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-            BindingContext = new MvxAndroidBindingContext(null, new MvxFragmentLayoutInflaterHolder(this));
-        }
-
         public IMvxBindingContext BindingContext { get; set; }
 
         public object DataContext
@@ -143,15 +129,7 @@ namespace MvvmCross.Droid.Support.V4
         public IMvxViewModel ViewModel
         {
             get { return DataContext as IMvxViewModel; }
-            set
-            {
-                DataContext = value;
-                OnViewModelSet();
-            }
-        }
-
-        public virtual void OnViewModelSet()
-        {
+            set { DataContext = value; }
         }
 
         public override void OnCreate(Bundle savedInstanceState)
@@ -202,11 +180,6 @@ namespace MvvmCross.Droid.Support.V4
     /// </summary>
     public class MvxSwipeRefreshLayout : SwipeRefreshLayout
     {
-        public MvxSwipeRefreshLayout(Context context)
-            : this(context, null)
-        {
-        }
-
         public MvxSwipeRefreshLayout(Context context, IAttributeSet attrs)
             : base(context, attrs)
         {
@@ -236,12 +209,6 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
             BindingContext = new MvxAndroidBindingContext(this, this);
         }
 
-        protected MvxAppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-            BindingContext = new MvxAndroidBindingContext(this, this);
-        }
-
         public IMvxBindingContext BindingContext { get; set; }
 
         public object DataContext
@@ -253,21 +220,13 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
         public IMvxViewModel ViewModel
         {
             get { return DataContext as IMvxViewModel; }
-            set
-            {
-                DataContext = value;
-                OnViewModelSet();
-            }
+            set { DataContext = value; }
         }
 
         /// <summary>
         /// The view model type loaded when the Intent names none.
         /// </summary>
         internal virtual Type ViewModelTypeToLoad => null;
-
-        protected virtual void OnViewModelSet()
-        {
-        }
 
         public override void SetContentView(int layoutResID)
         {
@@ -323,11 +282,6 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
         where TViewModel : class, IMvxViewModel
     {
         protected MvxAppCompatActivity()
-        {
-        }
-
-        protected MvxAppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
         {
         }
 

@@ -3,7 +3,6 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Core.Platform;
@@ -90,12 +89,6 @@ namespace MvvmCross.Droid.Views
             BindingContext = new MvxAndroidBindingContext(this, this);
         }
 
-        protected MvxActivity(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-            BindingContext = new MvxAndroidBindingContext(this, this);
-        }
-
         public IMvxBindingContext BindingContext { get; set; }
 
         public object DataContext
@@ -107,15 +100,7 @@ namespace MvvmCross.Droid.Views
         public IMvxViewModel ViewModel
         {
             get { return DataContext as IMvxViewModel; }
-            set
-            {
-                DataContext = value;
-                OnViewModelSet();
-            }
-        }
-
-        protected virtual void OnViewModelSet()
-        {
+            set { DataContext = value; }
         }
 
         public override void SetContentView(int layoutResID)

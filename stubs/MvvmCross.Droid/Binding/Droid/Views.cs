@@ -25,8 +25,6 @@ namespace MvvmCross.Binding.Droid.Views
     public interface IMvxListItemView : IMvxDataConsumer
     {
         int TemplateId { get; }
-
-        View Content { get; }
     }
 
     /// <summary>
@@ -40,15 +38,12 @@ namespace MvvmCross.Binding.Droid.Views
             TemplateId = templateId;
             var bindingContext = new MvxAndroidBindingContext(context, layoutInflaterHolder, dataContext);
             BindingContext = bindingContext;
-            Content = bindingContext.BindingInflate(templateId, parent, false);
-            AddView(Content);
+            AddView(bindingContext.BindingInflate(templateId, parent, false));
         }
 
         public IMvxBindingContext BindingContext { get; set; }
 
         public int TemplateId { get; }
-
-        public View Content { get; }
 
         public object DataContext
         {
@@ -196,7 +191,7 @@ namespace MvvmCross.Binding.Droid.Views
 
     /// <summary>
     /// A list whose adapter is an MvxAdapter with the layout's local:MvxItemTemplate; ItemsSource
-    /// and ItemTemplateId pass to the adapter, and a new adapter takes them over; ItemClick runs
+    /// passes to the adapter, and a new adapter takes them over; ItemClick runs
     /// its command with the clicked item.
     /// </summary>
     public class MvxListView : ListView
@@ -257,19 +252,6 @@ namespace MvvmCross.Binding.Droid.Views
             }
         }
 
-        public int ItemTemplateId
-        {
-            get { return (Adapter as IMvxAdapter)?.ItemTemplateId ?? 0; }
-            set
-            {
-                var adapter = Adapter as IMvxAdapter;
-                if (adapter != null)
-                {
-                    adapter.ItemTemplateId = value;
-                }
-            }
-        }
-
         public new ICommand ItemClick { get; set; }
 
         private void OnItemClick(object sender, ItemClickEventArgs e)
@@ -285,11 +267,6 @@ namespace MvvmCross.Binding.Droid.Views
 
     public class MvxImageView : ImageView
     {
-        public MvxImageView(Context context)
-            : base(context)
-        {
-        }
-
         public MvxImageView(Context context, IAttributeSet attrs)
             : base(context, attrs)
         {
