@@ -17,6 +17,7 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using MvvmCross.Platform.Droid.Platform;
 using MvvmCross.Platform.Exceptions;
+using MvvmCross.Platform.IoC;
 using MvvmCross.Plugins.Visibility;
 
 namespace MvvmCross.Platform.Droid.Platform
@@ -119,7 +120,8 @@ namespace MvvmCross.Droid.Platform
 
     /// <summary>
     /// The app's one Setup: the first activity to be created finds it (the non-abstract
-    /// MvxAndroidSetup in the app's assembly or another loaded one, one called Setup first) and runs it once.
+    /// MvxAndroidSetup in the app's assembly or another loaded one, one called Setup first) and
+    /// runs it; it runs again only when the IoC container it filled has been replaced.
     /// </summary>
     public class MvxAndroidSetupSingleton
     {
@@ -127,7 +129,7 @@ namespace MvvmCross.Droid.Platform
         private static MvxAndroidSetupSingleton _instance;
 
         private readonly MvxAndroidSetup _setup;
-        private bool _initialized;
+        private IMvxIoCProvider _initialized;
 
         private MvxAndroidSetupSingleton(MvxAndroidSetup setup)
         {
@@ -146,13 +148,13 @@ namespace MvvmCross.Droid.Platform
         {
             lock (Lock)
             {
-                if (_initialized)
+                if (_initialized == Mvx.IoCProvider)
                 {
                     return;
                 }
 
-                _initialized = true;
                 _setup.Initialize();
+                _initialized = Mvx.IoCProvider;
             }
         }
 
