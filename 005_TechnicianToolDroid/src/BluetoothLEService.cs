@@ -39,8 +39,9 @@ namespace TechnicianTool.Droid
         public override void OnCreate()
         {
             base.OnCreate();
-            // A manager is created once per service instance and is given the service itself.
-            bluetoothLeManager = new BluetoothLEManager(this);
+            // A manager is created once per service instance and is given the service itself; 004
+            // reaches it as its Bluetooth manager.
+            Core.Bluetooth.BluetoothLE.ServiceConnection = bluetoothLeManager = new BluetoothLEManager(this);
         }
 
         public override IBinder OnBind(Intent intent)

@@ -18,7 +18,7 @@ namespace AndroidHost
 {
     public sealed class Runner
     {
-        public const string Help = "commands: tap <id or text>, type <id> <text>, pick <list-id> <row>, button <n>, back, wait, quit";
+        public const string Help = "commands: tap <id or text>, type <id or hint> <text>, pick <list-id> <row>, button <n>, back, wait, quit";
         static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(500);
         static readonly TimeSpan Longest = TimeSpan.FromSeconds(20);
         int toastsSeen, errorsSeen;
@@ -67,12 +67,12 @@ namespace AndroidHost
                         AndroidPlatform.Tap(Find(rest));
                         break;
                     case "type":
-                        var (id, text) = Split(rest);
-                        AndroidPlatform.Type(Find(id) as TextView ?? throw new CommandException(id + " takes no text"), text);
+                        var (field, text) = Target(rest);
+                        AndroidPlatform.Type(field as TextView ?? throw new CommandException("that view takes no text"), text);
                         break;
                     case "pick":
-                        var (list, row) = Split(rest);
-                        Pick(list, int.TryParse(row, out var n) ? n : throw new CommandException("pick <list-id> <row number>"));
+                        int last = rest.LastIndexOf(' ');
+                        Pick(last < 0 ? rest : rest.Substring(0, last), last > 0 && int.TryParse(rest.Substring(last + 1), out var n) ? n : throw new CommandException("pick <list-id> <row number>"));
                         break;
                     case "button":
                         var buttons = AndroidPlatform.RunOnUiThread(() => DialogButtons(AndroidPlatform.Dialogs.LastOrDefault()));
@@ -121,18 +121,32 @@ namespace AndroidHost
             return sb.ToString();
         }
 
-        /// <summary>The view the user means by an id name, else by the text or description it shows: in the top
-        /// dialog when one is open, else in the activity in front.</summary>
-        public View Find(string name) => AndroidPlatform.RunOnUiThread(() =>
+        /// <summary>The view the user means by an id name, else by the text, hint or description it shows, else by
+        /// its kind: in the top dialog when one is open, else in the activity in front.</summary>
+        public View Find(string name) => TryFind(name) ?? throw new CommandException("no " + name + " on the screen");
+
+        static View TryFind(string name) => AndroidPlatform.RunOnUiThread(() =>
         {
             var root = Root() ?? throw new CommandException("nothing is on the screen");
             var shown = Shown(root).ToList();
+            bool Is(string s) => string.Equals(s?.Trim(), name, StringComparison.OrdinalIgnoreCase);
             return shown.FirstOrDefault(v => Name(v) == name)
-                ?? shown.FirstOrDefault(v => string.Equals(Name(v), name, StringComparison.OrdinalIgnoreCase))
-                ?? shown.FirstOrDefault(v => string.Equals((v as TextView)?.Text ?? v.ContentDescription, name, StringComparison.OrdinalIgnoreCase))
-                ?? shown.FirstOrDefault(v => string.Equals(v.GetType().Name, name, StringComparison.OrdinalIgnoreCase))
-                ?? throw new CommandException("no " + name + " on the screen");
+                ?? shown.FirstOrDefault(v => Is(Name(v)))
+                ?? shown.FirstOrDefault(v => Is((v as TextView)?.Text))
+                ?? shown.FirstOrDefault(v => Is((v as TextView)?.Hint))
+                ?? shown.FirstOrDefault(v => Is(v.ContentDescription))
+                ?? shown.FirstOrDefault(v => Is(v.GetType().Name));
         });
+
+        /// <summary>Splits "target words text": the target is the fewest leading words that name a view.</summary>
+        static (View, string) Target(string s)
+        {
+            var words = s.Split(' ');
+            for (int i = 1; i <= words.Length; i++)
+                if (TryFind(string.Join(" ", words.Take(i))) is View v)
+                    return (v, string.Join(" ", words.Skip(i)));
+            throw new CommandException("no " + words[0] + " on the screen");
+        }
 
         void Pick(string name, int row)
         {
@@ -251,8 +265,9 @@ namespace AndroidHost
             {
                 var text = t.Text ?? string.Empty;
                 if ((t.InputType & InputTypes.TextVariationPassword) != 0) text = new string('*', text.Length);
-                shows = "\"" + text + "\"";
-                if (text.Length == 0 && !string.IsNullOrEmpty(t.Hint)) shows += " (hint: " + t.Hint + ")";
+                var flat = text.Replace("\r", string.Empty).Replace('\n', ' ');
+                shows = "\"" + (flat.Length > 200 ? flat.Substring(0, 200) + "..." : flat) + "\"";
+                if (!string.IsNullOrEmpty(t.Hint)) shows += " (hint: " + t.Hint.Trim() + ")";
                 if (name == null && text.Length == 0 && string.IsNullOrEmpty(t.Hint)) return null;
             }
             else if (v is Spinner spinner)
@@ -266,7 +281,7 @@ namespace AndroidHost
             if (v.ContentDescription != null && !(v is TextView)) shows = "\"" + v.ContentDescription + "\"";
             var state = v is CompoundButton c ? (c.Checked ? " [x]" : " [ ]") : string.Empty;
             if (!v.Enabled) state += " (disabled)";
-            var who = name == null && v is TextView && !(v is Button) ? null : (name != null ? name + " " : string.Empty) + kind;
+            var who = name == null && v is TextView && !(v is EditText) && !v.Clickable ? null : (name != null ? name + " " : string.Empty) + kind;
             return string.Join(" ", new[] { who, shows }.Where(x => x != null)) + state;
         }
 

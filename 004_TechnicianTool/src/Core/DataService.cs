@@ -53,7 +53,8 @@ namespace TechnicianTool.Core
 
         private AssetModel _selectedAsset;
 
-        private bool _isDebugMode = false;
+        // The developer build's switch (SalesForce sign-in offered): the setting TECHNICIANTOOL_DEBUG_MODE=1, off by default.
+        private bool _isDebugMode = System.Environment.GetEnvironmentVariable("TECHNICIANTOOL_DEBUG_MODE") == "1";
 
         public bool IsCheckedIn { get; set; }
 
