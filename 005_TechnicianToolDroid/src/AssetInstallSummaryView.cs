@@ -20,7 +20,7 @@ namespace TechnicianTool.Droid
     /// Asset installation summary with a collapsible asset details section and an install item list
     /// sized to fit all its items.
     /// </summary>
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.navigation_frame, true)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.AssetInstallSummaryView")]
     public class AssetInstallSummaryView : MvxFragment
     {

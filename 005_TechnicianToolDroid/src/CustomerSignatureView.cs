@@ -26,7 +26,7 @@ namespace TechnicianTool.Droid
     /// Hosts the customer signature pad. The view model's HasFetched, EditMode and Clear drive the
     /// pad through the bindings made in OnCreateView.
     /// </summary>
-    [MvxFragmentPresentationAttribute(typeof(NavigationViewModel), Resource.Id.navigation_frame, true)]
+    [MvxFragmentPresentationAttribute(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.CustomerSignatureView")]
     public class CustomerSignatureView : MvxFragment
     {

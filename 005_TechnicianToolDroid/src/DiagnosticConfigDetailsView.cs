@@ -25,7 +25,7 @@ namespace TechnicianTool.Droid
 {
     [MvxFragmentPresentation(
         typeof(NavigationViewModel),
-        Resource.Id.navigation_container,
+        Resource.Id.content_frame,
         addToBackStack: true)]
     [Register("techniciantool.droid.DiagnosticConfigDetailsView")]
     public class DiagnosticConfigDetailsView : MvxFragment

@@ -34,7 +34,7 @@ namespace TechnicianTool.Droid
     /// Fragment shown inside the navigation screen's main content frame; the property setters below
     /// are the binding targets for view-model state.
     /// </summary>
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.mainContentFrame, true)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.DiagnosticsView")]
     public class DiagnosticsView : MvxFragment
     {

@@ -28,7 +28,7 @@ namespace TechnicianTool.Droid
 {
     [MvxFragmentPresentation(
         typeof(NavigationViewModel),
-        Resource.Id.navigation_container,
+        Resource.Id.content_frame,
         addToBackStack: true)]
     [Register("techniciantool.droid.EditDeviceSerialView")]
     public class EditDeviceSerialView : MvxFragment

@@ -15,7 +15,7 @@ namespace TechnicianTool.Droid
     /// Static page in the navigation frame. Everything on it comes from bindings in the inflated
     /// layout.
     /// </summary>
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.navigation_frame, true)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.IncompleteWorkOrderView")]
     public class IncompleteWorkOrderView : MvxFragment
     {

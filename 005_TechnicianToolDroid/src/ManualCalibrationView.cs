@@ -22,7 +22,7 @@ using TechnicianTool.Common.Enums.Bluetooth;
 
 namespace TechnicianTool.Droid
 {
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.NavFragmentContainer)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame)]
     [Register("techniciantool.droid.ManualCalibrationView")]
     public class ManualCalibrationView : CalibrationBaseView
     {

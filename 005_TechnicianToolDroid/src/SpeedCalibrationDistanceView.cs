@@ -33,7 +33,7 @@ namespace TechnicianTool.Droid
     /// presses stop. The device's calibration pulse count is read at start and at stop, and the
     /// difference is turned into a calibration through the calibration service.
     /// </summary>
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.CalibrationFragment, true)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.calibrationdistanceview")]
     public class SpeedCalibrationDistanceView : AutomaticCalibrationBaseView, View.IOnTouchListener
     {
