@@ -13,9 +13,9 @@ using TechnicianTool.Droid.Views;
 namespace TechnicianTool.Droid
 {
     /// <summary>
-    /// The final false means this fragment is not added to the back stack.
+    /// Added to the back stack, so Back returns to MyWorkOrder.
     /// </summary>
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, false)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.EditAssetView")]
     public class EditAssetView : MvxFragment
     {

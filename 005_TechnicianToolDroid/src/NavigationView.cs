@@ -492,6 +492,12 @@ namespace TechnicianTool.Droid
 				return true;
 			}
 
+			// The screen that goes is hidden, as when its view model closes: its menu item is freed.
+			if (fragment is MvxFragment closing)
+			{
+				ViewModel.ManageSelectedMenuItems(closing.ViewModel.GetType(), false);
+			}
+
 			NavigateBack();
 			return true;
 		}

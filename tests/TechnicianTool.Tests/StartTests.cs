@@ -42,7 +42,7 @@ namespace TechnicianTool.Tests
             Assert.Contains(LanguageResolver.InvalidCredentials, runner.Screen());
         }
 
-        private static Runner SignIn(string user, string password)
+        internal static Runner SignIn(string user, string password)
         {
             var runner = Runner.Launch(typeof(Setup).Assembly);
             runner.Execute("tap SERVER");

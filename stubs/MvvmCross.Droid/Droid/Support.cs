@@ -18,18 +18,20 @@ using MvvmCross.Droid.Views;
 namespace MvvmCross.Droid.Support.V4
 {
     /// <summary>
-    /// Inflates with the LayoutInflater of the activity the fragment is in.
+    /// Inflates with the LayoutInflater of the activity the fragment is in, or, once the fragment
+    /// has left it, of the activity it was last in (a list of a removed fragment may still bind rows).
     /// </summary>
     internal sealed class MvxFragmentLayoutInflaterHolder : IMvxLayoutInflaterHolder
     {
         private readonly Fragment _fragment;
+        private LayoutInflater _inflater;
 
         public MvxFragmentLayoutInflaterHolder(Fragment fragment)
         {
             _fragment = fragment;
         }
 
-        public LayoutInflater LayoutInflater => LayoutInflater.From(_fragment.Activity);
+        public LayoutInflater LayoutInflater => _fragment.Activity == null ? _inflater : (_inflater = LayoutInflater.From(_fragment.Activity));
     }
 
     /// <summary>

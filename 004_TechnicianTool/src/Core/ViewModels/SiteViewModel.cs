@@ -7,7 +7,7 @@ namespace TechnicianTool.Core.ViewModels
     /// Row for one site. BreadCrumb holds the site's hierarchy path and is used for search and
     /// display.
     /// </summary>
-    public class SiteViewModel : MessengerBaseViewModel
+    public class SiteViewModel : MessengerBaseViewModel, ISelection
     {
         private string _siteHierarchy;
         private long _id;

@@ -6,6 +6,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Linq;
 using MvvmCross.Plugins.Messenger;
+using TechnicianTool.Common;
 using TechnicianTool.Core.Messages;
 
 namespace TechnicianTool.Core.ViewModels
@@ -14,7 +15,7 @@ namespace TechnicianTool.Core.ViewModels
     /// Searchable site list. Unlike OrganisationsViewModel, choosing a site only closes this
     /// screen.
     /// </summary>
-    public class SitesViewModel : MessengerBaseViewModel
+    public class SitesViewModel : MessengerBaseViewModel, ISelections
     {
         private readonly IDataService _dataService;
 
@@ -79,6 +80,19 @@ namespace TechnicianTool.Core.ViewModels
                 return _filteredList;
             }
         }
+
+        ICommand ISelections.SelectedCommand => SelectAndBackCommand;
+
+        ObservableCollection<ISelection> ISelections.FilteredList => _filteredList == null ? null : new ObservableCollection<ISelection>(_filteredList);
+
+        /// <summary>
+        /// Applies the site picked last, as a tap on its row does.
+        /// </summary>
+        public ICommand DoneCommand => new MvxCommand(() => SelectSite(SelectedItem));
+
+        public string SelectedCount => (_siteList?.Count(s => s.Selected) ?? 0).ToString();
+
+        public NavigationFrom NavigationFrom { get; set; }
 
         public SiteViewModel SelectedItem
         {
