@@ -263,9 +263,9 @@ namespace TechnicianTool.Droid
 					// read.
 					if (ViewModel.IsInitCalibrationDone)
 					{
-						// Once the first calibration step is done, a reply carrying either tach
-						// correction factor is treated as the calibration result and handed to the
-						// base class for fetching.
+						// Once the first calibration step is done, a reply carrying either
+						// frequency is treated as a calibration sample and handed to the base class
+						// for fetching.
 						if (parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.Frequency1) || parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.Frequency2))
 						{
 							await FetchCalibrationDataSet(bdm.HexStringsSerialized, Core.BluetoothEnums.CalibrationType.APP_RPM);
@@ -287,8 +287,8 @@ namespace TechnicianTool.Droid
 					}
 					else
 					{
-						// Calibration stays unavailable until the unit reports the prescaler or
-						// pulse multiplier. Any other reply shows a short error toast, but loading
+						// Calibration stays unavailable until the unit reports either frequency
+						// input configuration. Any other reply shows a short error toast, but loading
 						// is cleared in both cases so the screen is not left spinning.
 						if (parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.FrequencyInput1Configuration) || parameters.ContainsKey(Core.BluetoothEnums.DeviceParameter.FrequencyInput2Configuration))
 						{

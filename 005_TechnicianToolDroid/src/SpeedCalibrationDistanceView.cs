@@ -157,8 +157,8 @@ namespace TechnicianTool.Droid
         private void PrepareCalibration(bool isStart, string instructionsText)
         {
             // Each press replaces the parameter list rather than adding to it, so only the
-            // frequency parameter is requested.
-            ViewModel.ParametersToFetch = new List<DeviceParameter>() { _calibrationService.FrequencyParameter };
+            // unit's pulse count is requested.
+            ViewModel.ParametersToFetch = new List<DeviceParameter>() { DeviceParameter.MyNumberOfPulses };
 
             // The button is hidden until the device answers. The pulse-count handling in
             // OnDataReceived shows it again, which blocks a second press while a request is in
@@ -198,7 +198,7 @@ namespace TechnicianTool.Droid
                 PrepareCalibration(false, LanguageResolver.DistanceInstructionText_Initial);
             }
 
-            // The request holds only the frequency parameter set in PrepareCalibration. The
+            // The request holds only the pulse count set in PrepareCalibration. The
             // pulse-count reply is handled in OnDataReceived, where the caption decides whether it
             // counts as the start or the end value.
             _sharedBluetoothLeService.SetDeviceParamerters(ViewModel.ParametersToFetch);
@@ -327,8 +327,7 @@ namespace TechnicianTool.Droid
                     // only after it.
                     if (ViewModel.IsInitCalibrationDone)
                     {
-                        // If either half of the pulse count is present, the reply counts as a
-                        // pulse reading. The caption then decides whether it is the start or the
+                        // If the pulse count is present, the reply counts as a pulse reading. The caption then decides whether it is the start or the
                         // end value.
                         if (receivedData.ContainsKey(DeviceParameter.MyNumberOfPulses))
                         {

@@ -77,8 +77,8 @@ namespace TechnicianTool.Droid
         }
 
         /// <summary>
-        /// Step one of the flow: ask the device only for the status bitfield, whose reply carries
-        /// the GPS fix status checked in OnBLEDataReceived.
+        /// Step one of the flow: ask the device only for the GPS fix status, checked in
+        /// OnBLEDataReceived.
         /// </summary>
         public async void OnCalibrateButtonClicked(object sender, EventArgs e)
         {                        
@@ -113,8 +113,8 @@ namespace TechnicianTool.Droid
             }
             else
             {
-                // Sets the calibration status as the parameter to poll before the calibration
-                // starts.
+                // Sets the system speed as the parameter to poll, beside the frequency the
+                // calibration adds.
                 ViewModel.ParametersToFetch = new List<DeviceParameter> { DeviceParameter.System_Speed };
                 await StartCalibration();
             }
@@ -160,7 +160,7 @@ namespace TechnicianTool.Droid
                 {
                     if (parameters.ContainsKey(DeviceParameter.Frequency1) || parameters.ContainsKey(DeviceParameter.Frequency2))
                     {
-                        // An identity reply (product id or software version) loads the speed
+                        // A frequency reply (sampled with the system speed) loads the speed
                         // calibration data set.
                         await FetchCalibrationDataSet(bdm.HexStringsSerialized, CalibrationType.APP_SPEED);
                     }

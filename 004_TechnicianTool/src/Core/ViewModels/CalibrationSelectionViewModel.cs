@@ -43,6 +43,9 @@ namespace TechnicianTool.Core.ViewModels
                 // Comparison is case-insensitive because the line is lower-cased first; any line
                 // other than "speed", including an empty one, falls through to the RPM options.
                 String line = SelectedInstallItem.Line.ToLower();
+                // The line picks the frequency input the calibration reads and writes.
+                Mvx.Resolve<ICalibrationService>().SelectedFrequencyLine = line;
+                Mvx.Resolve<ICalibrationService>().SetFrequencyParameter();
                 if (line == "speed")
                 {
                     Title = (LanguageResolver.SpeedCalibration).ToUpperInvariant();
