@@ -215,7 +215,7 @@ namespace TechnicianTool.Droid
             if (BluetoothLE.ServiceConnection != null)
             {              
                 // The Bluetooth service connection is dropped when the fragment is destroyed.
-                BluetoothLE.ServiceConnection.Disconnect();
+                BluetoothLE.ServiceConnection.Unbind();
             }
 
             base.OnDestroy();

@@ -273,7 +273,7 @@ namespace TechnicianTool.Droid
 			// Drops the Bluetooth LE connection together with the host activity.
 			if (BluetoothLE.ServiceConnection != null)
 			{
-				BluetoothLE.ServiceConnection.Disconnect();
+				BluetoothLE.ServiceConnection.Unbind();
 			}
 
 			base.OnDestroy();
@@ -404,7 +404,7 @@ namespace TechnicianTool.Droid
                     case Section.Selections:
                         if (BluetoothLE.ServiceConnection != null)
                         {
-                            BluetoothLE.ServiceConnection.Disconnect();
+                            BluetoothLE.ServiceConnection.Unbind();
                         }
 
                         Mvx.Resolve<ISharedBluetoothLeService>().SkipBLEScanning = true;

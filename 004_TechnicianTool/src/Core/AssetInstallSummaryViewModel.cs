@@ -6,6 +6,7 @@ using AutoMapper;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
+using TechnicianTool.Core.Services.Contracts;
 using TechnicianTool.Core.ViewModels;
 using TechnicianTool.Core.ViewModels.Interfaces;
 using TechnicianTool.Core.ViewModels.ListItems;
@@ -69,6 +70,7 @@ namespace TechnicianTool.Core
                 if (installSummary != null)
                 {
                     _mapper.Map(installSummary, this);
+                    RaisePropertyChanged(() => MobileDeviceName);
                     _dataService.DeviceIMEI = IMEINumber;
                     _dataService.MobileDeviceType = MobileDeviceName;
                     _dataService.IsAssetBluetoothDevice = DiagnosisType == DeviceDiagnosisType.Bluetooth;
@@ -124,7 +126,10 @@ namespace TechnicianTool.Core
         {
             if (_dataService.IsAssetBluetoothDevice)
             {
-                // The device list looks for the unit whose IMEI the summary gave.
+                // The device list looks for the unit whose IMEI the summary gave; scanning is
+                // switched back on and the asset's description named as the device.
+                Mvx.Resolve<ISharedBluetoothLeService>().SkipBLEScanning = false;
+                Mvx.Resolve<ISharedBluetoothLeService>().DeviceName = AssetDetailsViewModelHelper.AssetDescription;
                 await NavigationService.Navigate<BluetoothDeviceListViewModel>();
             }
             else

@@ -12,8 +12,8 @@ namespace TechnicianTool.Core
         void Alert(string message, Action done = null, string headerText = null, string okText = "OK");
 
         /// <summary>
-        /// okClicked runs only when the user confirms. onDismissed runs when the dialog is closed
-        /// without an answer.
+        /// okClicked runs only when the user confirms. onDismissed runs when the dialog closes,
+        /// whichever way.
         /// </summary>
         void Confirm(string message, Action okClicked, string headerText = null, string okText = "OK", string cancelText = "Cancel", Action onDismissed = null);
 

@@ -622,7 +622,7 @@ namespace TechnicianTool.Core.Converters
                                 _diagnosticVM.BootloaderVersionMajor = convertedValue;
                             }
                         }
-                        _diagnosticVM.HardwareVersion = _diagnosticVM.HardwarePlatform + "." + _diagnosticVM.HardwarePCBVersion + "." + _diagnosticVM.HardwarePCBVersion;
+                        _diagnosticVM.HardwareVersion = _diagnosticVM.HardwarePlatform + "." + _diagnosticVM.HardwarePCBVersion + "." + _diagnosticVM.HardwarePCBIteration;
                         break;
 
                     case DeviceParameter.SystemTime:

@@ -19,6 +19,11 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
 
         private BluetoothLEService service;
 
+        // The payload so far and the counters, kept from one read to the re-read it asks for.
+        private byte[] bytes;
+        private int indexInByteArray = 0;
+        private int indexByte = 0;
+
         public BluetoothLEGattCallback(BluetoothLEService s)
         {
             service = s;
@@ -45,13 +50,13 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
 
         public override void OnCharacteristicRead(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic, GattStatus status)
         {
-            // The buffer and both counters are locals, so they restart at zero on every callback
-            // and are not carried over into the re-read this method triggers.
-            byte[] bytes = new byte[512];
-            int indexInByteArray = 0;
-            int indexByte = 0;
             try
             {
+                // A new payload starts in an empty buffer.
+                if (indexByte == 0)
+                {
+                    bytes = new byte[512];
+                }
                 byte[] leData = characteristic.GetValue();
                 // Bytes 2-3 hold the total payload length and bytes 4-5 this packet's length, both
                 // big-endian. The swapped order into BigInteger gives the value as read in header

@@ -54,7 +54,7 @@ namespace TechnicianTool.Droid.Classes.Services
         }
 
         /// <summary>
-        /// okText and cancelText name the buttons (none for a null text); cancelling with back runs onDismissed.
+        /// okText and cancelText name the buttons (none for a null text); onDismissed runs however the dialog closes.
         /// </summary>
         private void Show(string message, string headerText, string okText, Action ok, string cancelText, Action cancel, Action onDismissed)
         {
@@ -70,8 +70,7 @@ namespace TechnicianTool.Droid.Classes.Services
                     builder.SetNegativeButton(cancelText, (s, e) => cancel?.Invoke());
 
                 var dialog = builder.Create();
-                dialog.CancelEvent += (s, e) => onDismissed?.Invoke();
-                dialog.DismissEvent += (s, e) => _dialogs.Remove(dialog);
+                dialog.DismissEvent += (s, e) => { _dialogs.Remove(dialog); onDismissed?.Invoke(); };
                 _dialogs.Add(dialog);
                 dialog.Show();
             });
