@@ -78,7 +78,7 @@ namespace TechnicianTool.Tests
         /// Signs in as the fleet user and opens the install summary of the asset found by the
         /// search at the Northwind Logistics site the filter finds.
         /// </summary>
-        private static Runner OpenAsset(string site, string search)
+        internal static Runner OpenAsset(string site, string search)
         {
             var runner = StartTests.SignIn("fleettech", "fleet123");
             foreach (var command in new[] { "pick MvxListView 1", "type search_tb north", "pick MvxListView 1", "pick MvxListView 2",

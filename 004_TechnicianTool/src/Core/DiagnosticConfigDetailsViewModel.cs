@@ -3,10 +3,16 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.UI;
 using MvvmCross.Plugins.Messenger;
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using TechnicianTool.Common;
+using TechnicianTool.Core.Bluetooth;
+using TechnicianTool.Core.Helpers.Bluetooth;
+using TechnicianTool.Core.Models.Bluetooth;
 using TechnicianTool.Mobile.Api.Shared.Common.Enums;
 using TechnicianTool.Mobile.Api.Shared.Models.Common;
 
@@ -414,6 +420,19 @@ namespace TechnicianTool.Core
             // Unchanged fields stay null in the outgoing model. The screen closes only after the
             // update call returns; if it throws, the screen stays open.
             await _dataService.UpdateDiagnosticConfigValues(configDetailModel);
+
+            // A Bluetooth unit stays connected while this screen is open, so the permitted changes
+            // are also set on it; a value that is not a whole number gives an empty Parameter and is
+            // not written.
+            if (!IsNotBluetoothUnit && BluetoothLE.ServiceConnection != null)
+            {
+                var unitParameters = new List<Parameter>
+                {
+                    configDetailModel.CanUpdateOdo ? DeviceParameterHelper.CreateOdometerSaveParam(configDetailModel.Odometer.Value) : null,
+                    configDetailModel.CanUpdateEngineHours ? DeviceParameterHelper.CreateEngineHoursSaveParam(configDetailModel.EngineHours.Value) : null
+                };
+                await BluetoothLE.ServiceConnection.SaveParameters(unitParameters.Where(p => p?.Fields != null).ToList(), CancellationToken.None);
+            }
             await NavigationService.Close(this);
         }
 
