@@ -18,7 +18,7 @@ namespace AndroidHost
 {
     public sealed class Runner
     {
-        public const string Help = "commands: tap <id or text>, type <id or hint> <text>, pick <list-id> <row>, button <n>, back, wait, quit";
+        public const string Help = "commands: tap <id or text> [n], type <id or hint> <text>, pick <list-id> <row>, button <n>, back, wait, quit";
         static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(500);
         static readonly TimeSpan Longest = TimeSpan.FromSeconds(20);
         int toastsSeen, errorsSeen;
@@ -122,20 +122,27 @@ namespace AndroidHost
         }
 
         /// <summary>The view the user means by an id name, else by the text, hint or description it shows, else by
-        /// its kind: in the top dialog when one is open, else in the activity in front.</summary>
-        public View Find(string name) => TryFind(name) ?? throw new CommandException("no " + name + " on the screen");
+        /// its kind: in the top dialog when one is open, else in the activity in front. "name n" is the n-th view of
+        /// that name (as the button of each row in a list).</summary>
+        public View Find(string name)
+        {
+            int space = name.LastIndexOf(' ');
+            return TryFind(name) ?? (space > 0 && int.TryParse(name.Substring(space + 1), out var n) ? TryFind(name.Substring(0, space), n) : null)
+                ?? throw new CommandException("no " + name + " on the screen");
+        }
 
-        static View TryFind(string name) => AndroidPlatform.RunOnUiThread(() =>
+        static View TryFind(string name, int nth = 1) => AndroidPlatform.RunOnUiThread(() =>
         {
             var root = Root() ?? throw new CommandException("nothing is on the screen");
             var shown = Shown(root).ToList();
             bool Is(string s) => string.Equals(s?.Trim(), name, StringComparison.OrdinalIgnoreCase);
-            return shown.FirstOrDefault(v => Name(v) == name)
-                ?? shown.FirstOrDefault(v => Is(Name(v)))
-                ?? shown.FirstOrDefault(v => Is((v as TextView)?.Text))
-                ?? shown.FirstOrDefault(v => Is((v as TextView)?.Hint))
-                ?? shown.FirstOrDefault(v => Is(v.ContentDescription))
-                ?? shown.FirstOrDefault(v => Is(v.GetType().Name));
+            View Nth(Func<View, bool> match) => shown.Where(match).Skip(nth - 1).FirstOrDefault();
+            return Nth(v => Name(v) == name)
+                ?? Nth(v => Is(Name(v)))
+                ?? Nth(v => Is((v as TextView)?.Text))
+                ?? Nth(v => Is((v as TextView)?.Hint))
+                ?? Nth(v => Is(v.ContentDescription))
+                ?? Nth(v => Is(v.GetType().Name));
         });
 
         /// <summary>Splits "target words text": the target is the fewest leading words that name a view.</summary>
