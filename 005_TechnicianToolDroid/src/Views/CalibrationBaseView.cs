@@ -85,10 +85,11 @@ namespace TechnicianTool.Droid.Views
         public void ReadCalibrationConfigurationData()
         {
             // Fire-and-forget: the caller returns at once and exceptions from InitCalibration are
-            // not observed.
-            Task.Run(async () => {
+            // not observed. Posted, so the read starts once the screen has resumed and subscribed
+            // to the unit's replies.
+            _view.Post(() => Task.Run(async () => {
                 await InitCalibration();
-            });
+            }));
         }
 
         /// <summary>
