@@ -22,7 +22,7 @@ using TechnicianTool.Common.Enums.Bluetooth;
 
 namespace TechnicianTool.Droid
 {
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.ManualCalibrationView")]
     public class ManualCalibrationView : CalibrationBaseView
     {

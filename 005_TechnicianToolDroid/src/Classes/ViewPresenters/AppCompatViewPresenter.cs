@@ -65,7 +65,7 @@ namespace TechnicianTool.Droid.Classes.ViewPresenters
                     if (Mode == NavigationMode.BackTo)
                     {
                         navigationView?.NavigateBackToFragment(view);
-                        return base.ShowFragment(view, attribute, request);
+                        return Task.FromResult(true);
                     }
                 }
             }
