@@ -6,7 +6,8 @@
 // [key byte 0][key byte 1][total data length LE16][this packet's length LE16][data], at most 122 data bytes a packet
 // (a longer value goes out over successive reads); a write of VALUE (the same layout, one packet) stores its data
 // for the key, answered from then on. Values are the data in wire form (hex); a list of values is stepped through, one a second
-// since the unit came in range, as a driven vehicle's changing frequencies and pulse counts. A unit with
+// since the unit came in range, as a driven vehicle's changing frequencies; a count ({"perSecond": n}) is a uint32 that goes up
+// n a second since then, as its pulse count does. A unit with
 // "answers": false never completes a connection: the attempt ends after 30 s with status 133, as Android gives up.
 using System;
 using System.Collections.Generic;
@@ -29,12 +30,14 @@ namespace Android.Bluetooth
         static readonly UUID ValueUuid = UUID.FromString("f4d708b6-0300-0000-0000-3e1d05defe78");
 
         readonly Dictionary<string, string[]> values;
+        readonly Dictionary<string, uint> counts;
         readonly DateTime inRangeSince = DateTime.UtcNow;
         string key;
         int offset;
 
-        public TelematicsUnit(string address, string name, ulong imei, string serviceData, bool answers, Dictionary<string, string[]> values) : base(address, name)
+        public TelematicsUnit(string address, string name, ulong imei, string serviceData, bool answers, Dictionary<string, string[]> values, Dictionary<string, uint> counts = null) : base(address, name)
         {
+            this.counts = counts ?? new Dictionary<string, uint>();
             Imei = imei;
             ServiceData = serviceData;
             Answers = answers;
@@ -53,10 +56,14 @@ namespace Android.Bluetooth
             if (!File.Exists(file)) yield break;
             using var doc = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
             foreach (var u in doc.RootElement.GetProperty("units").EnumerateArray())
+            {
+                var p = u.TryGetProperty("parameters", out var ps) ? ps.EnumerateObject().ToList() : new List<JsonProperty>();
                 yield return new TelematicsUnit(u.GetProperty("address").GetString(), u.GetProperty("name").GetString(), ulong.Parse(u.GetProperty("imei").GetString()),
                     u.GetProperty("serviceData").GetString(), !u.TryGetProperty("answers", out var a) || a.GetBoolean(),
-                    u.TryGetProperty("parameters", out var p) ? p.EnumerateObject().ToDictionary(x => x.Name.ToLowerInvariant(), x => x.Value.ValueKind == JsonValueKind.Array
-                        ? x.Value.EnumerateArray().Select(v => v.GetString()).ToArray() : new[] { x.Value.GetString() }) : new Dictionary<string, string[]>());
+                    p.Where(x => x.Value.ValueKind != JsonValueKind.Object).ToDictionary(x => x.Name.ToLowerInvariant(), x => x.Value.ValueKind == JsonValueKind.Array
+                        ? x.Value.EnumerateArray().Select(v => v.GetString()).ToArray() : new[] { x.Value.GetString() }),
+                    p.Where(x => x.Value.ValueKind == JsonValueKind.Object).ToDictionary(x => x.Name.ToLowerInvariant(), x => x.Value.GetProperty("perSecond").GetUInt32()));
+            }
         }
 
         public override ScanRecord ScanRecord => new ScanRecord(0x06, new Dictionary<ParcelUuid, byte[]>
@@ -82,8 +89,10 @@ namespace Android.Bluetooth
         {
             if (!characteristic.Uuid.Equals(ValueUuid) || key == null) return GattStatus.ReadNotPermitted;
             byte[] data;
+            var seconds = (DateTime.UtcNow - inRangeSince).TotalSeconds;
             lock (values)
-                data = values.TryGetValue(key, out var v) ? Convert.FromHexString(v[(int)(DateTime.UtcNow - inRangeSince).TotalSeconds % v.Length]) : new byte[0];
+                data = values.TryGetValue(key, out var v) ? Convert.FromHexString(v[(int)seconds % v.Length])
+                    : counts.TryGetValue(key, out var perSecond) ? BitConverter.GetBytes((uint)(perSecond * seconds)) : new byte[0];
             var length = Math.Min(MaxData, data.Length - offset);
             var packet = new byte[6 + length];
             packet[0] = Convert.ToByte(key.Substring(0, 2), 16);
