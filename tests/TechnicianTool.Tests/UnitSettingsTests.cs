@@ -10,8 +10,9 @@ using Xunit;
 namespace TechnicianTool.Tests
 {
     /// <summary>
-    /// From Diagnostics of Truck 7, connected to its unit over Bluetooth: the odometer set on the
-    /// details screen and the APN set on its screen, as a fleet user in stubs/AndroidHost.
+    /// From Diagnostics of Truck 7, connected to its unit over Bluetooth (and of Van 12, whose unit
+    /// has none): the odometer set on the details screen and the APN set on its screen, as a fleet
+    /// user in stubs/AndroidHost.
     /// </summary>
     [Collection("Mvx")]
     public class UnitSettingsTests
@@ -31,6 +32,19 @@ namespace TechnicianTool.Tests
             Assert.Contains("TextView \"120560 km\"", diagnostics);
             var unit = await BluetoothLE.ServiceConnection.GetParameters(new List<DeviceParameter> { DeviceParameter.OdometerAbsoluteSet }, CancellationToken.None);
             Assert.Equal("f0d60100", unit[DeviceParameter.OdometerAbsoluteSet]);
+        }
+
+        [Fact]
+        public void UnitWithoutBluetoothUploadsOnlyOnceImmediatelyIsChosen()
+        {
+            var runner = BluetoothTests.OpenAsset("north", "Van");
+            runner.Execute("tap NEXT");
+            runner.Execute("tap 48213.4 km");
+            runner.Execute("tap check_odo");
+
+            Assert.Contains("Button \"Upload\" (disabled)", runner.Execute("type edit_odo 48300"));
+            runner.Execute("tap " + LanguageResolver.UploadScheduleImmediately);
+            Assert.Contains("TextView \"48300 km\"", runner.Execute("tap Upload"));
         }
 
         [Fact]

@@ -100,7 +100,8 @@ namespace TechnicianTool.Core
 
             CreateMap<ConfigGroupLineDetailModel, InstallItemViewModel>()
                 .ForMember(dest => dest.Line, opt => opt.MapFrom(src => string.IsNullOrEmpty(src.WireName) ? "" : src.WireName))
-                .ForMember(dest => dest.WireDrawable, opt => opt.MapFrom(src => string.IsNullOrEmpty(src.WireIconPath) ? "" : src.WireIconPath));
+                .ForMember(dest => dest.WireDrawable, opt => opt.MapFrom(src => string.IsNullOrEmpty(src.WireIconPath) ? "" : src.WireIconPath))
+                .ForMember(dest => dest.VoltageValue, opt => opt.MapFrom(src => new UnitModel { Value = src.VoltageValue }));
 
             CreateMap<AssetDiagnosticDataModel, DiagnosticsViewModel>()
                 .ForMember(dest => dest.RpmCalibrationTime, opt => opt.MapFrom(src => src.RpmCalibrationDate.DateTimeString))
