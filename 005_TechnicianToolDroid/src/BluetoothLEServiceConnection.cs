@@ -249,9 +249,12 @@ namespace TechnicianTool.Droid
             if (IsConnected) Binder.Service.SetGattCharacteristics();
         }
 
+        /// <summary>
+        /// Drops the link to the unit; the service stays bound, so a retry connects again through it.
+        /// </summary>
         public void DisconnectFromAsset()
         {
-            Task.Run(Unbind);
+            Task.Run(Disconnect);
         }
 
         /// <summary>
