@@ -1,3 +1,4 @@
+// Stand-in for the servers the app talks to (see ServerHost.cs): the program that starts them on 127.0.0.1.
 using System;
 using Microsoft.Extensions.Hosting;
 
