@@ -114,7 +114,10 @@ namespace Android.App
 
         internal static void StartActivity(Activity caller, Intent intent, int requestCode, object unused)
         {
-            var type = intent.Component?.Type;
+            // a chooser with an app that answers its intent goes straight to that app (the phone has one of each)
+            if (intent.Action == Intent.ActionChooser && intent.Extras.Get(Intent.ExtraIntent) is Intent target && target.ResolveActivity(null) != null)
+                intent = target;
+            var type = intent.ResolveActivity(null)?.Type;
             if (type == null)
             {
                 Result? answer = intent.Action == Intent.ActionChooser ? Result.Canceled

@@ -170,9 +170,9 @@ namespace Android.Content
         public byte[] GetByteArrayExtra(string name) => extras?.GetValue(name) as byte[];
         public Bundle GetBundleExtra(string name) => extras?.GetValue(name) as Bundle;
 
-        /// <summary>The component that would handle this intent: its own component, else none (the stand-in
-        /// device has no other apps, e.g. no camera or gallery).</summary>
-        public ComponentName ResolveActivity(PackageManager pm) => Component;
+        /// <summary>The component that would handle this intent: its own component, else the phone's app that
+        /// answers it (its camera or gallery, PhoneApps), else none.</summary>
+        public ComponentName ResolveActivity(PackageManager pm) => Component ?? PhoneApps.Resolve(this);
 
         public static Intent CreateChooser(Intent target, string title)
         {

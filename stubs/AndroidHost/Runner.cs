@@ -262,7 +262,7 @@ namespace AndroidHost
             return string.Join(" | ", sb.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
         }
 
-        /// <summary>One view as the user sees it: id name (or -), kind, text, hint, state; null for plain layouts.</summary>
+        /// <summary>One view as the user sees it: id name (or -), kind, text, hint, picture shown, state; null for plain layouts.</summary>
         static string Line(View v)
         {
             var name = Name(v);
@@ -285,6 +285,7 @@ namespace AndroidHost
                 return null;
             else if (name == null && !(v.Clickable && v.ContentDescription != null))
                 return null;
+            if (v is ImageView image && image.Drawable is Android.Graphics.Drawables.BitmapDrawable) shows = "(" + image.Drawable + ")";
             if (v.ContentDescription != null && !(v is TextView)) shows = "\"" + v.ContentDescription + "\"";
             var state = v is CompoundButton c ? (c.Checked ? " [x]" : " [ ]") : string.Empty;
             if (!v.Enabled) state += " (disabled)";
