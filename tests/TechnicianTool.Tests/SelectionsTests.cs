@@ -104,14 +104,14 @@ namespace TechnicianTool.Tests
 
         private static Runner FleetUser() => StartTests.SignIn("fleettech", "fleet123");
 
-        private static Runner AssetSearch()
+        internal static Runner AssetSearch(string site = "north", string user = "fleettech", string password = "fleet123")
         {
-            var runner = FleetUser();
+            var runner = StartTests.SignIn(user, password);
             runner.Execute("pick MvxListView 1");
             runner.Execute("type search_tb north");
             runner.Execute("pick MvxListView 1");
             runner.Execute("pick MvxListView 2");
-            runner.Execute("type search_bar north");
+            runner.Execute("type search_bar " + site);
             runner.Execute("pick listview 1");
             runner.Execute("pick MvxListView 3");
             return runner;
