@@ -98,6 +98,21 @@ namespace Servers
                 return model;
             }
 
+            JsonObject InstallSummary(JsonNode asset) => new JsonObject
+            {
+                ["MobileDeviceId"] = asset["MobileUnit"]["Id"].DeepClone(), ["MobileDeviceName"] = asset["MobileUnit"]["Name"].DeepClone(),
+                ["IMEINumber"] = asset["MobileUnit"]["Imei"].DeepClone(), ["DiagnosisType"] = asset["MobileUnit"]["DiagnosisType"].DeepClone(), ["InstallSummary"] = Lines(asset)
+            };
+
+            JsonObject ConfigurationGroupSummary(JsonNode asset) => new JsonObject
+            {
+                ["OrgId"] = asset["OrgId"].DeepClone(), ["AssetId"] = asset["Id"].DeepClone(), ["MobileDeviceId"] = asset["MobileUnit"]["Id"].DeepClone(),
+                ["MobileDeviceType"] = asset["MobileUnit"]["Name"].DeepClone(), ["DiagnosisType"] = asset["MobileUnit"]["DiagnosisType"].DeepClone(),
+                ["DeviceSerial"] = asset["MobileUnit"]["SerialNumber"].DeepClone(), ["ConfigurationStatus"] = asset["MobileUnit"]["ConfigurationStatus"].DeepClone(),
+                ["ConfigurationGroup"] = Find("configurationGroups", asset["MobileUnit"]["ConfigurationGroupId"])["Name"].DeepClone(),
+                ["DateUpdated"] = asset["MobileUnit"]["LastConfigUpdateDate"]?.DeepClone()
+            };
+
             // HelloWorld
             app.MapMethods("/HelloWorld/ping", new[] { "GET", "POST" }, async (HttpRequest request) =>
                 Alive("HelloWorld/ping", null, request.ContentLength > 0 ? (await JsonNode.ParseAsync(request.Body))?["ClientTimestamp"] : null));
@@ -259,19 +274,9 @@ namespace Servers
             app.MapGet("/Config/IsEngineHoursEnabled/assetId/{assetId}", (HttpRequest request, long assetId) => SignedIn(request, user =>
                 Asset(assetId) is JsonNode asset ? Json(asset["MobileUnit"]["EngineHoursEnabled"]?.GetValue<bool>() == true ? "true" : "false") : Results.NotFound()));
             app.MapGet("/Config/GetInstallSummary/orgId/{orgId}/assetId/{assetId}", (HttpRequest request, long orgId, long assetId) => SignedIn(request, user =>
-                Asset(assetId, orgId) is JsonNode asset ? Json(new JsonObject
-                {
-                    ["MobileDeviceId"] = asset["MobileUnit"]["Id"].DeepClone(), ["MobileDeviceName"] = asset["MobileUnit"]["Name"].DeepClone(),
-                    ["IMEINumber"] = asset["MobileUnit"]["Imei"].DeepClone(), ["DiagnosisType"] = asset["MobileUnit"]["DiagnosisType"].DeepClone(), ["InstallSummary"] = Lines(asset)
-                }) : Results.NotFound()));
+                Asset(assetId, orgId) is JsonNode asset ? Json(InstallSummary(asset)) : Results.NotFound()));
             app.MapGet("/Config/GetConfigurationGroupSummary/orgId/{orgId}/assetId/{assetId}", (HttpRequest request, long orgId, long assetId) => SignedIn(request, user =>
-                Asset(assetId, orgId) is JsonNode asset ? Json(new JsonObject
-                {
-                    ["OrgId"] = asset["OrgId"].DeepClone(), ["AssetId"] = assetId, ["MobileDeviceId"] = asset["MobileUnit"]["Id"].DeepClone(),
-                    ["MobileDeviceType"] = asset["MobileUnit"]["Name"].DeepClone(), ["DiagnosisType"] = asset["MobileUnit"]["DiagnosisType"].DeepClone(),
-                    ["DeviceSerial"] = asset["MobileUnit"]["SerialNumber"].DeepClone(), ["ConfigurationStatus"] = asset["MobileUnit"]["ConfigurationStatus"].DeepClone(),
-                    ["ConfigurationGroup"] = Find("configurationGroups", asset["MobileUnit"]["ConfigurationGroupId"])["Name"].DeepClone()
-                }) : Results.NotFound()));
+                Asset(assetId, orgId) is JsonNode asset ? Json(ConfigurationGroupSummary(asset)) : Results.NotFound()));
             app.MapGet("/Config/GetPeripherialStatusInfo/orgId/{orgId}/assetId/{assetId}", (HttpRequest request, long orgId, long assetId) => SignedIn(request, user =>
                 Asset(assetId, orgId) is JsonNode asset
                     ? Json(new JsonArray(Lines(asset).Select(l => (JsonNode)new JsonObject { ["Id"] = l["SortOrder"].DeepClone(), ["WirePath"] = l["WireIconPath"].DeepClone(),
@@ -285,6 +290,192 @@ namespace Servers
                     ["SerialNumber"] = asset["MobileUnit"]["SerialNumber"].DeepClone(), ["ImeiNumber"] = asset["MobileUnit"]["Imei"].DeepClone(),
                     ["StarterCut"] = asset["MobileUnit"]["StarterCut"]?.DeepClone()
                 }) : Results.NotFound()));
+
+            // The asset menu's routes (the Common routes of the Mobile API): trips and their events, comms logs, IMEI
+            // assignment, configuration compile and upload, firmware update, asset details. Times in the data are UTC.
+            JsonObject FullAssetModel(JsonNode asset, HttpRequest request)
+            {
+                var model = AssetModel(asset, request);
+                model["SiteId"] = asset["SiteId"].DeepClone();
+                model["Imei"] = asset["MobileUnit"]?["Imei"]?.DeepClone();
+                return model;
+            }
+
+            IEnumerable<JsonNode> Trips(long assetId) => List("trips").Where(t => Text(t["AssetId"]) == Text(assetId)).OrderByDescending(t => Time(t["Start"]));
+
+            // The events that started in the range; active ones have not ended.
+            JsonArray Events(long assetId, DateTime from, DateTime to, bool activeOnly) => new JsonArray(List("events")
+                .Where(e => Text(e["AssetId"]) == Text(assetId) && Time(e["Start"]) >= from && Time(e["Start"]) <= to && (!activeOnly || e["End"] == null))
+                .Select(e => (JsonNode)new JsonObject
+                {
+                    ["StartDateTime"] = e["Start"].DeepClone(), ["EndDateTime"] = e["End"]?.DeepClone(), ["EventTypeId"] = e["EventTypeId"].DeepClone(),
+                    ["EventDiscription"] = e["Description"].DeepClone(), ["Duration"] = (e["End"] == null ? TimeSpan.Zero : Time(e["End"]) - Time(e["Start"])).ToString(),
+                    ["ReturnValue"] = e["ReturnValue"]?.DeepClone(), ["PositionSource"] = e["PositionSource"]?.DeepClone(), ["IsActiveEvent"] = e["End"] == null
+                }).ToArray());
+
+            // A message to the unit, logged with its first status.
+            void Log(JsonNode asset, int type, string subType, string value) => List("commsLogs").Add(new JsonObject
+            {
+                ["AssetId"] = asset["Id"].DeepClone(), ["Type"] = type, ["SubType"] = subType, ["Status"] = "Created", ["Date"] = DateTime.UtcNow.ToString("s"), ["Value"] = value
+            });
+
+            app.MapGet("/Fleet/GetLastTripsForAsset/orgId/{orgId}/assetId/{assetId}/quantity/{quantity}", (HttpRequest request, long orgId, long assetId, int quantity) => SignedIn(request, user =>
+                Asset(assetId, orgId) == null ? Results.NotFound() : Json(new JsonArray(Trips(assetId).Take(quantity).Select(t =>
+                {
+                    var events = Events(assetId, Time(t["Start"]), Time(t["End"]), false);
+                    return (JsonNode)new JsonObject
+                    {
+                        ["StartPosition"] = t["StartPosition"].DeepClone(), ["EndPosition"] = t["EndPosition"].DeepClone(), ["StartDateTime"] = Utc(t["Start"]),
+                        ["EndDateTime"] = Utc(t["End"]), ["Duration"] = (Time(t["End"]) - Time(t["Start"])).ToString(), ["Distance"] = t["Distance"].DeepClone(),
+                        ["MaxSpeed"] = t["MaxSpeed"].DeepClone(), ["NumEvents"] = events.Count, ["eventsList"] = events
+                    };
+                }).ToArray()))));
+            app.MapGet("/Fleet/GetLastTripForAsset/orgId/{orgId}/assetId/{assetId}", (HttpRequest request, long orgId, long assetId) => SignedIn(request, user =>
+            {
+                var asset = Asset(assetId, orgId);
+                var trip = asset == null ? null : Trips(assetId).FirstOrDefault();
+                return trip == null ? Results.NotFound() : Json(new JsonObject
+                {
+                    ["TripId"] = trip["Id"].DeepClone(), ["TripStart"] = Utc(trip["Start"]), ["TripEnd"] = Utc(trip["End"]), ["AssetId"] = assetId,
+                    ["DriverId"] = asset["DriverId"].DeepClone(), ["DriverName"] = Find("drivers", asset["DriverId"], "DriverId")?["Name"]?.DeepClone(),
+                    ["SubTrips"] = new JsonArray(new JsonObject
+                    {
+                        ["TripId"] = trip["Id"].DeepClone(), ["Sequence"] = 1, ["Start"] = Utc(trip["Start"]), ["End"] = Utc(trip["End"]),
+                        ["Duration"] = (Time(trip["End"]) - Time(trip["Start"])).ToString(), ["Distance"] = trip["Distance"].DeepClone(), ["MaxSpeed"] = trip["MaxSpeed"].DeepClone()
+                    })
+                });
+            }));
+            // The summary of the asset's trip within the range.
+            app.MapGet("/Fleet/GetTripSummaryText/assetId/{assetId}/from/{from}/to/{to}", (HttpRequest request, long assetId, string from, string to) => SignedIn(request, user =>
+            {
+                var trip = Trips(assetId).FirstOrDefault(t => Time(t["Start"]) >= Time(from) && Time(t["End"]) <= Time(to));
+                if (trip == null)
+                {
+                    return Results.NotFound();
+                }
+                JsonNode Token(string token, object value, string unit = null) => new JsonObject { ["Token"] = token, ["Value"] = Text(value), ["ValueUnit"] = unit };
+                return Json(new JsonObject
+                {
+                    ["Template"] = "From [start] to [end]: [distance] in [duration], top speed [speed], [events] events.",
+                    ["TemplateReplacements"] = new JsonArray(Token("[start]", trip["StartPosition"]), Token("[end]", trip["EndPosition"]), Token("[distance]", trip["Distance"], "km"),
+                        Token("[duration]", Time(trip["End"]) - Time(trip["Start"])), Token("[speed]", trip["MaxSpeed"], "km/h"),
+                        Token("[events]", Events(assetId, Time(trip["Start"]), Time(trip["End"]), false).Count))
+                });
+            }));
+            foreach (var (method, activeOnly) in new[] { ("GetEventsFromRange", false), ("GetActiveEventsFromRange", true) })
+            {
+                app.MapGet("/Fleet/" + method + "/groupId/{groupId}/assetId/{assetId}/events/range/{from}/{to}", (HttpRequest request, long groupId, long assetId, string from, string to) => SignedIn(request, user =>
+                    Asset(assetId, groupId) == null ? Results.NotFound() : Json(Events(assetId, Time(from), Time(to), activeOnly))));
+            }
+            app.MapGet("/Fleet/GetPreDiagnosticsInfo/groupId/{groupId}/assetId/{assetId}", (HttpRequest request, long groupId, long assetId) => SignedIn(request, user =>
+                Asset(assetId, groupId) is JsonNode asset ? Json(new JsonObject
+                {
+                    ["assetModel"] = FullAssetModel(asset, request), ["installSummaryModel"] = InstallSummary(asset), ["configGroupSummaryModel"] = ConfigurationGroupSummary(asset)
+                }) : Results.NotFound()));
+            // A site given must be one of the asset's organisation.
+            app.MapPost("/Fleet/UpdateAssetDetails", (HttpRequest request, JsonObject body) => SignedIn(request, user =>
+            {
+                var asset = Asset(body["Id"].GetValue<long>());
+                var site = body["SiteId"] == null ? null : Find("sites", body["SiteId"]);
+                if (asset == null || (body["SiteId"] != null && Text(site?["OrgId"]) != Text(asset["OrgId"])))
+                {
+                    return Results.NotFound();
+                }
+                foreach (var name in AssetFields.Skip(1).Append("SiteId").Where(n => body[n] != null))
+                {
+                    asset[name] = body[name].DeepClone();
+                }
+                return Json(FullAssetModel(asset, request));
+            }));
+
+            // The last statuses of the messages of the types asked for, newest first.
+            app.MapGet("/Config/GetLastMessageStatusesForTypes/orgId/{orgId}/assetId/{assetId}/requestFlags{requestFlags}", (HttpRequest request, long orgId, long assetId, int requestFlags) => SignedIn(request, user =>
+            {
+                var unit = Asset(assetId, orgId)?["MobileUnit"];
+                if (unit == null)
+                {
+                    return Results.NotFound();
+                }
+                JsonArray Logs(Func<int, bool> ofType) => new JsonArray(List("commsLogs")
+                    .Where(l => Text(l["AssetId"]) == Text(assetId) && (l["Type"].GetValue<int>() & requestFlags) != 0 && ofType(l["Type"].GetValue<int>()))
+                    .OrderByDescending(l => Time(l["Date"]))
+                    .Select(l => (JsonNode)new JsonObject
+                    {
+                        ["AssetId"] = assetId, ["MobileDeviceId"] = unit["Id"].DeepClone(), ["MobileDeviceType"] = unit["Name"].DeepClone(),
+                        ["SerialNumber"] = unit["SerialNumber"].DeepClone(), ["ImeiNumber"] = unit["Imei"].DeepClone(), ["MessageSubTypeStr"] = l["SubType"].DeepClone(),
+                        ["ZonedMessageStatusDate"] = l["Date"].DeepClone(), ["MessageStatusStr"] = l["Status"].DeepClone(), ["Value"] = l["Value"]?.DeepClone()
+                    }).ToArray());
+                return Json(new JsonObject { ["FirmwareUploadLogs"] = Logs(t => t == 1), ["ConfigurationUploadLogs"] = Logs(t => t == 2), ["MobileCommandsUploadLogs"] = Logs(t => t > 2) });
+            }));
+            // The unit keeps its IMEI, takes one no other unit has, or has none to take it.
+            app.MapPost("/Config/AllocateIMEI/groupId/{groupId}/assetId/{assetId}/imei/{imei}", (HttpRequest request, long groupId, long assetId, string imei) => SignedIn(request, user =>
+            {
+                var asset = Asset(assetId, groupId);
+                if (asset == null)
+                {
+                    return Results.NotFound();
+                }
+                var unit = asset["MobileUnit"];
+                var status = unit == null ? AssignImei.MobileUnitNotFound
+                    : Text(unit["Imei"]) == imei ? AssignImei.AlreadyBoundToSameServerUnit
+                    : List("assets").Any(a => Text(a["MobileUnit"]?["Imei"]) == imei) ? AssignImei.AlreadyAssociatedToAnotherMobileUnit
+                    : AssignImei.UpdatedServerOnly;
+                if (status == AssignImei.UpdatedServerOnly)
+                {
+                    unit["Imei"] = imei;
+                }
+                return Json(new JsonObject
+                {
+                    ["AssignImeiStatus"] = (int)status,
+                    ["MobileUnit"] = unit == null ? null : new JsonObject { ["Id"] = unit["Id"].DeepClone(), ["AssetId"] = assetId, ["UniqueIdentifier"] = unit["Imei"].DeepClone() }
+                });
+            }));
+            // The stand-in compiles at once: the configuration is then ready for upload, or with autoUpload sent to the
+            // unit. A compiled one is not compiled again unless it is uploaded too.
+            app.MapGet("/Config/RequestCompileUpload/groupId/{groupId}/assetId/{assetId}/autoUpload/{autoUpload}", (HttpRequest request, long groupId, long assetId, bool autoUpload) => SignedIn(request, user =>
+            {
+                var asset = Asset(assetId, groupId);
+                var unit = asset?["MobileUnit"];
+                if (unit == null)
+                {
+                    return Results.NotFound();
+                }
+                if (!autoUpload && Text(unit["ConfigurationStatus"]) is "ReadyForUpload" or "UploadFailed")
+                {
+                    return Results.BadRequest("Validation Error: the configuration is compiled already");
+                }
+                unit["ConfigurationStatus"] = autoUpload ? "UploadRequested" : "ReadyForUpload";
+                unit["LastConfigUpdateDate"] = DateTime.UtcNow.ToString("s");
+                if (autoUpload)
+                {
+                    Log(asset, 2, "SendConfig", Find("configurationGroups", unit["ConfigurationGroupId"])["Name"].ToString());
+                }
+                return Results.Ok();
+            }));
+            app.MapGet("/Config/GetActionsForConfigurationStatus/configurationStatus/{configurationStatus}", (HttpRequest request, string configurationStatus) => SignedIn(request, user =>
+                Json(data.Root["mobileApi"]["configurationActions"][configurationStatus]?.DeepClone() ?? new JsonArray())));
+            app.MapPost("/Config/UpdateMobileUnitFirmware/orgId/{orgId}/assetId/{assetId}", (HttpRequest request, long orgId, long assetId) => SignedIn(request, user =>
+            {
+                var asset = Asset(assetId, orgId);
+                if (asset?["MobileUnit"] == null)
+                {
+                    return Results.NotFound();
+                }
+                Log(asset, 1, "SendFirmware", Text(asset["MobileUnit"]["PreferredFirmwareVersion"]));
+                return Results.Ok();
+            }));
+        }
+
+        // The outcomes of an IMEI assignment, as the Mobile API's AssignImeiStatus numbers them.
+        enum AssignImei { UpdatedServerOnly = 8, AlreadyBoundToSameServerUnit = 10, MobileUnitNotFound = 11, AlreadyAssociatedToAnotherMobileUnit = 12 }
+
+        static DateTime Time(object value) => DateTime.Parse(Text(value), CultureInfo.InvariantCulture);
+
+        static JsonObject Utc(JsonNode isoDateTime)
+        {
+            var zoned = Zoned(Text(isoDateTime));
+            zoned["UtcIsoDateTimeString"] = Text(isoDateTime);
+            return zoned;
         }
 
         static string Text(object value) => value?.ToString();

@@ -81,6 +81,9 @@ namespace TechnicianTool.Core
 
             Mvx.ConstructAndRegisterSingleton<IAssetDetailsViewModelHelper, AssetDetailsViewModelHelper>();
 
+            // One set of asset details, shared by the asset menu's screens.
+            Mvx.ConstructAndRegisterSingleton<IAssetDetailsViewModel, AssetDetailsViewModel>();
+
             // Resolved after the registrations above, and handed to the start object when it is
             // constructed.
             var _navService = Mvx.Resolve<IMvxNavigationService>();

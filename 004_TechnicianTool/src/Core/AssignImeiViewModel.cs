@@ -1,15 +1,13 @@
-using MvvmCross.Commands;
+using MvvmCross.Core.ViewModels;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
-using MvvmCross.Plugin.Messenger;
-using TechnicianTool.Core.Service;
+using MvvmCross.Platform.Logging;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Plugins.Messenger;
 using TechnicianTool.Core.ViewModels.Interfaces;
 using TechnicianTool.Core.Messages;
 using TechnicianTool.Core.Helpers;
-using MobileUnitConfig.Common.Constants;
 using TechnicianTool.Mobile.Api.Common.Models.Config;
 using TechnicianTool.Common;
 using TechnicianTool.Core.Interfaces;
@@ -124,7 +122,7 @@ namespace TechnicianTool.Core
 
         public string DeviceTypeLabel => LanguageResolver.DeviceTypeLabel;
 
-        public string ImeiLabel => LanguageResolver.ImeiLabel;
+        public string ImeiLabel => LanguageResolver.IMEI;
 
         public string DeviceType
         {

@@ -21,6 +21,7 @@ namespace TechnicianTool.Core
     using Plugin.Connectivity;
     using TechnitionTool.Mobile.Api.Shared.Models.Common;
     using ViewModels;
+    using ViewModels.Events;
     using MvvmCross.Platform;
 
     public class DataService : IDataService
@@ -2136,5 +2137,199 @@ namespace TechnicianTool.Core
         public bool IsAssetBluetoothDevice { get; set; }
 
         public bool IsDebugMode => _isDebugMode;
+
+        #region The asset menu flow
+
+        public bool NavigateFromMenu { get; set; }
+
+        public long CurrentOrganisationId64 => _selectedOrganisation?.Id ?? 0;
+
+        /// <summary>
+        /// The asset menu's screens share one set of asset details: the calls below that take no
+        /// asset are for its asset, organisation and environment.
+        /// </summary>
+        private static ViewModels.Interfaces.IAssetDetailsViewModel MenuAsset => Mvx.Resolve<ViewModels.Interfaces.IAssetDetailsViewModel>();
+
+        public Task<InstallSummaryModel> GetInstallSummary()
+        {
+            return GetInstallSummary(MenuAsset.Environment, MenuAsset.OrganisationId, MenuAsset.LongAssetId);
+        }
+
+        public Task<ConfigGroupSummaryModel> GetConfigurationGroupSummary()
+        {
+            return GetConfigurationGroupSummary(MenuAsset.Environment, MenuAsset.OrganisationId, MenuAsset.LongAssetId);
+        }
+
+        public Task<string> UpdateAssetImage(AllowedImageType imageType, byte[] imageByteArray)
+        {
+            return UpdateAssetImage(MenuAsset.Environment, MenuAsset.LongAssetId, imageType, imageByteArray);
+        }
+
+        public Task<TripModel> GetLatestTripForAsset(string environment, long assetId, long orgId)
+        {
+            return FetchForMenu(() => _apiDataService.GetLatestTripForAsset(environment, assetId, orgId));
+        }
+
+        public Task<Mobile.Api.Common.Models.Fleet.AssetModel> UpdateAssetDetails(string environment, Mobile.Api.Common.Models.Fleet.AssetModel asset)
+        {
+            return FetchForMenu(() => _apiDataService.UpdateAssetDetails(environment, asset));
+        }
+
+        public Task<Mobile.Api.Common.Models.Diagnostics.PreDiagnosticsDataModel> GetPreDiagnosticsDataModel(string environment, long orgId, long assetId)
+        {
+            return FetchForMenu(() => _apiDataService.GetPreDiagnosticsInfo(environment, orgId, assetId));
+        }
+
+        public Task<Mobile.Api.Common.Models.Config.AssignImeiMobileUnit> AssignImei(string imei)
+        {
+            var asset = MenuAsset;
+            return FetchForMenu(() => _apiDataService.AllocateImei(asset.Environment, asset.OrganisationId, asset.LongAssetId, imei));
+        }
+
+        public Task RequestMobileUnitConfigurationCompile(bool autoUpload)
+        {
+            var asset = MenuAsset;
+            return FetchForMenu(async () =>
+            {
+                await _apiDataService.RequestMobileUnitCompileUpload(asset.Environment, asset.OrganisationId, asset.LongAssetId, autoUpload);
+                return true;
+            });
+        }
+
+        public Task<List<string>> GetActionsForConfigurationStatus(string configurationStatus)
+        {
+            return FetchForMenu(() => _apiDataService.GetActionsForConfigurationStatus(MenuAsset.Environment, configurationStatus));
+        }
+
+        public Task UpdateMobileUnitFirmware(long orgId, long assetId)
+        {
+            return FetchForMenu(async () =>
+            {
+                await _apiDataService.UploadPreferredFirmwareVersion(MenuAsset.Environment, orgId, assetId);
+                return true;
+            });
+        }
+
+        /// <summary>
+        /// The last statuses of one kind of message (a CommsType), each with its status told in words.
+        /// </summary>
+        public async Task<ObservableCollection<CommsLogViewModel>> GetLastMessageStatusesForTypes(int requestFlags)
+        {
+            var asset = MenuAsset;
+            var logs = await FetchForMenu(() => _apiDataService.GetLastMessageStatusesForTypes(asset.Environment, asset.OrganisationId, asset.LongAssetId, requestFlags));
+            if (logs == null)
+            {
+                return null;
+            }
+            // Firmware and configuration uploads have lists of their own; settings, odometer and
+            // engine hours are mobile commands.
+            var entries = requestFlags == (int)CommsType.Firmware ? logs.FirmwareUploadLogs
+                : requestFlags == (int)CommsType.Config ? logs.ConfigurationUploadLogs : logs.MobileCommandsUploadLogs;
+            return new ObservableCollection<CommsLogViewModel>((entries ?? new List<Mobile.Api.Common.Models.Config.CommsLogEntry>()).Select(entry => new CommsLogViewModel
+            {
+                CommandIdType = entry.MessageSubTypeStr,
+                DateTimeOffSet = entry.ZonedMessageStatusDate,
+                Message = Converters.CommsLogConverter.GetMessageStatusForType(entry.MessageStatusStr, (byte)requestFlags, entry.Value),
+                Value = entry.Value
+            }));
+        }
+
+        /// <summary>
+        /// The asset's latest trips, newest first, each with its events.
+        /// </summary>
+        public async Task<ObservableCollection<TripViewModel>> FetchTripList(int quantity, TripsViewModel tripsViewModel)
+        {
+            var asset = tripsViewModel.AssetDetailsViewModel;
+            var trips = await FetchForMenu(() => _apiDataService.GetLastTripsForAsset(asset.Environment, asset.OrganisationId, asset.LongAssetId, quantity));
+            if (trips == null)
+            {
+                return null;
+            }
+            return new ObservableCollection<TripViewModel>(trips.Select(trip =>
+            {
+                var dateOfTrip = trip.StartDateTime.DateTime.ToString("ddd, dd MMM yyyy");
+                return new TripViewModel
+                {
+                    DateOfTrip = dateOfTrip,
+                    StartDateTimeUTC = trip.StartDateTime.UtcIsoDateTimeString,
+                    EndDateTimeUTC = trip.EndDateTime.UtcIsoDateTimeString,
+                    TripStartDateTime = trip.StartDateTime.DateTimeString,
+                    TripEndDateTime = trip.EndDateTime.DateTimeString,
+                    TripStartLocation = trip.StartPosition,
+                    TripEndLocation = trip.EndPosition,
+                    DurationValue = trip.Duration.ToString(@"hh\:mm\:ss"),
+                    DistanceValue = trip.Distance.ToString("0.#") + " km",
+                    MaxSpeedValue = trip.MaxSpeed.ToString("0") + " km/h",
+                    EventsCountValue = trip.NumEvents.ToString(),
+                    EventsList = ToEventViewModels(trip.eventsList, dateOfTrip)
+                };
+            }));
+        }
+
+        public Task<ObservableCollection<EventViewModel>> FetchEventsListForTrip(string startDateTimeUtc, string endDateTimeUtc, string dateOfTrip)
+        {
+            return FetchEvents(startDateTimeUtc, endDateTimeUtc, dateOfTrip, false);
+        }
+
+        public Task<ObservableCollection<EventViewModel>> FetchActiveEventsListForTrip(string startDateTimeUtc, string endDateTimeUtc, string dateOfTrip)
+        {
+            return FetchEvents(startDateTimeUtc, endDateTimeUtc, dateOfTrip, true);
+        }
+
+        /// <summary>
+        /// The trip's summary text, each token of its template replaced by its value and unit.
+        /// </summary>
+        public async Task<string> GetDetailedTripInfo(string startDateTimeUtc, string endDateTimeUtc)
+        {
+            var asset = MenuAsset;
+            var summary = await FetchForMenu(() => _apiDataService.GetTripSummaryText(asset.Environment, asset.LongAssetId, startDateTimeUtc, endDateTimeUtc));
+            return summary?.TemplateReplacements.Aggregate(summary.Template, (text, replacement) =>
+                text.Replace(replacement.Token, string.IsNullOrEmpty(replacement.ValueUnit) ? replacement.Value : replacement.Value + " " + replacement.ValueUnit));
+        }
+
+        private async Task<ObservableCollection<EventViewModel>> FetchEvents(string startDateTimeUtc, string endDateTimeUtc, string dateOfTrip, bool activeOnly)
+        {
+            var asset = MenuAsset;
+            var events = await FetchForMenu(() => _apiDataService.GetEventsFromRange(asset.Environment, asset.OrganisationId, asset.LongAssetId, startDateTimeUtc, endDateTimeUtc, activeOnly));
+            return events == null ? null : ToEventViewModels(events, dateOfTrip);
+        }
+
+        private static ObservableCollection<EventViewModel> ToEventViewModels(List<Mobile.Api.Common.Models.Fleet.TripEvent> events, string dateOfTrip)
+        {
+            return new ObservableCollection<EventViewModel>((events ?? new List<Mobile.Api.Common.Models.Fleet.TripEvent>()).Select(tripEvent => new EventViewModel
+            {
+                DateOfTrip = dateOfTrip,
+                EventTypeId = tripEvent.EventTypeId,
+                EventDiscription = tripEvent.EventDiscription,
+                StartDateTime = tripEvent.StartDateTime,
+                EndDateTime = tripEvent.EndDateTime,
+                Duration = tripEvent.Duration,
+                ReturnValue = tripEvent.ReturnValue,
+                PositionSource = tripEvent.PositionSource,
+                IsActiveEventModel = tripEvent.IsActiveEvent
+            }));
+        }
+
+        /// <summary>
+        /// The asset menu's calls: none offline, and a failure is reported and gives no result.
+        /// </summary>
+        private async Task<T> FetchForMenu<T>(Func<Task<T>> fetch)
+        {
+            if (!Connected)
+            {
+                return default(T);
+            }
+            try
+            {
+                return await fetch();
+            }
+            catch (Exception ex)
+            {
+                ErrorHandler.HandleError(ex);
+                return default(T);
+            }
+        }
+
+        #endregion
     }
 }

@@ -499,5 +499,70 @@ namespace TechnicianTool.Core
         /// The only read-only flag in this group.
         /// </summary>
         bool IsDebugMode { get; }
+
+        //------------------------------------------
+        //-- The asset menu flow. The calls that take no asset are for the asset of the
+        //-- IAssetDetailsViewModel its screens share.
+        //------------------------------------------
+
+        /// <summary>
+        /// Set as the asset menu appears, so a screen opened from it can tell.
+        /// </summary>
+        bool NavigateFromMenu { get; set; }
+
+        /// <summary>
+        /// The selected organisation's id; 0 with none.
+        /// </summary>
+        long CurrentOrganisationId64 { get; }
+
+        Task<InstallSummaryModel> GetInstallSummary();
+
+        Task<ConfigGroupSummaryModel> GetConfigurationGroupSummary();
+
+        /// <returns>The new image's URL; empty when the upload failed.</returns>
+        Task<string> UpdateAssetImage(AllowedImageType imageType, byte[] imageByteArray);
+
+        Task<TripModel> GetLatestTripForAsset(string environment, long assetId, long orgId);
+
+        Task<Mobile.Api.Common.Models.Fleet.AssetModel> UpdateAssetDetails(string environment, Mobile.Api.Common.Models.Fleet.AssetModel asset);
+
+        Task<Mobile.Api.Common.Models.Diagnostics.PreDiagnosticsDataModel> GetPreDiagnosticsDataModel(string environment, long orgId, long assetId);
+
+        Task<Mobile.Api.Common.Models.Config.AssignImeiMobileUnit> AssignImei(string imei);
+
+        /// <summary>
+        /// Asks for the unit's configuration to be compiled, and with autoUpload uploaded to the unit.
+        /// </summary>
+        Task RequestMobileUnitConfigurationCompile(bool autoUpload);
+
+        /// <summary>
+        /// The actions that can be taken on a configuration in this status, first the one to offer.
+        /// </summary>
+        Task<List<string>> GetActionsForConfigurationStatus(string configurationStatus);
+
+        /// <summary>
+        /// Asks for the unit's firmware to be updated to its preferred version.
+        /// </summary>
+        Task UpdateMobileUnitFirmware(long orgId, long assetId);
+
+        /// <param name="requestFlags">One CommsType.</param>
+        Task<ObservableCollection<CommsLogViewModel>> GetLastMessageStatusesForTypes(int requestFlags);
+
+        /// <summary>
+        /// The latest trips of the trips screen's asset.
+        /// </summary>
+        Task<ObservableCollection<TripViewModel>> FetchTripList(int quantity, TripsViewModel tripsViewModel);
+
+        /// <summary>
+        /// The events between two UTC times, each labelled with the trip's date.
+        /// </summary>
+        Task<ObservableCollection<ViewModels.Events.EventViewModel>> FetchEventsListForTrip(string startDateTimeUtc, string endDateTimeUtc, string dateOfTrip);
+
+        /// <summary>
+        /// As FetchEventsListForTrip, the events still active only.
+        /// </summary>
+        Task<ObservableCollection<ViewModels.Events.EventViewModel>> FetchActiveEventsListForTrip(string startDateTimeUtc, string endDateTimeUtc, string dateOfTrip);
+
+        Task<string> GetDetailedTripInfo(string startDateTimeUtc, string endDateTimeUtc);
     }
 }

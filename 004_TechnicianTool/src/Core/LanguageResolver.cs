@@ -863,5 +863,77 @@ namespace TechnicianTool.Core
         public static string ReconnectPromptText = GetString(nameof(ReconnectPromptText), "Would you like to reconnect?");
         public static string ConnectionToAssetLostText = GetString(nameof(ConnectionToAssetLostText), "Bluetooth connection to {0} lost");
         public static string BluetoothNotEnabledText = GetString(nameof(BluetoothNotEnabledText), "You are unable to continue because bluetooth is not enabled.");
+
+        // The asset menu flow: asset search, asset menu, trips and events, IMEI assignment, comms logs,
+        // configuration and firmware upload, change of site and photo, the asset's map.
+        public static string AssetSearchTimeout = GetString(nameof(AssetSearchTimeout), "The asset search took too long. Please try again.");
+        public static string NoIMEI = GetString(nameof(NoIMEI), "This asset's mobile device has no IMEI.");
+        public static string FeatureNotAvailable = GetString(nameof(FeatureNotAvailable), "This feature is not available for this asset.");
+        public static string TripsPageTitle = GetString(nameof(TripsPageTitle), "Trips");
+        public static string TripInfoPageTitle = GetString(nameof(TripInfoPageTitle), "Trip Info");
+        public static string TripHistoryInstructionsText = GetString(nameof(TripHistoryInstructionsText), "The latest trip of the selected asset.");
+        public static string NoPositionFound = GetString(nameof(NoPositionFound), "No position found");
+        public static string EventLinkLabel = GetString(nameof(EventLinkLabel), "Events");
+        public static string TachoLinkLabel = GetString(nameof(TachoLinkLabel), "Tacho");
+        public static string InfoLinkLabel = GetString(nameof(InfoLinkLabel), "Info");
+        public static string PlotLinkLabel = GetString(nameof(PlotLinkLabel), "Plot");
+        public static string EventsPageTitle = GetString(nameof(EventsPageTitle), "Events");
+        public static string ActiveEventsPageTitle = GetString(nameof(ActiveEventsPageTitle), "Active Events");
+        public static string Duration = GetString(nameof(Duration), "Duration");
+        public static string ReturnValue = GetString(nameof(ReturnValue), "Return value");
+        public static string AssignImeiPageTitle = GetString(nameof(AssignImeiPageTitle), "Assign IMEI");
+        public static string DeviceTypeLabel = GetString(nameof(DeviceTypeLabel), "Device type");
+        public static string ImeiHelpText = GetString(nameof(ImeiHelpText), "Type the mobile device's IMEI or scan its QR code.");
+        /// <summary>
+        /// {0} is the number of digits an IMEI has.
+        /// </summary>
+        public static string ImeiMustBe15Numbers = GetString(nameof(ImeiMustBe15Numbers), "The IMEI must be {0} digits.");
+        public static string NoQrCodeDetected = GetString(nameof(NoQrCodeDetected), "No IMEI found in the scanned code.");
+        public static string AllocateIMEIFailedResult = GetString(nameof(AllocateIMEIFailedResult), "The IMEI could not be assigned. Please try again.");
+        public static string NotDefined = GetString(nameof(NotDefined), "The IMEI was not assigned.");
+        public static string AssetAlreadyAssignedIMEI = GetString(nameof(AssetAlreadyAssignedIMEI), "This IMEI is already assigned to this asset.");
+        public static string AssetNotExist = GetString(nameof(AssetNotExist), "No mobile device with this IMEI exists.");
+        public static string ImeiAlreadyInUse = GetString(nameof(ImeiAlreadyInUse), "This IMEI is in use by another asset.");
+        public static string ImeiAssignedSuccessfully = GetString(nameof(ImeiAssignedSuccessfully), "IMEI assigned successfully.");
+        public static string CommsLogPageTitle = GetString(nameof(CommsLogPageTitle), "Comms Log");
+        public static string FirmwareSectionTitle = GetString(nameof(FirmwareSectionTitle), "Firmware");
+        public static string ConfigSectionTitle = GetString(nameof(ConfigSectionTitle), "Configuration");
+        public static string SettingsSectionTitle = GetString(nameof(SettingsSectionTitle), "Settings");
+        public static string OdometerSectionTitle = GetString(nameof(OdometerSectionTitle), "Odometer");
+        public static string EngineHoursSectionTitle = GetString(nameof(EngineHoursSectionTitle), "Engine Hours");
+        public static string FirmwarePackage = GetString(nameof(FirmwarePackage), "Firmware package");
+        public static string ConfigurationFile = GetString(nameof(ConfigurationFile), "Configuration file");
+        public static string SettingsFile = GetString(nameof(SettingsFile), "Settings file");
+        public static string OdometerCommand = GetString(nameof(OdometerCommand), "Odometer command");
+        public static string EngineHoursCommand = GetString(nameof(EngineHoursCommand), "Engine hours command");
+        public static string ConfigurationDate = GetString(nameof(ConfigurationDate), "Configuration date");
+        /// <summary>
+        /// Compared with the first action the server offers for a configuration status, so it is the
+        /// action's name as well as the button's text.
+        /// </summary>
+        public static string Compile = GetString(nameof(Compile), "Compile");
+        public static string UploadConfig = GetString(nameof(UploadConfig), "Upload configuration");
+        public static string CompileConfig = GetString(nameof(CompileConfig), "Compile configuration");
+        public static string NotNow = GetString(nameof(NotNow), "Not now");
+        public static string Immediately = GetString(nameof(Immediately), "Immediately");
+        public static string ConfigurationGroupCompileandUploadPrompt = GetString(nameof(ConfigurationGroupCompileandUploadPrompt), "Compile the configuration and upload it to the mobile device immediately, or compile it now and upload it later?");
+        public static string UploadFirmwarePageTitle = GetString(nameof(UploadFirmwarePageTitle), "Upload Firmware");
+        public static string PrefVersionLabel = GetString(nameof(PrefVersionLabel), "Preferred version");
+        public static string CurVersionLabel = GetString(nameof(CurVersionLabel), "Current version");
+        /// <summary>
+        /// The preferred firmware version is appended to this text.
+        /// </summary>
+        public static string UploadPopup = GetString(nameof(UploadPopup), "Update the mobile device's firmware to version ");
+        public static string ChangePhoto = GetString(nameof(ChangePhoto), "Change Photo");
+        public static string Camera = GetString(nameof(Camera), "Camera");
+        public static string ChoosePhoto = GetString(nameof(ChoosePhoto), "Choose Photo");
+        /// <summary>
+        /// The confirmation reads AreYouSure, the asset's description, To, then the new site's name.
+        /// </summary>
+        public static string AreYouSure = GetString(nameof(AreYouSure), "Are you sure you want to move ");
+        public static string To = GetString(nameof(To), " to ");
+        public static string ConfirmMoveAssetSite = GetString(nameof(ConfirmMoveAssetSite), "Move Asset");
+        public static string AssetUpdateSiteError = GetString(nameof(AssetUpdateSiteError), "The asset's site could not be changed.");
+        public static string AssetLocation = GetString(nameof(AssetLocation), "Asset Location");
     }
 }

@@ -7,6 +7,7 @@ using MvvmCross.Core.Navigation;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using MvvmCross.Platform.UI;
+using MvvmCross.Platform.Logging;
 using TechnicianTool.Common;
 using TechnicianTool.Core.Helpers;
 using Plugin.Connectivity;
@@ -76,6 +77,37 @@ namespace TechnicianTool.Core
 
             };
         }      
+
+        /// <summary>
+        /// The MvvmCross 6 form the asset menu screens call: the log provider is only handed on, the
+        /// navigation service given is the one kept.
+        /// </summary>
+        public MessengerBaseViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService)
+            : this(Mvx.Resolve<IMvxMessenger>())
+        {
+            _navigationService = navigationService;
+        }
+
+        /// <summary>
+        /// Set once SessionExpiryHandler has found the signed-in session gone, so a screen that
+        /// appears again does not tell the user a second time.
+        /// </summary>
+        public bool HasExpired { get; private set; }
+
+        /// <summary>
+        /// Run as a screen appears: when the API client no longer holds a signed-in user (signed
+        /// out or logged out under this screen), the user is told the server session has expired
+        /// and is taken back to the login.
+        /// </summary>
+        protected void SessionExpiryHandler()
+        {
+            if (ApiDataService.Instance().UserProfile != null)
+            {
+                return;
+            }
+            HasExpired = true;
+            Mvx.Resolve<IUserInteraction>().Alert(LanguageResolver.SessionUnauthorised, () => NavigationViewModel.Logout(NavigationService), null, LanguageResolver.Ok);
+        }
 
         public bool IsLoading
         {
@@ -177,6 +209,14 @@ namespace TechnicianTool.Core
                 await NavigationService.Close(this);
             }
           
+        }
+
+        /// <summary>
+        /// Closes this view model; the form the asset menu screens override.
+        /// </summary>
+        public virtual Task DoBack()
+        {
+            return DoBack(false);
         }
 
 		/// <summary>

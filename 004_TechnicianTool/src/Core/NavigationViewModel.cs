@@ -322,7 +322,7 @@ namespace TechnicianTool.Core
             MenuItems = items;
         }
 
-        public static void Logout(IMvxNavigationService navigationService)
+        public static Task Logout(IMvxNavigationService navigationService)
         {
             // Log out from the data service
             var dataService = Mvx.Resolve<IDataService>();
@@ -337,7 +337,7 @@ namespace TechnicianTool.Core
             dataService.IsCheckedIn = false;
             userSettings.AutoLogin = false;
             // Go to the login view
-            navigationService.Navigate<LoginViewModel>();
+            return navigationService.Navigate<LoginViewModel>();
         }
 
         public bool IsChildViewForViewModelType(Type type)

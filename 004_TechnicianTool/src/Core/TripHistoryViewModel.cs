@@ -1,18 +1,15 @@
-using MvvmCross.Commands;
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
-using MvvmCross.Plugin.Messenger;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform.Logging;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Plugins.Messenger;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using TechnicianTool.Core.ApiToken;
-using TechnicianTool.Core.Service;
-using TechnicianTool.Core.ViewModels.AssetParameters;
 using TechnicianTool.Core.ViewModels.Interfaces;
 using TechnicianTool.Core.Messages;
 
-using TechnicianTool.Mobile.Api.Common.Models.Fleet;
+using TechnicianTool.Mobile.Api.Shared.Models.Fleet;
 
 namespace TechnicianTool.Core
 {
@@ -98,6 +95,8 @@ namespace TechnicianTool.Core
             }
         }
 
+
+        public IAssetDetailsViewModelHelper AssetDetailsViewModelHelper { get; set; }
 
         public string InstructionsText => LanguageResolver.TripHistoryInstructionsText;
         public string BackButtonLabel => LanguageResolver.Back.ToUpperInvariant();

@@ -1,13 +1,10 @@
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using System;
 using System.Windows.Input;
 using TechnicianTool.Core.ViewModels.Events;
 using TechnicianTool.Core.ViewModels.Trips;
-using MvvmCross.Commands;
-using MvvmCross.Navigation;
-using TechnicianTool.Core.ApiToken;
-using MvvmCross;
-using TechnicianTool.Core.ViewModels.AssetParameters;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Platform;
 using System.Collections.ObjectModel;
 
 namespace TechnicianTool.Core

@@ -225,5 +225,35 @@ namespace TechnicianTool.Mobile.Api.Client
         Task<OrganisationsAndSitesModel> GetOrganisationsAndSites(string environment);
 
         Task<MobileUnitConfigurationModel> GetMobileUnitConfiguration(string environment, long groupId, long assetId);
+
+        //------------------------------------------
+        //-- Common routes: a group id is the organisation's or the site's
+        //------------------------------------------
+
+        Task<Common.Models.Config.AssignImeiMobileUnit> AllocateImei(string environment, long groupId, long assetId, string imei);
+
+        Task RequestMobileUnitCompileUpload(string environment, long groupId, long assetId, bool autoUpload);
+
+        Task<List<string>> GetActionsForConfigurationStatus(string environment, string configurationStatus);
+
+        Task UploadPreferredFirmwareVersion(string environment, long orgId, long assetId);
+
+        /// <summary>
+        /// requestFlags: the CommandIdType bits (Common.Constants.BitMaskFlags) of the messages asked for.
+        /// </summary>
+        Task<Common.Models.Config.CommsLogDataSet> GetLastMessageStatusesForTypes(string environment, long orgId, long assetId, int requestFlags);
+
+        Task<Common.Models.Diagnostics.PreDiagnosticsDataModel> GetPreDiagnosticsInfo(string environment, long groupId, long assetId);
+
+        Task<List<Common.Models.Fleet.TripsCard>> GetLastTripsForAsset(string environment, long orgId, long assetId, int quantity);
+
+        Task<Common.Models.Fleet.SummaryTextModel> GetTripSummaryText(string environment, long assetId, string from, string to);
+
+        /// <summary>
+        /// activeOnly: only the events still active at the end of the range.
+        /// </summary>
+        Task<List<Common.Models.Fleet.TripEvent>> GetEventsFromRange(string environment, long groupId, long assetId, string from, string to, bool activeOnly);
+
+        Task<Common.Models.Fleet.AssetModel> UpdateAssetDetails(string environment, Common.Models.Fleet.AssetModel model);
     }
 }

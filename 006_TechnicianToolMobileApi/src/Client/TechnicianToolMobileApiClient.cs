@@ -579,6 +579,90 @@ namespace TechnicianTool.Mobile.Api.Client
         }
         #endregion
 
+        #region Common routes
+
+        public Task<Common.Models.Config.AssignImeiMobileUnit> AllocateImei(string environment, long groupId, long assetId, string imei)
+        {
+            return SubmitCommonRequestAsync<Common.Models.Config.AssignImeiMobileUnit>(environment, Common.Routes.ConfigRoutes.AllocateImeiRoute, null,
+                ("groupId", groupId), ("assetId", assetId), ("imei", imei));
+        }
+
+        public Task RequestMobileUnitCompileUpload(string environment, long groupId, long assetId, bool autoUpload)
+        {
+            return SubmitCommonRequestAsync<object>(environment, Common.Routes.ConfigRoutes.RequestMobileUnitCompileUploadRoute, null,
+                ("groupId", groupId), ("assetId", assetId), ("autoUpload", autoUpload));
+        }
+
+        public Task<List<string>> GetActionsForConfigurationStatus(string environment, string configurationStatus)
+        {
+            return SubmitCommonRequestAsync<List<string>>(environment, Common.Routes.ConfigRoutes.ActionsForConfigurationStatusRoute, null,
+                ("configurationStatus", configurationStatus));
+        }
+
+        public Task UploadPreferredFirmwareVersion(string environment, long orgId, long assetId)
+        {
+            return SubmitCommonRequestAsync<object>(environment, Common.Routes.ConfigRoutes.UploadPreferredFirmwareVersion, null,
+                ("orgId", orgId), ("assetId", assetId));
+        }
+
+        public Task<Common.Models.Config.CommsLogDataSet> GetLastMessageStatusesForTypes(string environment, long orgId, long assetId, int requestFlags)
+        {
+            return SubmitCommonRequestAsync<Common.Models.Config.CommsLogDataSet>(environment, Common.Routes.ConfigRoutes.GetLastMessageStatusesForTypesRoute, null,
+                ("orgId", orgId), ("assetId", assetId), ("requestFlags", requestFlags));
+        }
+
+        public Task<Common.Models.Diagnostics.PreDiagnosticsDataModel> GetPreDiagnosticsInfo(string environment, long groupId, long assetId)
+        {
+            return SubmitCommonRequestAsync<Common.Models.Diagnostics.PreDiagnosticsDataModel>(environment, Common.Routes.FleetRoutes.GetPreDiagnosticsInfoRoute, null,
+                ("groupId", groupId), ("assetId", assetId));
+        }
+
+        public Task<List<Common.Models.Fleet.TripsCard>> GetLastTripsForAsset(string environment, long orgId, long assetId, int quantity)
+        {
+            return SubmitCommonRequestAsync<List<Common.Models.Fleet.TripsCard>>(environment, Common.Routes.FleetRoutes.GetLastTripsForAssetRoute, null,
+                ("orgId", orgId), ("assetId", assetId), ("quantity", quantity));
+        }
+
+        /// <summary>
+        /// from and to are UTC times, as the trip carries them.
+        /// </summary>
+        public Task<Common.Models.Fleet.SummaryTextModel> GetTripSummaryText(string environment, long assetId, string from, string to)
+        {
+            return SubmitCommonRequestAsync<Common.Models.Fleet.SummaryTextModel>(environment, Common.Routes.FleetRoutes.GetTripSummaryTextRoute, null,
+                ("assetId", assetId), ("from", from), ("to", to));
+        }
+
+        public Task<List<Common.Models.Fleet.TripEvent>> GetEventsFromRange(string environment, long groupId, long assetId, string from, string to, bool activeOnly)
+        {
+            return SubmitCommonRequestAsync<List<Common.Models.Fleet.TripEvent>>(environment,
+                activeOnly ? Common.Routes.FleetRoutes.GetActiveEventsFromRange : Common.Routes.FleetRoutes.GetEventsFromRange, null,
+                ("groupId", groupId), ("assetId", assetId), ("from", from), ("to", to));
+        }
+
+        public Task<Common.Models.Fleet.AssetModel> UpdateAssetDetails(string environment, Common.Models.Fleet.AssetModel model)
+        {
+            return SubmitCommonRequestAsync<Common.Models.Fleet.AssetModel>(environment, Common.Routes.FleetRoutes.PostUpdateDetailsRoute, model);
+        }
+
+        /// <summary>
+        /// The environment must be given; a fleet sign-in by hash is made first where needed, as
+        /// for the calls above. Each parameter fills the route's placeholder of its name.
+        /// </summary>
+        private Task<TOut> SubmitCommonRequestAsync<TOut>(string environment, Common.Routes.RouteDefinition route, object data, params (string Key, object Value)[] parameters)
+            where TOut : class
+        {
+            if (string.IsNullOrEmpty(environment))
+            {
+                throw new Exception(MissingEnvironment);
+            }
+
+            AuthenticatePriratorIfNotAuthenticated(environment);
+            return _techToolMobileRepos[environment].SubmitCommonRequestAsync<object, TOut>(route,
+                parameters.ToDictionary(p => p.Key, p => Convert.ToString(p.Value, System.Globalization.CultureInfo.InvariantCulture)), data);
+        }
+
+        #endregion
+
         /// <summary>
         /// The login type is read before UserProfile is cleared. With no profile set, this line
         /// throws before any logout request is sent.

@@ -23,8 +23,8 @@ namespace TechnicianTool.Mobile.Api.Common
         }
 
         /// <summary>
-        /// Only Success is a good outcome; NotDefined is the catch-all for any result not listed
-        /// here.
+        /// Success and the two Updated members are the good outcomes; NotDefined is the catch-all
+        /// for any result not listed here.
         /// </summary>
         public enum AssignImeiStatus
         {
@@ -34,7 +34,17 @@ namespace TechnicianTool.Mobile.Api.Common
             ImeiAlreadyInUse = 3,
             AssetAlreadyAssignedIMEI = 4,
             Unauthorised = 5,
-            NotDefined = 6
+            NotDefined = 6,
+            /// <summary>
+            /// The outcomes the IMEI assignment screen tells apart: NotSet before an answer, the two
+            /// updates that succeed, and the three refusals.
+            /// </summary>
+            NotSet = 7,
+            UpdatedServerOnly = 8,
+            UpdatedDeviceImeiAndServer = 9,
+            AlreadyBoundToSameServerUnit = 10,
+            MobileUnitNotFound = 11,
+            AlreadyAssociatedToAnotherMobileUnit = 12
         }
 
         /// <summary>

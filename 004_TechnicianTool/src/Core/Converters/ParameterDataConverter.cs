@@ -24,6 +24,38 @@ namespace TechnicianTool.Core.Converters
             _diagnosticVM = diagnosticVm;
         }
 
+        private ViewModels.Diagnostics.DiagnosticsMapsViewModel _mapsVM;
+
+        /// <summary>
+        /// For the asset's map: ConvertGPSData writes the unit's position into it.
+        /// </summary>
+        public ParameterDataConverter(ViewModels.Diagnostics.DiagnosticsMapsViewModel mapsVm)
+        {
+            _mapsVM = mapsVm;
+        }
+
+        /// <summary>
+        /// Reads the latitude and longitude fields of the GPS dump into the map view model's
+        /// LatitudeValue and LongitudeValue; the other fields are only stepped over.
+        /// </summary>
+        public void ConvertGPSData(Dictionary<DeviceParameter, string> hexStrings)
+        {
+            var parameterHexString = hexStrings[DeviceParameter.GPSData];
+            foreach (var structureItem in new ParameterStructure().ParameterStructureList[DeviceParameter.GPSData])
+            {
+                var convertedValue = ReverseAndConvert(ExtractParameterString(ref parameterHexString, (int)structureItem.Item2), structureItem.Item1);
+                double degrees;
+                if (structureItem.Item3.ToLower().Contains("latitude") && double.TryParse(convertedValue, out degrees))
+                {
+                    _mapsVM.LatitudeValue = degrees;
+                }
+                else if (structureItem.Item3.ToLower().Contains("longitude") && double.TryParse(convertedValue, out degrees))
+                {
+                    _mapsVM.LongitudeValue = degrees;
+                }
+            }
+        }
+
         /// <summary>
         /// With this constructor the view model stays null, so only the methods that return a
         /// result are usable. Convert(Dictionary&lt;DeviceParameter, string&gt;) writes into the

@@ -1,8 +1,7 @@
 using System.Threading.Tasks;
-using MvvmCross;
-using MvvmCross.Commands;
-using MvvmCross.Navigation;
-using MvvmCross.ViewModels;
+using MvvmCross.Platform;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Core.Navigation;
 using TechnicianTool.Core.ViewModels.Interfaces;
 using TechnicianTool.Core.Helpers;
 
@@ -283,7 +282,7 @@ namespace TechnicianTool.Core.ViewModels
         public string RegistrationLabel => LanguageResolver.Registration;
         public string AssetIdLabel => LanguageResolver.AssetId;
         public string IMEILabel => LanguageResolver.IMEI;
-        public string OrganisationNameLabel => LanguageResolver.OrganisationText;
+        public string OrganisationNameLabel => LanguageResolver.SelectionOrg;
         public string SiteNameLabel => LanguageResolver.SelectionSite;
 
         private string _shortAssetIdString;

@@ -1,9 +1,8 @@
 using AutoMapper;
-using MvvmCross.Commands;
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
-using MvvmCross.Plugin.Messenger;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform.Logging;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Plugins.Messenger;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -88,7 +87,7 @@ namespace TechnicianTool.Core.ViewModels
                 RaisePropertyChanged(() => SearchString);
             }
         }
-        public string OrganisationTitle => LanguageResolver.OrganisationText;
+        public string OrganisationTitle => LanguageResolver.SelectionOrg;
 
         private string _selectedOrganisationName;
 
@@ -110,7 +109,7 @@ namespace TechnicianTool.Core.ViewModels
                 _selectedOrganisation = value;
                 // A null organisation shows the localized "none selected" text rather than an
                 // empty name.
-                SelectedOrganisationName = _selectedOrganisation != null ? _selectedOrganisation.Name : LanguageResolver.NoneSelectedText;
+                SelectedOrganisationName = _selectedOrganisation != null ? _selectedOrganisation.Name : LanguageResolver.NoneSelectedLabel;
             }
         }
 

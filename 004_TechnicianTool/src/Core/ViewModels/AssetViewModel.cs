@@ -1,4 +1,6 @@
+using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
+using TechnicianTool.Core.ViewModels.Interfaces;
 
 namespace TechnicianTool.Core.ViewModels
 {
@@ -23,6 +25,8 @@ namespace TechnicianTool.Core.ViewModels
         private string _drawable;
         private string _organisation;
         private string _site;
+        private long _siteId;
+        private string _imei;
 
         public AssetViewModel(IMvxMessenger messenger) : base(messenger)
         {
@@ -202,5 +206,31 @@ namespace TechnicianTool.Core.ViewModels
                 RaisePropertyChanged(() => Site);
             }
         }
+
+        public long SiteId
+        {
+            get { return _siteId; }
+            set
+            {
+                _siteId = value;
+                RaisePropertyChanged(() => SiteId);
+            }
+        }
+
+        public string IMEI
+        {
+            get { return _imei; }
+            set
+            {
+                _imei = value;
+                RaisePropertyChanged(() => IMEI);
+            }
+        }
+
+        /// <summary>
+        /// The asset menu's screens share one set of asset details, filled from the chosen asset;
+        /// its environment and organisation are the ones this asset is fetched from.
+        /// </summary>
+        public IAssetDetailsViewModel AssetDetailsViewModel => Mvx.Resolve<IAssetDetailsViewModel>();
     }
 }

@@ -6,16 +6,12 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using FluentValidation.Results;
-using MvvmCross.Commands;
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
-using MvvmCross.Plugin.Messenger;
-using MvvmCross.ViewModels;
-using TechnicianTool.Core.Events;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform.Logging;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Plugins.Messenger;
 using TechnicianTool.Core.ViewModels.Interfaces;
-using TechnicianTool.Core.ViewModels.Validation;
 using TechnicianTool.Mobile.Api.Common.Models.Config;
-using TechnicianTool.Mobile.Api.Common.Models.Asset;
 
 namespace TechnicianTool.Core.ViewModels
 {

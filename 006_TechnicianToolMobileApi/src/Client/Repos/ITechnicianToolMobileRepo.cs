@@ -71,5 +71,11 @@ namespace TechnicianTool.Mobile.Api.Client.Repos
         Task<OrganisationsAndSitesModel> GetOrganisationsAndSites();
         Task<bool> IsEngineHoursEnabled(long assetId);
         Task<MobileUnitConfigurationModel> GetMobileUnitConfiguration(long groupId, long assetId);
+
+        /// <summary>
+        /// A call on one of the Common routes, signed in as this server's other calls are.
+        /// </summary>
+        Task<TOut> SubmitCommonRequestAsync<TIn, TOut>(Common.Routes.RouteDefinition route, IDictionary<string, string> parameters, TIn data = null)
+            where TIn : class where TOut : class;
     }
 }

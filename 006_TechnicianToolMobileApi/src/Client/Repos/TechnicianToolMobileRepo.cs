@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
@@ -357,6 +358,24 @@ namespace TechnicianTool.Mobile.Api.Client.Repos
             // Returns true whenever the request completes; a failure shows only as an exception.
             await SubmitRequestAsync(_serverDetail, FleetRoutes.PostUpdateMobileUnitConfiguration, carrier, parameters: parameters);
             return true;
+        }
+
+        /// <summary>
+        /// Goes through the Common client, TalsaTixHttpClient, which sends this server's sign-in
+        /// token under both of its auth headers; the server's other headers go as they are.
+        /// </summary>
+        public Task<TOut> SubmitCommonRequestAsync<TIn, TOut>(Common.Routes.RouteDefinition route, IDictionary<string, string> parameters, TIn data = null)
+            where TIn : class where TOut : class
+        {
+            string authToken;
+            _serverDetail.Headers.TryGetValue("x-auth", out authToken);
+            var client = new Common.Core.TalsaTixHttpClient(authToken);
+            var server = new Common.Models.ServerDetail(_serverDetail.Url);
+            foreach (var header in _serverDetail.Headers.Where(h => !client.Headers.ContainsKey(h.Key)))
+            {
+                server.Headers.Add(header.Key, header.Value);
+            }
+            return client.SubmitRequestAsync<TIn, TOut>(server, route, data, parameters, headers: client.Headers);
         }
     }
 }

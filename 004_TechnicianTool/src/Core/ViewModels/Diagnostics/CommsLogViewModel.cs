@@ -1,9 +1,9 @@
 using System;
-using MvvmCross;
-using MvvmCross.Commands;
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
-using MvvmCross.Plugin.Messenger;
+using MvvmCross.Platform;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform.Logging;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Plugins.Messenger;
 using System.Windows.Input;
 using TechnicianTool.Core.ViewModels.Interfaces;
 using TechnicianTool.Core.Models;

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using MvvmCross.Commands;
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
-using MvvmCross.Plugin.Messenger;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform.Logging;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Plugins.Messenger;
 using TechnicianTool.Common.Enums;
 using TechnicianTool.Common.Enums.Bluetooth;
 using TechnicianTool.Core.BluetoothEnums;
@@ -247,7 +246,7 @@ namespace TechnicianTool.Core.ViewModels.Diagnostics
         {
             get
             {
-                return LanguageResolver.Asset;
+                return LanguageResolver.SelectionAsset;
             }
         }
         

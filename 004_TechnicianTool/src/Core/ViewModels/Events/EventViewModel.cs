@@ -6,7 +6,7 @@ namespace TechnicianTool.Core.ViewModels.Events
     /// View model for one trip event row; setters of the date and position fields also update the
     /// display fields that depend on them.
     /// </summary>
-    public class EventViewModel : MvvmCross.ViewModels.MvxViewModel
+    public class EventViewModel : MvvmCross.Core.ViewModels.MvxViewModel
     {
         private string _dateOfTrip;
         private long _eventTypeId;

@@ -1,22 +1,20 @@
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using AutoMapper;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
 
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
+using MvvmCross.Platform.Logging;
+using MvvmCross.Core.Navigation;
 using Microsoft.AppCenter.Analytics;
 using TechnicianTool.Core.ViewModels.Interfaces;
-using TechnicianTool.Mobile.Api.Client.Models;
-using MvvmCross.Commands;
 using TechnicianTool.Common;
 using TechnicianTool.Core.Services.Contracts;
-using MvvmCross.Plugin.Messenger;
+using MvvmCross.Plugins.Messenger;
 using Plugin.Connectivity.Abstractions;
-using IMvxBundle = MvvmCross.ViewModels.IMvxBundle;
-using MvvmCross.IoC;
+using IMvxBundle = MvvmCross.Core.ViewModels.IMvxBundle;
+using MvvmCross.Platform.IoC;
 
 
 namespace TechnicianTool.Core.ViewModels.Events

@@ -1,11 +1,11 @@
 using AutoMapper;
 using Microsoft.AppCenter.Analytics;
 using MobileUnitConfig;
-using MvvmCross;
-using MvvmCross.Commands;
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
-using MvvmCross.Plugin.Messenger;
+using MvvmCross.Platform;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform.Logging;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Plugins.Messenger;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -13,7 +13,6 @@ using TechnicianTool.Common.Enums;
 using TechnicianTool.Core.Helpers;
 using TechnicianTool.Core.Services.Contracts;
 using TechnicianTool.Core.ViewModels.Interfaces;
-using TechnicianTool.Mobile.Api.Client.Models;
 using TechnicianTool.Mobile.Api.Common.Enums;
 using TechnicianTool.Mobile.Api.Common.Models.Config;
 using TechnicianTool.Mobile.Api.Common.Models.Common;
@@ -334,7 +333,7 @@ namespace TechnicianTool.Core.ViewModels.MenuPage
                 {
                     // This flag is stored on the shared data service, so the next screen reads the
                     // diagnosis type from there rather than taking it as a parameter.
-                    _dataService.IsAssetBluetoothDevice = getConfigDetails?.configGroupSummaryModel?.DiagnosisType == DeviceDiagnosisType.OBD2DiagnosisType ? true : false;
+                    _dataService.IsAssetBluetoothDevice = getConfigDetails?.configGroupSummaryModel?.DiagnosisType == DeviceDiagnosisType.Bluetooth ? true : false;
 
 
                     _dataService.DeviceIMEI = getConfigDetails?.installSummaryModel?.IMEINumber;
@@ -351,7 +350,7 @@ namespace TechnicianTool.Core.ViewModels.MenuPage
                         // an alert and no navigation, and finally still re-enables the buttons.
                         if (Mvx.IoCProvider.Resolve<IDataService>().DeviceIMEI == null)
                         {
-                            Mvx.IoCProvider.Resolve<IUserInteraction>().Alert(LanguageResolver.NoIMEI, null, null, LanguageResolver.Ok, null);
+                            Mvx.IoCProvider.Resolve<IUserInteraction>().Alert(LanguageResolver.NoIMEI, null, null, LanguageResolver.Ok);
                             return;
                         }
                         // Scanning is switched back on and the asset description is set as the

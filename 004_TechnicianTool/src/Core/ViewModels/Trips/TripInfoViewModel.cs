@@ -1,16 +1,14 @@
 using AutoMapper;
-using MvvmCross.Commands;
-using MvvmCross.Plugin.Messenger;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Plugins.Messenger;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using MvvmCross.Navigation;
+using MvvmCross.Core.Navigation;
 using TechnicianTool.Core.ViewModels.Interfaces;
-using MvvmCross.ViewModels;
 using TechnicianTool.Common.Enums;
 using TechnicianTool.Core.Helpers;
-using MvvmCross.Logging;
-using TechnicianTool.Mobile.Api.Common.Models.Trip;
+using MvvmCross.Platform.Logging;
 
 namespace TechnicianTool.Core.ViewModels.Trips
 {

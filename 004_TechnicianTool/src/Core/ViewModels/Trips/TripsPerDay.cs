@@ -1,6 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 
 namespace TechnicianTool.Core.ViewModels.Trips
 {

@@ -1,14 +1,14 @@
 using Akavache;
-using MvvmCross;
-using MvvmCross.Commands;
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
-using MvvmCross.Plugin.Messenger;
+using MvvmCross.Platform;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform.Logging;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Plugins.Messenger;
 using TechnicianTool.Core.ViewModels.Interfaces;
 using System;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using TechnicianTool.Mobile.Api.Common.Enums;
+using TechnicianTool.Mobile.Api.Shared.Common.Enums;
 using TechnicianTool.Common;
 
 namespace TechnicianTool.Core.ViewModels.Upload

@@ -1,15 +1,14 @@
 using Akavache;
-using MvvmCross.Commands;
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
-using MvvmCross.Plugin.Messenger;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform.Logging;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Plugins.Messenger;
 using TechnicianTool.Core.ViewModels.Interfaces;
 using System;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using TechnicianTool.Mobile.Api.Common.Models;
+using TechnicianTool.Mobile.Api.Common.Enums;
 
 namespace TechnicianTool.Core.ViewModels.Upload
 {
@@ -108,8 +107,8 @@ namespace TechnicianTool.Core.ViewModels.Upload
                 var configGroupSummary = await _dataService.GetConfigurationGroupSummary();
 
                 // if readyForUpload or uploadFailed don't call the service to Compile as it will throw an Exception
-                if (!configGroupSummary.ConfigurationStatus.Equals(nameof(MobileUnitConfigurationStatus.ReadyForUpload)) &&
-                    !configGroupSummary.ConfigurationStatus.Equals(nameof(MobileUnitConfigurationStatus.UploadFailed)))
+                if (!configGroupSummary.ConfigurationStatus.Equals(nameof(ConfigurationStatus.ReadyForUpload)) &&
+                    !configGroupSummary.ConfigurationStatus.Equals(nameof(ConfigurationStatus.UploadFailed)))
                 {
                     await _dataService.RequestMobileUnitConfigurationCompile(false);
                 }

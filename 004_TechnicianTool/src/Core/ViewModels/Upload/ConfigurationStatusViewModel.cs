@@ -1,4 +1,4 @@
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 
 namespace TechnicianTool.Core.ViewModels.Upload
 {

@@ -1,9 +1,8 @@
 using AutoMapper;
-using MvvmCross.Commands;
-using MvvmCross.ViewModels;
-using MvvmCross.Logging;
-using MvvmCross.Navigation;
-using MvvmCross.Plugin.Messenger;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform.Logging;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Plugins.Messenger;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;

@@ -29,6 +29,8 @@ namespace TechnicianTool.Mobile.Api.Shared.Models.Config
         public string ConfigurationGroup { get; set; }
 
         public string ConfigurationStatus { get; set; }
+
+        public string DateUpdated { get; set; }
       
     }
 }
