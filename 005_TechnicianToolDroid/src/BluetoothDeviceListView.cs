@@ -242,6 +242,11 @@ namespace TechnicianTool.Droid
 		}
 
 
+		public void StopScanning()
+		{
+			ScanLeDevice(false);
+		}
+
 		public void OnLeScan(BluetoothDevice device, int rssi, byte[] scanRecord)
 		{
 			// Units seen through this path are listed with an empty IMEI.

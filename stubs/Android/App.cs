@@ -123,6 +123,7 @@ namespace Android.App
         }
 
         public Intent Intent { get; set; }
+        public FragmentManager FragmentManager { get; } = new FragmentManager();
         public Application Application => (Application)Application.Context;
         public Window Window => window ??= new Window(this);
         public IWindowManager WindowManager => Android.Views.WindowManager.Instance;

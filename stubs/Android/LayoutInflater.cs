@@ -176,10 +176,27 @@ namespace Android.Views
         View CreateViewFromTag(View parent, string name, IAttributeSet attrs)
         {
             if (name == "view") name = attrs.GetAttributeValue(null, "class");
+            if (name == "fragment") return CreateFragment(attrs);
             View view = Factory2?.OnCreateView(parent, name, Context, attrs) ?? Factory?.OnCreateView(name, Context, attrs);
             if (view == null)
                 view = name.Contains('.') ? CreateView(name, null, attrs) : OnCreateView(parent, name, attrs);
             return view ?? throw new Android.Views.InflateException(attrs.PositionDescription + ": Error inflating class " + name);
+        }
+
+        /// <summary>A &lt;fragment&gt; of the platform's own kind: its class (android:name, a C# full or [Register] name) is
+        /// created and kept by the activity's FragmentManager under the element's id; an empty frame with that id
+        /// takes its place in the tree.</summary>
+        View CreateFragment(IAttributeSet attrs)
+        {
+            var name = attrs.GetAttributeValue(View.AndroidNs, "name");
+            var type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => a.GetExportedTypes())
+                .FirstOrDefault(t => typeof(Android.App.Fragment).IsAssignableFrom(t)
+                    && string.Equals(t.GetCustomAttribute<RegisterAttribute>(false)?.Name.Replace('/', '.') ?? t.FullName, name, StringComparison.OrdinalIgnoreCase))
+                ?? throw new Android.Views.InflateException(attrs.PositionDescription + ": Didn't find class " + name);
+            var fragment = (Android.App.Fragment)Activator.CreateInstance(type);
+            fragment.Id = ResourceTable.ParseReference(attrs.GetAttributeValue(View.AndroidNs, "id"));
+            ((Android.App.Activity)Context).FragmentManager.Add(fragment);
+            return new Android.Widget.FrameLayout(Context) { Id = fragment.Id };
         }
 
         protected virtual View OnCreateView(View parent, string name, IAttributeSet attrs) => OnCreateView(name, attrs);

@@ -23,6 +23,12 @@ namespace Android.Views
         Gone = 8,
     }
 
+    /// <summary>The host lays out no views, so no global layout is ever reported.</summary>
+    public sealed class ViewTreeObserver : Java.Lang.Object
+    {
+        public event EventHandler GlobalLayout { add { } remove { } }
+    }
+
     public interface IViewParent
     {
         IViewParent Parent { get; }
@@ -163,6 +169,8 @@ namespace Android.Views
         }
         public virtual void RequestLayout() { }
         public void ForceLayout() { }
+        ViewTreeObserver viewTreeObserver;
+        public ViewTreeObserver ViewTreeObserver => viewTreeObserver ??= new ViewTreeObserver();
         public void Invalidate() { }
         public void StartAnimation(Animation animation) { Animation = animation; }
         public void ClearAnimation() { Animation = null; }

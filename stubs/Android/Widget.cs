@@ -491,6 +491,7 @@ namespace Android.Widget
         public bool Indeterminate { get; set; }
         public int Progress { get; set; }
         public int Max { get; set; }
+        public bool IsAnimating { get; set; }
         public Drawable IndeterminateDrawable { get; set; } = new ColorDrawable(Color.Gray);
         public Drawable ProgressDrawable { get; set; } = new ColorDrawable(Color.Gray);
         public void SetProgress(int progress, bool animate) => Progress = progress;

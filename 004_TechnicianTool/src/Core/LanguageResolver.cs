@@ -935,5 +935,11 @@ namespace TechnicianTool.Core
         public static string ConfirmMoveAssetSite = GetString(nameof(ConfirmMoveAssetSite), "Move Asset");
         public static string AssetUpdateSiteError = GetString(nameof(AssetUpdateSiteError), "The asset's site could not be changed.");
         public static string AssetLocation = GetString(nameof(AssetLocation), "Asset Location");
+        public static string DiagnoticsMap = GetString(nameof(DiagnoticsMap), "Diagnostics Map");
+        public static string DroidPermissionsTitle = GetString(nameof(DroidPermissionsTitle), "Permissions needed");
+        public static string DroidPermissionsMessage = GetString(nameof(DroidPermissionsMessage), "To change the asset photo, allow the camera and storage in the phone's settings.");
+        public static string NeedLocationServiceAccessText = GetString(nameof(NeedLocationServiceAccessText), "Location access is needed to find Bluetooth devices nearby.");
+        public static string DenyText = GetString(nameof(DenyText), "Deny");
+        public static string AllowText = GetString(nameof(AllowText), "Allow");
     }
 }

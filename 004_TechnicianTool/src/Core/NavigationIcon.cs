@@ -7,6 +7,14 @@ namespace TechnicianTool.Core
     {
         None,
         Menu,
-        Back
+        Back,
+        /// <summary>
+        /// The asset menu screens' icons.
+        /// </summary>
+        BackGreen,
+        Disabled,
+        Filter,
+        LocationSite,
+        Plus
     }
 }

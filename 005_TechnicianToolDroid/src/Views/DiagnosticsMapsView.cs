@@ -10,16 +10,14 @@ using Android.Support.V7.App;
 using Android.Support.V7.Widget;
 using Android.Util;
 using Android.Widget;
-using MvvmCross;
+using MvvmCross.Platform;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V7.AppCompat;
-using MvvmCross.Navigation;
-using MvvmCross.Platforms.Android.Presenters.Attributes;
+using MvvmCross.Core.Navigation;
+using MvvmCross.Droid.Views.Attributes;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels;
 using TechnicianTool.Core.ViewModels.Diagnostics;
-using TechnicianTool.Droid.Views.DashboardViews;
-using TechnicianTool.Droid.Views.Diagnostics;
 
 namespace TechnicianTool.Droid.Views
 {

@@ -98,6 +98,21 @@ namespace MvvmCross.Binding.BindingContext
             return this;
         }
 
+        /// <summary>
+        /// The MvvmCross 6 form: a new converter of that type.
+        /// </summary>
+        public MvxFluentBindingDescription<TTarget, TSource> WithConversion<TValueConverter>(object converterParameter = null)
+            where TValueConverter : IMvxValueConverter, new()
+        {
+            return WithConversion(new TValueConverter(), converterParameter);
+        }
+
+        public MvxFluentBindingDescription<TTarget, TSource> OneWayToSource()
+        {
+            Description.Mode = MvxBindingMode.OneWayToSource;
+            return this;
+        }
+
         public MvxFluentBindingDescription<TTarget, TSource> OneWay()
         {
             Description.Mode = MvxBindingMode.OneWay;

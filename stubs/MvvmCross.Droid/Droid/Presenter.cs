@@ -154,7 +154,7 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
 
             var manager = host.SupportFragmentManager;
             var tag = FragmentJavaName(attribute.ViewType);
-            if (manager.BackStackEntryCount > 0 && manager.PopBackStackImmediate(tag, FragmentManager.PopBackStackInclusive))
+            if (manager.BackStackEntryCount > 0 && manager.PopBackStackImmediate(tag, Android.Support.V4.App.FragmentManager.PopBackStackInclusive))
             {
                 return Task.FromResult(true);
             }

@@ -1,7 +1,6 @@
 using Android.Bluetooth.LE;
 using TechnicianTool.Core.Services.Contracts;
-using MvvmCross;
-using TechnicianTool.Droid.Views.Bluetooth;
+using MvvmCross.Platform;
 using Android.App;
 using Android.Runtime;
 using System.Net;
@@ -114,12 +113,12 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
 
                 _sharedBluetoothLeService.DeviceAddress = deviceAddress;
 
-                ((TechnicianTool.Droid.Views.Bluetooth.BluetoothDeviceListView)_view)
+                ((TechnicianTool.Droid.BluetoothDeviceListView)_view)
                     .ViewModel.IsLoading = false;
 
-                if (TechnicianTool.Droid.Views.Navigation.NavigationView.Instance != null)
+                if (TechnicianTool.Droid.NavigationView.Instance != null)
                 {
-                    TechnicianTool.Droid.Views.Navigation.NavigationView.Instance.ShowBLEConnectionDialog(true);
+                    TechnicianTool.Droid.NavigationView.Instance.ShowBLEConnectionDialog(true);
                 }
             }
         }

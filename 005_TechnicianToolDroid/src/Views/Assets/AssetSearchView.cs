@@ -7,17 +7,16 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V4;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
-using MvvmCross.Platforms.Android.Presenters.Attributes;
+using MvvmCross.Binding.Droid.BindingContext;
+using MvvmCross.Droid.Views.Attributes;
 using TechnicianTool.Core;
 using TechnicianTool.Core.MvxValueConverters;
 using TechnicianTool.Core.ViewModels;
 using TechnicianTool.Droid.Classes.Helpers;
-using TechnicianTool.Droid.Views.Navigation;
 
 namespace TechnicianTool.Droid.Views.Assets
 {
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.nav_host_fragment, true)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.views.assets.AssetsSearchView")]
     public class AssetSearchView : MvxFragment, View.IOnTouchListener
     {
@@ -93,7 +92,7 @@ namespace TechnicianTool.Droid.Views.Assets
         
         private void InitView()
         {
-            _navigationView = Navigation.NavigationView.Instance;
+            _navigationView = NavigationView.Instance;
             // Views are inflated here, so the controls, bindings and events that follow depend on
             // this running first.
             _view = this.BindingInflate(Resource.Layout.search_assets, null, true);
@@ -219,7 +218,7 @@ namespace TechnicianTool.Droid.Views.Assets
             set.Bind(_searchButton)
                 .For(x => x.Visibility)
                 .To(vm => vm.IsBusy)
-                .WithConversion<MvvmCross.Plugin.Visibility.MvxInvertedVisibilityValueConverter>()
+                .WithConversion<NotBoolVisibilityValueConverter>()
                 .OneWay();
 
             set.Bind(_searchButton)
@@ -241,7 +240,7 @@ namespace TechnicianTool.Droid.Views.Assets
             set.Bind(_progressBar)
                 .For(nameof(_progressBar.Visibility))
                 .To(vm => vm.IsBusy)
-                .WithConversion<MvvmCross.Plugin.Visibility.MvxVisibilityValueConverter>()
+                .WithConversion<MvvmCross.Plugins.Visibility.MvxVisibilityValueConverter>()
                 .OneWay();
 
             set.Apply();

@@ -9,18 +9,13 @@ using Android.Support.V4.Widget;
 using Android.Support.V7.App;
 using Android.Views;
 using Android.Widget;
-using Com.Refractored.Controls;
 using MvvmCross.Binding.BindingContext;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
-using MvvmCross.Platforms.Android.Binding.Views;
-using MvvmCross.Platforms.Android.Presenters.Attributes;
-using Com.Bumptech.Glide;
-using MvvmCross;
+using MvvmCross.Binding.Droid.BindingContext;
+using MvvmCross.Binding.Droid.Views;
+using MvvmCross.Droid.Views.Attributes;
+using MvvmCross.Platform;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels;
-using TechnicianTool.Droid.Classes.Adapters;
-using TechnicianTool.Droid.Classes.Converters;
-using TechnicianTool.Droid.Classes.Converters.Colors;
 using TechnicianTool.Droid.Classes.Helpers;
 
 namespace TechnicianTool.Droid.Views.CommsLog
@@ -29,7 +24,7 @@ namespace TechnicianTool.Droid.Views.CommsLog
     /// Presented inside the navigation frame of the NavigationViewModel host; the third argument
     /// adds the fragment to the back stack.
     /// </summary>
-    [MvxFragmentPresentation(typeof(NavigationViewModel),Resource.Id.NavigationFrame,true)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel),Resource.Id.content_frame,true)]
     [Register("techniciantool.droid.views.commslog.commslogview")]
     class CommsLogsView: MvvmCross.Droid.Support.V4.MvxFragment
     {

@@ -6,17 +6,16 @@ using Com.Bumptech.Glide;
 using Com.Bumptech.Glide.Request;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V4;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
-using MvvmCross.Platforms.Android.Presenters.Attributes;
+using MvvmCross.Binding.Droid.BindingContext;
+using MvvmCross.Droid.Views.Attributes;
 using System.Collections.Generic;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels.MenuPage;
 using TechnicianTool.Droid.Classes.Helpers;
-using TechnicianTool.Droid.Views.Navigation;
 
 namespace TechnicianTool.Droid.Views.MenuPage
 {
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.nav_host_fragment, true)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.views.MenuPage.AssetMenuView")]
     public class AssetMenuView : MvxFragment
     {

@@ -8,13 +8,11 @@ using Android.Content;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels;
 using TechnicianTool.Droid.Classes;
-using TechnicianTool.Droid.Views.Navigation;
-using MvvmCross.Platforms.Android.Presenters.Attributes;
-using TechnicianTool.Droid.Views.Base;
+using MvvmCross.Droid.Views.Attributes;
 
 namespace TechnicianTool.Droid.Views.Selections
 {
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.navigationContainerOverTop, true)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.views.selections.ChangeAssetSitesView")]
     public class ChangeAssetSitesView : SelectionsBaseView
     {
@@ -33,7 +31,7 @@ namespace TechnicianTool.Droid.Views.Selections
             var _view = CreateView(Resource.Layout.ChangeAssetSitesView);
 
             _refresher = _view.FindViewById<MvxSwipeRefreshLayout>(Resource.Id.assetsSwipeRefresher);
-            _refresher.SetColorSchemeResources(Resource.Color.primaryPinkDark, Resource.Color.secondaryPinkLight, Resource.Color.Primary, Resource.Color.secondaryPinkDark);
+            _refresher.SetColorSchemeResources(Resource.Color.primaryPinkDark, Resource.Color.secondaryPinkLight, Resource.Color.primary, Resource.Color.secondaryPinkDark);
 
             var set = this.CreateBindingSet<ChangeAssetSitesView, ChangeAssetSitesViewModel>();
             set.Bind(_refresher).For("Refreshing").To(vm => vm.IsLoading);

@@ -4,15 +4,15 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using MvvmCross;
+using MvvmCross.Platform;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Droid.Support.V4;
-using MvvmCross.Platforms.Android.Presenters.Attributes;
+using MvvmCross.Droid.Views.Attributes;
 using System.Threading.Tasks;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels;
 using TechnicianTool.Droid.Classes.Helpers;
-using TechnicianTool.Droid.Views.Navigation;
 
 namespace TechnicianTool.Droid.Views.Trips
 {
@@ -20,7 +20,7 @@ namespace TechnicianTool.Droid.Views.Trips
     /// Fragment listing the latest trips, shown in the navigation container and kept on the back
     /// stack so back returns to the previous screen.
     /// </summary>
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.visable_container, addToBackStack: true)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, addToBackStack: true)]
     [Register("techniciantool.droid.views.trips.TripsView")]
     public class TripsView : MvxFragment
     {
@@ -53,7 +53,7 @@ namespace TechnicianTool.Droid.Views.Trips
             _navigationView = NavigationView.Instance;
             // The navigation view may not exist yet, so the menu icon is set only when an instance
             // is present.
-            _navigationView?.SetMenuIconAndBadge(NavigationIcon.Hamburger, false);
+            _navigationView?.SetMenuIconAndBadge(NavigationIcon.Menu, false);
 
             _view = this.BindingInflate(Resource.Layout.trips_view, null, true);
             InitBindings();

@@ -10,16 +10,15 @@ using Android.Support.V4.Content;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using MvvmCross;
+using MvvmCross.Platform;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V4;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
+using MvvmCross.Binding.Droid.BindingContext;
 using System;
 using System.IO;
 using System.Threading.Tasks;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels.Upload;
-using TechnicianTool.Droid.Views.Navigation;
 using File = Java.IO.File;
 using Uri = Android.Net.Uri;
 
@@ -109,7 +108,7 @@ namespace TechnicianTool.Droid.Views.Upload
                 using (var stream = new MemoryStream())
                 {
                     // PNG ignores the quality value of 100 and is lossless, so the uploaded bytes
-                    // are PNG even when ImageExtension is set to Jpg.
+                    // are PNG even when ImageExtension is set to JPEG.
                     NavigationView.ImageDirectory.AssetBitmap.Compress(
                         Android.Graphics.Bitmap.CompressFormat.Png, 100, stream);
                     imageBytes = stream.ToArray();
@@ -135,7 +134,7 @@ namespace TechnicianTool.Droid.Views.Upload
                 // previous one; OnActivityResult falls back to the same path.
                 NavigationView.ImageDirectory.File = new File(NavigationView.ImageDirectory.Dir, "asset.jpg");
                 Uri photoURI = FileProvider.GetUriForFile(Activity,
-                                                      GetString(Resource.String.fileprovider_value), NavigationView.ImageDirectory.File);
+                                                      GetString(Resource.String.file_authority), NavigationView.ImageDirectory.File);
 
                 intent.PutExtra(MediaStore.ExtraOutput, photoURI);
             }
@@ -222,15 +221,15 @@ namespace TechnicianTool.Droid.Views.Upload
                     string pathtoImage = Util.GetPathToImage(photoUri);
                     NavigationView.ImageDirectory.File = new File(pathtoImage); //Gets the image to the asset
                     // Takes the last three characters as the extension: "photo.png" gives "png",
-                    // while "photo.jpeg" gives "peg", which falls to Jpg. A path shorter than
+                    // while "photo.jpeg" gives "peg", which falls to JPEG. A path shorter than
                     // three characters throws and lands in the catch below.
                     string imageExtension = pathtoImage.Substring(pathtoImage.Length - 3, 3);
 
                     switch (imageExtension.ToLowerInvariant())
                     {
-                        case "png": ViewModel.ImageExtension = Mobile.Api.Common.Enums.AllowedImageType.Png;
+                        case "png": ViewModel.ImageExtension = Mobile.Api.Shared.Common.Enums.AllowedImageType.PNG;
                             break;
-                        default: ViewModel.ImageExtension = Mobile.Api.Common.Enums.AllowedImageType.Jpg;
+                        default: ViewModel.ImageExtension = Mobile.Api.Shared.Common.Enums.AllowedImageType.JPEG;
                             break;
                     }
 
@@ -248,7 +247,7 @@ namespace TechnicianTool.Droid.Views.Upload
                     Uri contentUri = Uri.FromFile(NavigationView.ImageDirectory.File);
                     mediaScanIntent.SetData(contentUri);
                     Activity.SendBroadcast(mediaScanIntent);
-                    ViewModel.ImageExtension = Mobile.Api.Common.Enums.AllowedImageType.Jpg; //When camera takes the photo it saves as jpg
+                    ViewModel.ImageExtension = Mobile.Api.Shared.Common.Enums.AllowedImageType.JPEG; //When camera takes the photo it saves as jpg
                     SaveImage();
                 }
             }

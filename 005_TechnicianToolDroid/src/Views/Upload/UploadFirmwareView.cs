@@ -6,12 +6,11 @@ using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V4;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
-using MvvmCross.Platforms.Android.Presenters.Attributes;
+using MvvmCross.Binding.Droid.BindingContext;
+using MvvmCross.Droid.Views.Attributes;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels.Upload;
 using TechnicianTool.Droid.Classes.Helpers;
-using TechnicianTool.Droid.Views.Navigation;
 
 namespace TechnicianTool.Droid.Views.Upload
 {
@@ -27,7 +26,7 @@ namespace TechnicianTool.Droid.Views.Upload
     public class UploadFirmwareView : MvxFragment
     {
         private View _view;
-        private TechnicianTool.Droid.Views.Navigation.NavigationView _navigationView;
+        private TechnicianTool.Droid.NavigationView _navigationView;
         private new UploadFirmwareViewModel viewModel;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -4,10 +4,9 @@ using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V4;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
+using MvvmCross.Binding.Droid.BindingContext;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels.Upload;
-using TechnicianTool.Droid.Views.Navigation;
 
 namespace TechnicianTool.Droid.Views.Upload
 {
@@ -17,7 +16,7 @@ namespace TechnicianTool.Droid.Views.Upload
     public class UploadPopupView : MvxDialogFragment
     {
         private View _view;
-        private TechnicianTool.Droid.Views.Navigation.NavigationView _navigationView;
+        private TechnicianTool.Droid.NavigationView _navigationView;
 
         private new UploadPopupViewModel viewModel;
 

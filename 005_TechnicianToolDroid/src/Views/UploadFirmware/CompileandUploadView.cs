@@ -5,24 +5,21 @@ using Android.Runtime;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using MvvmCross;
+using MvvmCross.Platform;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V7.AppCompat;
-using MvvmCross.Droid.Support.V7.RecyclerView;
-using MvvmCross.Platforms.Android.Binding.BindingContext;
-using MvvmCross.Platforms.Android.Presenters.Attributes;
-using Refractored.Controls;
+using MvvmCross.Binding.Droid.BindingContext;
+using MvvmCross.Droid.Views.Attributes;
 using TechnicianTool.Core;
 using TechnicianTool.Core.ViewModels.Upload;
 using TechnicianTool.Droid.Classes.Helpers;
-using TechnicianTool.Droid.Views.Navigation;
 
 namespace TechnicianTool.Droid.Views.UploadFirmware
 {
     /// <summary>
     /// Fragment shown inside the navigation screen's bottom sheet container.
     /// </summary>
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.bottomsheet_container, true)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.views.UploadFirmware.CompileandUploadView")]
     public class CompileandUploadView : MvvmCross.Droid.Support.V4.MvxFragment
     {

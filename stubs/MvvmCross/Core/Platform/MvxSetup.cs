@@ -10,13 +10,14 @@ using MvvmCross.Core.Views;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using MvvmCross.Platform.IoC;
+using MvvmCross.Platform.Logging;
 using MvvmCross.Platform.Platform;
 using MvvmCross.Platform.Plugins;
 
 namespace MvvmCross.Core.Platform
 {
     /// <summary>
-    /// Initialize, in order: a fresh IoC container; the main-thread dispatcher; the settings;
+    /// Initialize, in order: a fresh IoC container; the main-thread dispatcher; the settings and the log provider;
     /// InitializeFirstChance; the plugin manager, then each IMvxBootstrapAction class of the
     /// bootstrap assemblies is run; the child view model cache, the view model loader and the
     /// navigation service; the application (CreateApp, LoadPlugins, Initialize); the view
@@ -34,6 +35,7 @@ namespace MvvmCross.Core.Platform
             MvxSimpleIoCContainer.Initialize();
             Mvx.RegisterSingleton(CreateMainThreadDispatcher());
             Mvx.RegisterSingleton<IMvxSettings>(new MvxSettings());
+            Mvx.RegisterSingleton<IMvxLogProvider>(new MvxLogProvider());
             InitializeFirstChance();
 
             var pluginManager = CreatePluginManager();

@@ -1,7 +1,12 @@
-// Stand-in for MvvmCross's log provider interface (MvvmCross.Platform.Logging), present as a type only: its callers only hand it on.
+// Stand-in for MvvmCross's log provider interface (MvvmCross.Platform.Logging): its callers only hand it on; the setup
+// registers one, so the view models that take it in their constructors can be built.
 namespace MvvmCross.Platform.Logging
 {
     public interface IMvxLogProvider
+    {
+    }
+
+    internal sealed class MvxLogProvider : IMvxLogProvider
     {
     }
 }

@@ -37,11 +37,11 @@ namespace TechnicianTool.Core.ViewModels.MenuPage
         }
 
         /// <summary>
-        /// The unit's report of the asset's latest trip.
+        /// The report of the unit's install: its lines, IMEI and type.
         /// </summary>
         public Task DeviceReport()
         {
-            return OpenFromMenu(() => navigationService.Navigate(typeof(TripHistoryViewModel)));
+            return OpenFromMenu(() => navigationService.Navigate(typeof(AssetInstallSummaryViewModel)));
         }
 
         /// <summary>
