@@ -220,6 +220,10 @@ namespace TechnicianTool.Droid
 		/// </summary>
 		public override bool OnOptionsItemSelected(IMenuItem item)
 		{
+			// The items a screen adds are its own.
+			if (item.ItemId != Android.Resource.Id.Home)
+				return base.OnOptionsItemSelected(item);
+
 			var fragment = this.SupportFragmentManager.FindFragmentById(Resource.Id.content_frame);
 			NavigationIcon iconToSet = NavigationIcon.None;
 

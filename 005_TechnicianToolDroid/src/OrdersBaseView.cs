@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.Graphics;
 using Android.Views;
@@ -17,6 +18,7 @@ namespace TechnicianTool.Droid
     /// </summary>
     public class OrdersBaseView : MvxFragment
     {
+        private const int EditItemId = 1;
         private View _view;
         private MvxListView _listview;
 
@@ -48,16 +50,31 @@ namespace TechnicianTool.Droid
 
             InputMethodManager im = (InputMethodManager)Activity.GetSystemService(Context.InputMethodService);
             im.HideSoftInputFromWindow(_view.WindowToken, HideSoftInputFlags.None);
+
+            // The list is fetched each time the screen shows; its rows then take the check-in state.
+            Task.Run(async () =>
+            {
+                await ViewModel.FetchWorkOrders();
+                ViewModel.SwitchBack();
+            });
         }
 
+        /// <summary>
+        /// My work orders offers Edit, which switches the list to picking the orders to remove.
+        /// </summary>
         protected void CreateOptionsMenu(IMenu menu, MenuInflater inflater)
         {
+            if (ViewModel.IsShowingMyOrders)
+                menu.Add(0, EditItemId, 0, LanguageResolver.Edit);
             base.OnCreateOptionsMenu(menu, inflater);
         }
 
         protected bool OptionsItemSelected(IMenuItem item)
         {
-            return base.OnOptionsItemSelected(item);
+            if (item.ItemId != EditItemId)
+                return base.OnOptionsItemSelected(item);
+            ViewModel.SwitchEditMode();
+            return true;
         }
 
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)

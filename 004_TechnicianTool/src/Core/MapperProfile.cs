@@ -37,6 +37,8 @@ namespace TechnicianTool.Core
                 .ForMember(dest => dest.Status, opt => opt.MapFrom(src => src.Status))
                 .ForMember(dest => dest.AccountId, opt => opt.MapFrom(src => src.AccountId))
                 .ForMember(dest => dest.FitmentCenterId, opt => opt.MapFrom(src => src.FitmentCenterId))
+                .ForMember(dest => dest.CurrentIsoCode, opt => opt.MapFrom(src => src.CurrencyIsoCode))
+                .ForMember(dest => dest.PriceBookId, opt => opt.MapFrom(src => src.PriceBook2Id))
                 .ForMember(dest => dest.WorkOrderEnumsStatus, opt => opt.MapFrom(src => src.StatusEnum));
 
             // Relies entirely on same-name member matching between the asset model and the view
