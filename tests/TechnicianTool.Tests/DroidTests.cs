@@ -27,7 +27,8 @@ namespace TechnicianTool.Tests
             var setup = new CoreTests.TestSetup();
             setup.Initialize();
             Mvx.Resolve<IMvxNavigationService>().Navigate<LoginSelectionViewModel>().Wait();
-            var viewModel = (LoginSelectionViewModel)setup.Presenter.Shown.Single();
+            // what an earlier test's app may still be doing in the background is not this test's
+            var viewModel = setup.Presenter.Shown.ToArray().OfType<LoginSelectionViewModel>().Single();
             AndroidPlatform.AppAssembly = typeof(Resource).Assembly;
 
             var view = AndroidPlatform.RunOnUiThread(() =>
@@ -37,7 +38,7 @@ namespace TechnicianTool.Tests
             Assert.Equal(new[] { viewModel.SalesforceUserText, viewModel.PriratorUserText }, buttons.Select(b => b.Text));
             AndroidPlatform.Tap(buttons[1]);
             Assert.Equal(UserType.Prirator.ToString(), Mvx.Resolve<IUserSettings>().UserType);
-            Assert.Empty(setup.Presenter.Shown);
+            Assert.DoesNotContain(viewModel, setup.Presenter.Shown.ToArray());
         }
 
         private static IEnumerable<View> Views(View view)

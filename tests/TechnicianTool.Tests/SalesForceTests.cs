@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Graphics;
 using AndroidHost;
 using MvvmCross.Core.Navigation;
 using MvvmCross.Platform;
@@ -116,6 +118,21 @@ namespace TechnicianTool.Tests
             runner.Execute("pick left_drawer 2");
             Assert.Contains("\"00001006\" | \"Northwind Haulage\" | \"Install telematics unit - HX17 TUV\" | \"2026-12-20 09:00\" | \"Accepted (To be scheduled)\"",
                 runner.Execute("type search_bar 00001006"));
+        }
+
+        [Fact]
+        public async Task MyWorkOrderPhotoIsStoredForTheWorkOrdersAssetAndShownAgain()
+        {
+            var runner = await MyWorkOrder("00001004");
+            Assert.Contains("toast: " + LanguageResolver.AssetImageSaved, runner.Execute("tap Take a picture"));
+
+            var api = ApiDataService.Instance();
+            var stored = await new HttpClient().GetByteArrayAsync((await api.GetAssetSummary(api.DefaultEnvironment, 2004)).ImageUrl);
+            Assert.Equal(48, BitmapFactory.DecodeByteArray(stored, 0, stored.Length).Width);
+
+            runner.Execute("back");
+            runner.Execute("type search_bar 00001004");
+            Assert.Contains("existingImageView ImageView (bitmap 48x64)", runner.Execute("pick listview 1"));
         }
 
         [Fact]
