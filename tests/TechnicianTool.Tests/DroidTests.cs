@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Android.App;
 using Android.Views;
 using Android.Widget;
@@ -38,6 +39,8 @@ namespace TechnicianTool.Tests
             Assert.Equal(new[] { viewModel.SalesforceUserText, viewModel.PriratorUserText }, buttons.Select(b => b.Text));
             AndroidPlatform.Tap(buttons[1]);
             Assert.Equal(UserType.Prirator.ToString(), Mvx.Resolve<IUserSettings>().UserType);
+            // the close is posted to the setup's main thread (the test's synchronization context)
+            SpinWait.SpinUntil(() => !setup.Presenter.Shown.ToArray().Contains(viewModel), 5000);
             Assert.DoesNotContain(viewModel, setup.Presenter.Shown.ToArray());
         }
 
