@@ -311,7 +311,7 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Impl
             var attachmentId = await SaveRecordAsync(client, SalesForceQueries.TableAttachment, attachment.Id, attachment);
 
             var record = signature.ToInspectionDto();
-            record.Id = await GetSignatureRecordIdAsync(client, signature.InspectionType, signature.WorkOrderId);
+            record.Id = await GetSignatureRecordIdAsync(client, signature.InspectionType, signature.WorkOrderId, true);
             await SaveRecordAsync(client, SalesForceQueries.TableInspection, record.Id, record);
             return attachmentId;
         }
@@ -335,11 +335,12 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Impl
         {
             var dtos = await GetServiceClient(instanceUrl, authToken).QueryAllPagesAsync<DtoInspection>(SalesForceQueries.InspectionSignatureQuery(
                 SalesForceEnums.InspectionType.PostInspection, workOrderId, null));
-            return dtos.FirstOrDefault()?.ToCompletionStatusModel();
+            return dtos.FirstOrDefault(d => !IsSignatureRecord(d, SalesForceEnums.InspectionType.PostInspection))?.ToCompletionStatusModel();
         }
 
         /// <summary>
-        /// The completion status is the post-inspection Signature record of the work order.
+        /// The completion status is the post-inspection Signature record of the work order that is
+        /// not the signature's own.
         /// </summary>
         protected async Task<string> SaveWorkOrderCompletionStatusAsync(string instanceUrl, string authToken, ModelWorkOrderCompletionStatus status)
         {
@@ -347,7 +348,7 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Impl
             var client = GetServiceClient(instanceUrl, authToken);
             var record = status.ToInspectionDto();
             if (string.IsNullOrWhiteSpace(record.Id))
-                record.Id = await GetSignatureRecordIdAsync(client, SalesForceEnums.InspectionType.PostInspection, status.WorkOrderId);
+                record.Id = await GetSignatureRecordIdAsync(client, SalesForceEnums.InspectionType.PostInspection, status.WorkOrderId, false);
             status.Id = await SaveRecordAsync(client, SalesForceQueries.TableInspection, record.Id, record);
             return status.Id;
         }
@@ -378,11 +379,17 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Impl
             return saved;
         }
 
-        private static async Task<string> GetSignatureRecordIdAsync(HttpServiceApiClient client, SalesForceEnums.InspectionType inspectionType, string workOrderId)
+        /// <summary>
+        /// A work order's Signature records of an inspection type: the signature's own (described as
+        /// "PostInspection Signature", say) and, after the post-inspection, the completion status.
+        /// </summary>
+        private static async Task<string> GetSignatureRecordIdAsync(HttpServiceApiClient client, SalesForceEnums.InspectionType inspectionType, string workOrderId, bool signature)
         {
             var records = await client.QueryAllPagesAsync<DtoInspection>(SalesForceQueries.InspectionSignatureQuery(inspectionType, workOrderId, null));
-            return records.FirstOrDefault()?.Id;
+            return records.FirstOrDefault(r => IsSignatureRecord(r, inspectionType) == signature)?.Id;
         }
+
+        private static bool IsSignatureRecord(DtoInspection record, SalesForceEnums.InspectionType inspectionType) => record.Description == $"{inspectionType} Signature";
 
         /// <summary>
         /// Creates the record when it has no id yet, otherwise updates it; returns its id.
