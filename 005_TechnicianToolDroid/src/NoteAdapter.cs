@@ -78,9 +78,12 @@ namespace TechnicianTool.Droid
             }
             else
             {
-                // Runs on a pool thread without waiting, and nothing here redraws the row when the
-                // fetch ends.
-                Task.Run(async () => await note.FetchImage());
+                // Runs on a pool thread without waiting; the rows are bound again once a photo came.
+                Task.Run(async () =>
+                {
+                    await note.FetchImage();
+                    if (note.ImageData != null) _view.Activity.RunOnUiThread(NotifyDataSetChanged);
+                });
             }
 
             return view;
