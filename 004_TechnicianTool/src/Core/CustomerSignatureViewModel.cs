@@ -69,8 +69,6 @@ namespace TechnicianTool.Core
                 // service without passing through the ImageArray setter.
                 RaisePropertyChanged(() => ImageArray);
 
-                HasFetched = true;
-
                 IsSignatureCaptured = Mvx.Resolve<IDataService>().IsSignatureCaptured;
                 // A signature already saved to the server locks the screen against editing; IsNext
                 // is then enabled so the user can still move on.
@@ -84,7 +82,9 @@ namespace TechnicianTool.Core
                     IsCompletedJob = _dataService.WorkOrderCompletionStatus.IsComplete;
                     IsCompletedInspection = true;
                 }
-                
+
+                // Last, so the pad (bound to it) shows the image or the prompt by the state above.
+                HasFetched = true;
                 IsLoading = false;
             }
         }

@@ -24,7 +24,7 @@ namespace TechnicianTool.Core
         : MessengerBaseViewModel
     {
         /// <summary>
-        /// The token field is never assigned in this class, so no subscription is held through it.
+        /// Holds the subscription to NavigateToMessage (a finished job's signature): the first view again.
         /// </summary>
         readonly MvxSubscriptionToken _subscriptionToken;
         private string _orgName;
@@ -36,6 +36,7 @@ namespace TechnicianTool.Core
             // The user type decides which menu is built; any value other than the Prirator name
             // gets the standard work-order menu.
             _userSettings = userSettings;
+            _subscriptionToken = messenger.SubscribeOnMainThread<NavigateToMessage>(message => SelectFirstView());
             if (_userSettings.UserType == UserType.Prirator.ToString())
                 LoadPriratorMenu();
             else
