@@ -308,7 +308,8 @@ namespace Android.App
         {
             lock (gate)
             {
-                if (record.Service == null || record.Started || record.Bindings.Count > 0) return;
+                // a service the platform has already ended (Reset) is not ended again
+                if (record.Service == null || record.Started || record.Bindings.Count > 0 || !services.ContainsValue(record)) return;
                 services.Remove(services.First(kv => kv.Value == record).Key);
             }
             if (record.Binder != null) record.Service.OnUnbind(intent);
