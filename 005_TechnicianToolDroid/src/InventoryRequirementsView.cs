@@ -31,7 +31,7 @@ namespace TechnicianTool.Droid
     /// Fragment shown inside the navigation frame that lists the technician's mobile devices and
     /// serialised peripherals, reloading both each time it resumes.
     /// </summary>
-    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame)]
+    [MvxFragmentPresentation(typeof(NavigationViewModel), Resource.Id.content_frame, true)]
     [Register("techniciantool.droid.InventoryRequirementsView")]
     public class InventoryRequirementsView : MvxFragment
     {
