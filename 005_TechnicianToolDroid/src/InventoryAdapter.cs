@@ -79,6 +79,9 @@ namespace TechnicianTool.Droid
                     editText.SetFilters(new IInputFilter[] { new InputFilterLengthFilter(3) });
                     editText.TextChanged += EditItemField_TextChanged;
                     editText.FocusChange += EditItemField_FocusChange;
+                    // The keyboard's Done saves the row's quantity.
+                    var rowVM = vm;
+                    editText.EditorAction += (sender, e) => rowVM.EditCommand.Execute(null);
                 }
             }
             return _view;

@@ -18,7 +18,7 @@ namespace AndroidHost
 {
     public sealed class Runner
     {
-        public const string Help = "commands: tap <id or text> [n], type <id or hint> <text>, pick <list-id> <row>, button <n>, back, wait, quit";
+        public const string Help = "commands: tap <id or text> [n], type <id or hint> <text>, enter <id or hint>, pick <list-id> <row>, button <n>, back, wait, quit";
         static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(500);
         static readonly TimeSpan Longest = TimeSpan.FromSeconds(20);
         int toastsSeen, errorsSeen;
@@ -69,6 +69,10 @@ namespace AndroidHost
                     case "type":
                         var (field, text) = Target(rest);
                         AndroidPlatform.Type(field as TextView ?? throw new CommandException("that view takes no text"), text);
+                        break;
+                    case "enter":
+                        var typed = Find(rest) as TextView ?? throw new CommandException("that view takes no text");
+                        AndroidPlatform.RunOnUiThread(() => typed.OnEditorAction(typed.ImeOptions));
                         break;
                     case "pick":
                         int last = rest.LastIndexOf(' ');
