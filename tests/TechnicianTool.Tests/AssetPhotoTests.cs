@@ -33,21 +33,21 @@ namespace TechnicianTool.Tests
             Assert.Equal((48, 64), (picture.Width, picture.Height));
 
             runner.Execute("back");
-            Assert.Contains("existingImageView ImageView (bitmap 48x64)", OpenSummary(runner));
+            Assert.Contains("existingImageView ImageView (bitmap 48x64)", PhotoShown(runner, OpenSummary(runner)));
         }
 
         [Fact]
         public void PickedPictureReplacesTheAssetPhoto()
         {
             var runner = SelectionsTests.AssetSearch();
-            Assert.Contains("existingImageView ImageView (bitmap 1x1)", OpenSummary(runner)); // Van 12's photo
+            Assert.Contains("existingImageView ImageView (bitmap 1x1)", PhotoShown(runner, OpenSummary(runner))); // Van 12's photo
 
             var screen = runner.Execute("tap Pick a picture");
             Assert.Contains("ImageView ImageView (bitmap 48x64)", screen);
             Assert.Contains("toast: " + LanguageResolver.AssetImageSaved, screen);
 
             runner.Execute("back");
-            Assert.Contains("existingImageView ImageView (bitmap 48x64)", OpenSummary(runner));
+            Assert.Contains("existingImageView ImageView (bitmap 48x64)", PhotoShown(runner, OpenSummary(runner)));
         }
 
         [Fact]
@@ -58,6 +58,13 @@ namespace TechnicianTool.Tests
             Assert.DoesNotContain("Take a picture", screen);
             Assert.DoesNotContain("Pick a picture", screen);
         }
+
+        /// <summary>
+        /// The screen once the summary's photo is shown: the view downloads it in the background, which may
+        /// end after the screen has settled.
+        /// </summary>
+        internal static string PhotoShown(Runner runner, string screen) =>
+            screen.Contains("existingImageView ImageView (bitmap") ? screen : runner.Execute("wait");
 
         private static string OpenSummary(Runner runner)
         {

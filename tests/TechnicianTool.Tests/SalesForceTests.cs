@@ -132,7 +132,7 @@ namespace TechnicianTool.Tests
 
             runner.Execute("back");
             runner.Execute("type search_bar 00001004");
-            Assert.Contains("existingImageView ImageView (bitmap 48x64)", runner.Execute("pick listview 1"));
+            Assert.Contains("existingImageView ImageView (bitmap 48x64)", AssetPhotoTests.PhotoShown(runner, runner.Execute("pick listview 1")));
         }
 
         [Fact]
