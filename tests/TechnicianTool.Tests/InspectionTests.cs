@@ -16,7 +16,8 @@ namespace TechnicianTool.Tests
     /// The SalesForce user's inspection of a work order behind the hash sign-in
     /// (<see cref="SalesForceTests.MyWorkOrder"/>): the pre- and post-inspection sections, the notes of
     /// a crossed section with their photos (SalesForce attachments), the incomplete work order and the
-    /// customer's signature. 00001006 is never signed; 00001007 and 00001008 are each signed by one test.
+    /// customer's signature. 00001006 is never signed; 00001008 is signed by one test,
+    /// 00001007 and 00001009 by another.
     /// </summary>
     [Collection("Mvx")]
     public class InspectionTests : IDisposable
@@ -62,19 +63,28 @@ namespace TechnicianTool.Tests
         }
 
         [Fact]
-        public async Task IncompleteWorkOrderKeepsTheReasonAndTheSignedJobIsRescheduled()
+        public async Task IncompleteWorkOrderKeepsTheReasonAndTheNextWorkOrderCompletedInTheSameRunHasItsOwnStatus()
         {
-            var runner = await PostInspection("00001007");
+            var runner = PostInspection(await SalesForceTests.MyWorkOrder("00001007"));
             Assert.Contains("\"" + LanguageResolver.PostWorkOrderConfirm + "\"", runner.Execute("tap NEXT"));
             runner.Execute("button 1"); // NO
             Assert.Contains("Button \"NEXT\" (disabled)", runner.Screen());
             runner.Execute("type EditText Customer needs the van back, wiring to finish");
             runner.Execute("tap NEXT");
-
             Assert.Contains("\"Reschedule\"", Sign(runner).Split('\n').Single(l => l.Contains("\"00001007\"")));
-            var status = await ApiDataService.Instance().GetWorkOrderCompletionStatus("500000000000007AAA");
+
+            runner.Execute("type search_bar 00001009");
+            runner.Execute("pick listview 1");
+            PostInspection(runner);
+            runner.Execute("tap NEXT");
+            runner.Execute("button 2"); // YES
+            Sign(runner);
+
+            var api = ApiDataService.Instance();
+            var status = await api.GetWorkOrderCompletionStatus("500000000000007AAA");
             Assert.False(status.IsComplete);
             Assert.Equal("Customer needs the van back, wiring to finish", status.Description);
+            Assert.True((await api.GetWorkOrderCompletionStatus("500000000000009AAA")).IsComplete);
         }
 
         [Fact]
@@ -126,11 +136,10 @@ namespace TechnicianTool.Tests
             Assert.Null(await ApiDataService.Instance().GetInspectionSignature(SalesForceEnums.InspectionType.PreInspection, "500000000000006AAA"));
         }
 
-        /// <summary>The work order's post-inspection with its four sections ticked, after the
+        /// <summary>The open work order's post-inspection with its four sections ticked, after the
         /// pre-inspection signed by the customer and Diagnostics.</summary>
-        private static async Task<Runner> PostInspection(string number)
+        private static Runner PostInspection(Runner runner)
         {
-            var runner = await SalesForceTests.MyWorkOrder(number);
             runner.Execute("tap NEXT");
             TickAll(runner);
             runner.Execute("tap NEXT");

@@ -1457,9 +1457,8 @@ namespace TechnicianTool.Core
             }
             try
             {
-                // The status object is created lazily for the current work order, so
-                // CurrentWorkOrder must be set the first time it is read. It is never reset here,
-                // so it keeps the first work order's Id.
+                // The status object belongs to the current work order, so CurrentWorkOrder must be
+                // set when it is read.
                 await _apiDataService.SaveWorkOrderCompletionStatus(WorkOrderCompletionStatus);
                 return true;
             }
@@ -1939,9 +1938,9 @@ namespace TechnicianTool.Core
         {
             get
             {
-                // The object is created once and then reused. Changing CurrentWorkOrder later does
-                // not update its WorkOrderId.
-                if (_workOrderCompletionStatus == null)
+                // The object is reused while CurrentWorkOrder stays the same; another work order
+                // gets a fresh one.
+                if (_workOrderCompletionStatus == null || _workOrderCompletionStatus.WorkOrderId != CurrentWorkOrder.Id)
                 {
                     _workOrderCompletionStatus = new ModelWorkOrderCompletionStatus();
                     _workOrderCompletionStatus.WorkOrderId = CurrentWorkOrder.Id;
