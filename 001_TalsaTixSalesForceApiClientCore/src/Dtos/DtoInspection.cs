@@ -46,7 +46,7 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Dtos
 
         [DtoCreateable(false)]
         [DtoUpdateable(false)]
-        [JsonProperty(PropertyName = "Name ")]
+        [JsonProperty(PropertyName = "Name")]
         public string Name { get; set; }
 
         [DtoCreateable(true)]
