@@ -39,7 +39,7 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Dtos
         [JsonProperty(PropertyName = "Product2")]
         public DtoProduct2 Product2 { get; set; }
 
-        public string ProductId => Product2?.Name;
+        public string ProductId => Product2?.Id;
         public string ProductName => Product2?.Name;
 
         /// <summary>
