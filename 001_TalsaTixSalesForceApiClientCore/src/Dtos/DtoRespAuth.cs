@@ -125,15 +125,18 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Dtos
 
         internal static void RemoveAuthenticatedUser(string serverUrl, string username, string password)
         {
-            if (_authList == null)
+            lock (SyncObject) // Lock the collection object. This ensures that only one thing reads/mutates the store at a time
             {
-                _authList = new List<DtoRespAuth>();
-            }
+                if (_authList == null)
+                {
+                    _authList = new List<DtoRespAuth>();
+                }
 
-            var user = _authList.FirstOrDefault(c => c.CacheUsername.IsNotNullAndIsEqualTo(username) && c.CachePassword.IsNotNullAndIsEqualTo(password) && c.CacheServerUrl.IsNotNullAndIsEqualTo(serverUrl));
-            if (user != null)
-            {
-                _authList.Remove(user);
+                var user = _authList.FirstOrDefault(c => c.CacheUsername.IsNotNullAndIsEqualTo(username) && c.CachePassword.IsNotNullAndIsEqualTo(password) && c.CacheServerUrl.IsNotNullAndIsEqualTo(serverUrl));
+                if (user != null)
+                {
+                    _authList.Remove(user);
+                }
             }
         }
 
@@ -142,15 +145,18 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Dtos
         /// </summary>
         internal static void RemoveAuthenticatedUser(string accessToken, string serverUrl)
         {
-            if (_authList == null)
+            lock (SyncObject) // Lock the collection object. This ensures that only one thing reads/mutates the store at a time
             {
-                _authList = new List<DtoRespAuth>();
-            }
+                if (_authList == null)
+                {
+                    _authList = new List<DtoRespAuth>();
+                }
 
-            var user = _authList.FirstOrDefault(c => c.AccessToken.IsNotNullAndIsEqualTo(accessToken) && c.CacheServerUrl.IsNotNullAndIsEqualTo(serverUrl));
-            if (user != null)
-            {
-                _authList.Remove(user);
+                var user = _authList.FirstOrDefault(c => c.AccessToken.IsNotNullAndIsEqualTo(accessToken) && c.CacheServerUrl.IsNotNullAndIsEqualTo(serverUrl));
+                if (user != null)
+                {
+                    _authList.Remove(user);
+                }
             }
         }
 
