@@ -91,7 +91,7 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
                 {
                     return SalesForceEnums.ImageType.Jpeg;
                 }
-                var ext = Path.GetExtension(fileName);
+                var ext = Path.GetExtension(fileName).TrimStart('.');
                 foreach (
                         var imageType in
                                 Enum.GetValues(typeof(SalesForceEnums.ImageType)).Cast<SalesForceEnums.ImageType>())
