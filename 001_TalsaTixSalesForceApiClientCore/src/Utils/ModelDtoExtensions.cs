@@ -624,7 +624,7 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
 			var mainUnit = dtoList.Where(e => e.Id.IsEqualTo(caseProductId)).FirstOrDefault();
 			
 			var items = dtoList.Where(e => e.Device != null && !string.IsNullOrWhiteSpace(e.Device.ServiceContract) 
-			                          && e.Device.ServiceContract == mainUnit.Device.DeviceId).ToList();
+			                          && e.Device.ServiceContract == mainUnit?.Device.DeviceId).ToList();
 
 			return items.Select(c => c.ItemName).ToList();
 		}
