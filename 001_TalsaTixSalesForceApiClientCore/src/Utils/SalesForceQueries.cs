@@ -171,15 +171,15 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
         #region Inspections
 
         /// <summary>
-        /// Builds the inspection query. The included and excluded section names are the same value,
-        /// so All filters with != on the All name and every other section filters with = on its own
+        /// Builds the inspection query. All filters with != on the Signature name and every other
+        /// section filters with = on its own
         /// name.
         /// </summary>
         internal static string InspectionQuery(SalesForceEnums.InspectionType inspectionType, string workorderId, string id, SalesForceEnums.InspectionSectionType sectionType)
         {
             var inspectionSubType = Dtos.DtoInspection.GetInspectionTypeName(inspectionType);
             var includedSectionName = Dtos.DtoInspection.GetSectionTypeName(sectionType);
-            var excludedSectionName = Dtos.DtoInspection.GetSectionTypeName(sectionType);
+            var excludedSectionName = Dtos.DtoInspection.GetSectionTypeName(SalesForceEnums.InspectionSectionType.Signature);
             
             var soqlBuilder = new StringBuilder();
             soqlBuilder.Append(@"SELECT Id, Case__c, Type__c, Subtype__c, Name, Description__c, Status__c");
@@ -197,7 +197,7 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
             if (!string.IsNullOrWhiteSpace(id))
                 soqlBuilder.AppendFormat(@" AND Id = '{0}'", EscapeSoql(id));
 
-            // With All, every subtype except the one named for All is returned.
+            // With All, every subtype except Signature is returned.
             if (sectionType == SalesForceEnums.InspectionSectionType.All)
                 soqlBuilder.AppendFormat(@" AND Subtype__c != '{0}'", excludedSectionName);
             else
