@@ -14,7 +14,7 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
         internal static string LoginSoapUrl(string baseUrl)
         {
             // SOAP login path with the API version fixed in this code.
-            return string.Format("{0}/services/Soap/u/{1}", baseUrl, "v43.0");
+            return string.Format("{0}/services/Soap/u/{1}", baseUrl, "43.0");
         }
 
         /// <summary>
