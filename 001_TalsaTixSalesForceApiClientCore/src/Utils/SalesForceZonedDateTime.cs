@@ -154,9 +154,8 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
             {
                 if (string.IsNullOrWhiteSpace(date))
                     return null;
-                // Only originalDate is parsed, so the combined date and time built below is
-                // ignored; a date such as "2024-03-05 00:00:00-0930" becomes "2024-03-05 0930",
-                // which does not match the format.
+                // The combined date and time built below is parsed; a date such as
+                // "2024-03-05 00:00:00-0930" becomes "2024-03-05 0930", which does not match the format.
                 string originalDate = date;
                 if (!string.IsNullOrWhiteSpace(time))
                 {
@@ -165,7 +164,7 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
                 // The text must parse as yyyy-MM-dd HH:mm in invariant culture; a parse failure
                 // returns an empty object, while blank input returns null.
                 var result =
-                    DateTime.ParseExact(originalDate.Replace(" 00:00:00-", " ").Trim(), "yyyy-MM-dd HH:mm",
+                    DateTime.ParseExact(date.Replace(" 00:00:00-", " ").Trim(), "yyyy-MM-dd HH:mm",
                         CultureInfo.InvariantCulture);
                 return result.ToZonedDateTime();
             }
@@ -198,9 +197,8 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
             if (string.IsNullOrWhiteSpace(dateString))
                 return null;
             // Expects text such as "Tue Mar 05 2024 00:00:00 GMT+0000", which becomes "Tue Mar 05
-            // 2024 +0000". The leftover offset does not match the format, so that returns null;
-            // plain "Tue Mar 05 2024" parses.
-            var trimmedDateString = dateString.Replace(" 00:00:00 GMT ", " ").Trim();
+            // 2024"; plain "Tue Mar 05 2024" also parses.
+            var trimmedDateString = dateString.Split(new[] { " 00:00:00 GMT" }, StringSplitOptions.None)[0].Trim();
             try
             {
                 return DateTime.ParseExact(trimmedDateString, "ddd MMM dd yyyy", CultureInfo.InvariantCulture);
