@@ -30,10 +30,7 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
             _testingAction.Invoke(request);
             var message = new HttpResponseMessage(HttpStatusCode.OK)
             {
-                Content = new ServiceJsonContent(new
-                {
-                    Content = new ServiceJsonContent(new {IsSuccessful = true, Message = "IsSuccessful"})
-                })
+                Content = new ServiceJsonContent(new {IsSuccessful = true, Message = "IsSuccessful"})
             };
 
             var taskCompletionSource = new TaskCompletionSource<HttpResponseMessage>();
