@@ -22,7 +22,8 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
                 return false;
 
             // Find the available item
-            ModelInventoryItem addedItem = _availableItems.FirstOrDefault(c => c.Id == itemId);
+            ModelInventoryItem availableItem = _availableItems.FirstOrDefault(c => c.Id == itemId);
+            ModelInventoryItem addedItem = availableItem == null ? null : JsonConvert.DeserializeObject<ModelInventoryItem>(JsonConvert.SerializeObject(availableItem));
             if (addedItem != null)
             {
                 addedItem.Quantity = quantity;
