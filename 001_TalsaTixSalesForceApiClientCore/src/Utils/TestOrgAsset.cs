@@ -29,13 +29,13 @@ namespace TalsaTix.SalesForce.Api.Client.Core.Utils
         public static TestOrgAsset GetTestOrgAsset(string enviroment, long org, long asset)
         {
             // Missing data falls back to the UAT organisation and asset. The same fallback is used
-            // for any non-UAT environment, and a UAT environment gets null.
+            // for any non-UAT environment, and a UAT environment gets the supplied ids.
             if (string.IsNullOrWhiteSpace(enviroment) || org == 0 || asset == 0)
                 return new TestOrgAsset( UatEnvironment,-5288458383792327239, 2822610713888048651);
             
             if (!enviroment.StartsWith("uat."))
                 return new TestOrgAsset(UatEnvironment, -5288458383792327239, 2822610713888048651);
-            return null;
+            return new TestOrgAsset(enviroment, org, asset);
         }
 
         /// <summary>
