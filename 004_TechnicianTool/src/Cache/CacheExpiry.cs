@@ -12,10 +12,10 @@ namespace TechnicianTool.Cache
         public static DateTimeOffset OneDay     = DateTime.Now.Date.AddDays(1);
         public static DateTimeOffset Never      = DateTimeOffset.MaxValue;
         /// <summary>
-        /// These count from midnight of that day, not from the current time.
+        /// These count from the time the class is first used.
         /// </summary>
-        public static DateTimeOffset OneMinute  = DateTime.Now.Date.AddMinutes(1);
-        public static DateTimeOffset FiveMinutes = DateTime.Now.Date.AddMinutes(5);
+        public static DateTimeOffset OneMinute  = DateTimeOffset.Now.AddMinutes(1);
+        public static DateTimeOffset FiveMinutes = DateTimeOffset.Now.AddMinutes(5);
 
     }
 }
