@@ -189,12 +189,16 @@ namespace TechnicianTool.Core
             // ConfigureAwait(false) means the property updates below may run off the UI thread and
             // rely on the binding layer to marshal them.
             var barcodeValue = await barcodeScanner.ScanAsync().ConfigureAwait(false);
+            if (barcodeValue == null)
+            {
+                return;
+            }
 
-            if (barcodeValue.Contains("IMEI"))
+            if (barcodeValue.Contains("IMEI") && barcodeValue.IndexOfAny(new[] { ':', ',' }) >= 0)
             {
 
-                // A payload containing "IMEI" but no ':' or ',' gives a one-element array, and
-                // indexing [1] throws.
+                // A payload containing "IMEI" but no ':' or ',' is handled as an undetected code
+                // below.
                 var imeiField = barcodeValue.Split(':', ',')[1];
 
                 ImeiValue = imeiField;
