@@ -173,6 +173,7 @@ namespace TechnicianTool.Core
         {
             try
             {
+                _authenticateResult = null;
                 _authenticateResult = await _apiService.PriratorLogin(username, password, serverName, true, false);
                 
                 if (_authenticateResult.Status == AuthenticateResultStatus.Success)
