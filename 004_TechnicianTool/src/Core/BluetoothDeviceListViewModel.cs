@@ -350,7 +350,7 @@ namespace TechnicianTool.Core
             {
                 var deviceName = device.DeviceName;
                 var deviceImei = device.DeviceIMEI;
-                AddDeviceToList(deviceName, deviceImei, device.DeviceAddress);
+                AddDeviceToList(deviceName, device.DeviceAddress, deviceImei);
             }
             // Exactly one of HasTableItems and HasNoTableItems is true after this block.
             if (BluetoothDevices.Count > 0)
