@@ -115,19 +115,21 @@ namespace TechnicianTool.Core.Converters
             return hexBytes;
         }
 
+        // The output buffer is fixed at 512 bytes. A longer payload throws, and the catch
+        // below logs it.
+        private static byte[] byteArray = new byte[512];
+
+        // These counters persist between calls, so a payload spread over several packets is assembled.
+        private static int charPosition = 0;
+
+        // Subtract 6 byte header
+        private static int charPositionHere = 0;
+
         // takes payload
         public static string ConvertBytesToString(byte[] charvalue)
         {
-            // The output buffer is fixed at 512 bytes. A longer payload throws, and the catch
-            // below logs it.
-            byte[] byteArray = new byte[512];
-
-            // These counters are local, so every call handles a single packet on its own.
-            int charPosition = 0;
             string recData = string.Empty;
 
-            // Subtract 6 byte header
-            int charPositionHere = 0;
             try
             {
                 byte[] valueOf3 = charvalue;
