@@ -62,6 +62,7 @@ namespace TechnicianTool.Core.Converters
                 new FuelConsumptionConverter("l/100km", "km/l", VolumePerDistanceToAndFromDistancePer100Volume),
 
                 new FuelConsumptionConverter("km/l", "m/l", KilometersPerLitresToMetersPerLitres),
+                new FuelConsumptionConverter("m/l", "km/l", c => c / 1000),
                 
                 new FuelConsumptionConverter("km/l", "mpg", c => LitersPer100KilometresToAndFromMilesPerImperialGallon(VolumePerDistanceToAndFromDistancePer100Volume(c))),
                 new FuelConsumptionConverter("mpg", "km/l", c => VolumePerDistanceToAndFromDistancePer100Volume(LitersPer100KilometresToAndFromMilesPerImperialGallon(c))),
@@ -85,7 +86,10 @@ namespace TechnicianTool.Core.Converters
                 new FuelConsumptionConverter("gal (US)/100km", "km/l", c => VolumePerDistanceToAndFromDistancePer100Volume(LitresPer100KilometresToAndFromKilometresPerUsGallon(VolumePerDistanceToAndFromDistancePer100Volume(c)))),
 
                 new FuelConsumptionConverter("km/l", "mi/l", c => KilometersPerLitresToMilesPerLitre(c)),
+                new FuelConsumptionConverter("mi/l", "km/l", c => c / 0.62137),
                 new FuelConsumptionConverter("l/100km", "l/100mi", c => LitresPerHundredKilometresToLitresPerHundredMiles(c)),
+                new FuelConsumptionConverter("l/100mi", "l/100km", c => c / 1.609344),
+                new FuelConsumptionConverter("l/100mi", "km/l", c => VolumePerDistanceToAndFromDistancePer100Volume(c / 1.609344)),
                 new FuelConsumptionConverter("l/100km", "l/100m", c => LitresPerHundredKilometresToLitresPerMetres(c))
             };
 
@@ -697,7 +701,7 @@ namespace TechnicianTool.Core.Converters
 
         private static double LitresPerHundredKilometresToLitresPerMetres(double value)
         {
-            return value * 1000;
+            return value / 1000;
         }
 
         private static double ConvertTemperature(double value, Unit fromUnit, Unit toUnit, byte? precision = null)
