@@ -133,11 +133,12 @@ namespace TechnicianTool.Core
             {
                 success = await Mvx.Resolve<IDataService>().SaveInspectionSignature();
 
-                // On failure IsLoading is never reset here, but SignatureSaveFailure re-enables
-                // Next so the user can retry.
+                // On failure IsLoading is reset and SignatureSaveFailure re-enables Next so the
+                // user can retry.
                 if(!success)
                 {
                     SignatureSaveFailure();
+                    IsLoading = false;
                     return;
                 }
 
