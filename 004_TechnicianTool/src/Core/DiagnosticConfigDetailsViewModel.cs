@@ -402,16 +402,15 @@ namespace TechnicianTool.Core
             DiagnosticConfigDetailViewModel configDetailModel = new DiagnosticConfigDetailViewModel();
 
             // Changes are compared as parsed numbers, not as text, so "100" against "100.0" is not
-            // sent. The odometer check box is not consulted here, so an edited but unticked value
-            // is still sent.
-            if (originalOdoValue != updatedOdoValue)
+            // sent. A change is sent only while its check box is ticked.
+            if (OdometerSelected && originalOdoValue != updatedOdoValue)
             {
                 // The raw text with a dot separator is sent, not the parsed decimal.
                 configDetailModel.Odometer = new UnitModel(OdometerValue.Replace(",", "."), vm.OdometerUnit, UnitModelDataType.Decimal);
                 configDetailModel.CanUpdateOdo = vm.CanUpdateOdo;
             }
 
-            if (originalEngineValue != updatedEngineValue)
+            if (EngineHoursSelected && originalEngineValue != updatedEngineValue)
             {
                 configDetailModel.EngineHours = new UnitModel(EngineHoursValue.Replace(",", "."), vm.EngineHoursUnit, UnitModelDataType.Decimal);
                 configDetailModel.CanUpdateEngineHours = vm.CanUpdateEngineHours;
