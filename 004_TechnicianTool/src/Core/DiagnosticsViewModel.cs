@@ -376,7 +376,8 @@ namespace TechnicianTool.Core
             {
                 _canCalibrateRpm = value;
                  // The raised change is for the derived visibility flag, because the view binds to
-                 // that flag and not to this property. IsNextEnabled is not recomputed here.
+                 // that flag and not to this property. IsNextEnabled is recomputed here.
+                 IsNextEnabled = NextEnabledCheck();
                  RaisePropertyChanged(() => IsCalibrationCheckboxVisible);
             }
         }
@@ -387,6 +388,7 @@ namespace TechnicianTool.Core
             set
             {
                 _canCalibrateSpeed = value;
+                IsNextEnabled = NextEnabledCheck();
                 RaisePropertyChanged(() => IsCalibrationCheckboxVisible);
             }
         }
