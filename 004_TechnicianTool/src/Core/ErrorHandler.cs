@@ -68,7 +68,7 @@ namespace TechnicianTool.Core
             isProduction = true;
 #endif
 
-            errorProperties.Add("Production", (!isProduction).ToString());
+            errorProperties.Add("Production", isProduction.ToString());
             errorProperties.Add("Message", message);
             errorProperties.Add("ClassName", className);
             errorProperties.Add("MethodName", methodName);
