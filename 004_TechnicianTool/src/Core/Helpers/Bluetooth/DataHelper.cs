@@ -97,9 +97,10 @@ namespace TechnicianTool.Core.Helpers.Bluetooth
             }
             catch (Exception ex)
             {
-                // Errors are logged and not rethrown. The caller gets the buffer as far as it was
-                // filled.
+                // Errors are logged and not rethrown. The caller gets an empty array, as for an
+                // empty value.
                 ErrorHandler.HandleError("Process device response error", ex, "DataHelper", "ProcessDeviceResponse");
+                return new byte[0];
             }
             return hexBytes;
         }
