@@ -88,6 +88,8 @@ namespace TechnicianTool.Core
 				return;
 			}
 			IsLoading = true;
+			try
+			{
 			var items = await _dataService.GetInspectionSectionNotes(_section.Id);
 			{
 				_allList = new ObservableCollection<InspectionNoteViewModel>(items);
@@ -98,7 +100,11 @@ namespace TechnicianTool.Core
 				RaisePropertyChanged(()=>AllList);
 			}
 			HasFetched = true;
-			IsLoading = false;
+			}
+			finally
+			{
+				IsLoading = false;
+			}
 		}
 
 		public bool IsEnabled
@@ -221,6 +227,8 @@ namespace TechnicianTool.Core
                 Task.Run(async () =>
                 {
                 	IsLoading = true;
+					try
+					{
 					// Notes are saved only after the section save returns an Id, because
 					// SaveInspectionNotes takes the section that now carries that Id.
 					_section.Id = await _dataService.SaveInspectionSection(_section);
@@ -229,6 +237,11 @@ namespace TechnicianTool.Core
 
 					IsLoading = false;
 				    await NavigationService.Close(this);
+					}
+					finally
+					{
+						IsLoading = false;
+					}
                 });  
 			}
 		}
