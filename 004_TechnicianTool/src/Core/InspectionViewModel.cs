@@ -717,7 +717,8 @@ namespace TechnicianTool.Core
         private async void DoConfirmWorkOderCompleted(bool completed)
         {
             IsLoading = true;
-
+            try
+            {
             _dataService.WorkOrderCompletionStatus.IsComplete = completed;
             // When the technician says the work is complete but the service reports it is not, the
             // description is cleared and the status saved once. This drops text left over from an
@@ -740,9 +741,18 @@ namespace TechnicianTool.Core
             {
                 await NavigationService.Navigate<IncompleteWorkOrderViewModel>();
             }
-            // IsLoading is cleared only after navigation returns. While it is true, every check
-            // and cross command on this screen does nothing.
+            }
+            catch (Exception ex)
+            {
+                // The screen stays as it is and Next can be pressed again to answer the prompt.
+                ErrorHandler.HandleError(ex);
+            }
+            finally
+            {
+            // IsLoading is cleared once navigation returns or a step fails. While it is true,
+            // every check and cross command on this screen does nothing.
             IsLoading = false;
+            }
         }
 
         #endregion
