@@ -63,7 +63,7 @@ namespace TechnicianTool.Core
             ParentId = addItem.ParentId;
 
             ItemId = "0";
-            ItemQuantity = 2;
+            ItemQuantity = 1;
             // Shown as a prompt until an item is picked, then replaced by that item's name.
             ItemName = LanguageResolver.SelectItemToAdd;
         }
