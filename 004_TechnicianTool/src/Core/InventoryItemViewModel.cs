@@ -345,10 +345,12 @@ namespace TechnicianTool.Core
             IsLoading = true;
             bool didRemove = false;
             _dataService.IsBusyUpdating = true;
+            int quantity;
 
-            if (string.IsNullOrEmpty(ItemValue))
+            if (string.IsNullOrEmpty(ItemValue) || !int.TryParse(ItemValue, out quantity))
             {
                 Mvx.Resolve<IUserInteraction>().ToastErrorAlert(LanguageResolver.InvalidQuantityError, ToastGravity.Top, 2000);
+                _dataService.IsBusyUpdating = false;
                 IsLoading = false;
                 return;
             }
@@ -364,9 +366,8 @@ namespace TechnicianTool.Core
             }
             else
             {
-                // ItemValue must be whole-number text here, because int.Parse throws on anything
-                // else.
-                didRemove = await _dataService.UpdateItemQuantity(Id, int.Parse(ItemValue));
+                // ItemValue was already parsed into quantity above.
+                didRemove = await _dataService.UpdateItemQuantity(Id, quantity);
 
             }
 
