@@ -523,8 +523,17 @@ namespace TechnicianTool.Core
                     HasFetchedPeripherals = false;
                     HasFetched = false;
                     IsLoading = true;
-                    await FetchMobileDeviceiOS();
-                    await FetchPeripheralsiOS();
+                    try
+                    {
+                        await FetchMobileDeviceiOS();
+                        await FetchPeripheralsiOS();
+                    }
+                    catch (Exception ex)
+                    {
+                        IsLoading = false;
+                        Mvx.Resolve<IUserInteraction>().ToastErrorAlert(ex.Message, ToastGravity.Top, 2000);
+                        ErrorHandler.HandleError(ex);
+                    }
                 });
                 
                 return;
@@ -1196,7 +1205,7 @@ namespace TechnicianTool.Core
                     {
                         foreach (var inventoryItem in inventoryPeripheral.ItemList)
                         {
-                            CreateTableSourceItem(inventoryItem.Name, inventoryItem.Quantity.ToString(), InventoryItemCellType.ListItem, true, inventoryPeripheral.Id, isEditItem);
+                            CreateTableSourceItem(inventoryItem.Name, inventoryItem.Quantity.ToString(), InventoryItemCellType.ListItem, true, inventoryItem.Id, isEditItem);
                         }
                     }
                     else
@@ -1261,7 +1270,7 @@ namespace TechnicianTool.Core
             {
                 itemValueDarkBold = true;
             }
-            var item = new InventoryItemViewModel(_messenger)
+            var item = new InventoryItemViewModel(Messenger)
             {
                 Id = id,
                 ItemLabel = itemlabel,
