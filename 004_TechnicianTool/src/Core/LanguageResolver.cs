@@ -343,13 +343,12 @@ namespace TechnicianTool.Core
         public static string InventoryViewList = GetString("InventoryViewList", "View the list");
         public static string InventoryRequirementsText = GetString("InventoryRequirementsText", "of inventory requirements prescribed for this installation.");
         /// <summary>
-        /// This field and the next share one lookup key with the field above. When the current
-        /// language has an entry for that key, all three show the same text, and only their English
-        /// fallbacks differ.
+        /// This field shares one lookup key with the field above. When the current language has an
+        /// entry for that key, both show the same text. The next field uses its own name as its key.
         /// </summary>
         public static string CustomerSignatureInstructionPreInspection = GetString("CustomerSignatureInstruction",
             "By signing you agree that the pre-inspection has been completed by the technician.");
-        public static string CustomerSignatureInstructionPostInspection = GetString("CustomerSignatureInstruction",
+        public static string CustomerSignatureInstructionPostInspection = GetString(nameof(CustomerSignatureInstructionPostInspection),
             "By signing you agree to the following:");
 
         public static string UnknownInspectionType = GetString("UnknownInspectionType", "Error InspectionType Unknown");
