@@ -80,9 +80,12 @@ namespace TechnicianTool.Core
             _auth = auth;
             _userSettings = userSettings;
 
-            // This overwrites any saved server URL on every construction. PriratorLogin compares
-            // against this value, so a stored server never matches a selected one here.
-            _userSettings.Server = "http://203.0.113.10";
+            // A default server URL is stored only when none is saved yet. PriratorLogin compares
+            // against this value.
+            if (string.IsNullOrEmpty(_userSettings.Server))
+            {
+                _userSettings.Server = "http://203.0.113.10";
+            }
 
             _termsCommand = new MvxAsyncCommand(ShowTerms);
             _loginCommand = new MvxAsyncCommand(LoginAsync);
