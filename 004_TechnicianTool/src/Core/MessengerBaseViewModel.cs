@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
@@ -34,13 +35,15 @@ namespace TechnicianTool.Core
         private bool _isWidgetHidden;
         private bool _isWidgetVisible;
         private MvxColor _nextColor = Colors.TalsaTixGreenDisabled;
+        private static int _connectivitySubscribed;
 
         public MessengerBaseViewModel(IMvxMessenger messenger)
         {
             Messenger = messenger;
             _navigationService = Mvx.Resolve<IMvxNavigationService>();
-            // Every instance subscribes here and never unsubscribes, so each constructed view
-            // model adds one more handler and one toast per connectivity change.
+            // Only the first instance subscribes, so there is one handler and one toast per
+            // connectivity change for the life of the app.
+            if (Interlocked.Exchange(ref _connectivitySubscribed, 1) == 0)
             CrossConnectivity.Current.ConnectivityChanged += (sender, args) =>
             {
 				if (args.IsConnected)
