@@ -406,45 +406,67 @@ namespace TechnicianTool.Core
 					// This runs in the background and is not awaited, so the command finishes
 					// straight away while IsLoading stays on until the task ends.
 					Task.Run(async () => {
-						await dataService.DeAcceptWorkOrder(
-							FilteredList.Where(m => m.Selected == true).Select(m => m.Id)
-						);
-						await FetchWorkOrders();
-						// The search is applied again because FetchWorkOrders cleared it;
-						// _searchString still holds the old text at this point.
-						SearchString = _searchString;
-						// This toggles edit mode back off after removal, because it was on when
-						// the task started.
-						SwitchEditMode();
-						IsLoading = false;
+						try
+						{
+							await dataService.DeAcceptWorkOrder(
+								FilteredList.Where(m => m.Selected == true).Select(m => m.Id)
+							);
+							await FetchWorkOrders();
+							// The search is applied again because FetchWorkOrders cleared it;
+							// _searchString still holds the old text at this point.
+							SearchString = _searchString;
+						}
+						catch (System.Exception ex)
+						{
+							Mvx.Resolve<IUserInteraction>()
+							   .ToastAlert(ex.Message, ToastGravity.Top, 2000);
+						}
+						finally
+						{
+							// This toggles edit mode back off after removal, because it was on when
+							// the task started.
+							SwitchEditMode();
+							IsLoading = false;
+						}
 					});
 				}
 				else
 				{
 					IsLoading = true;
 					Task.Run(async () => {
-						bool isWorking = false;
-						if (IsCheckedIn)
+						try
 						{
-							isWorking = await dataService.CheckOut();
-						}
-						else
-						{
-							isWorking = await dataService.CheckIn();
-						}
-						// The flag and rows change only when the service reports success; a
-						// failure leaves the state as it was.
-						if (isWorking)
-						{
-							IsCheckedIn = !IsCheckedIn;
-							foreach (var o in FilteredList)
+							bool isWorking = false;
+							if (IsCheckedIn)
 							{
-								o.IsCheckedIn = IsCheckedIn;
+								isWorking = await dataService.CheckOut();
+							}
+							else
+							{
+								isWorking = await dataService.CheckIn();
+							}
+							// The flag and rows change only when the service reports success; a
+							// failure leaves the state as it was.
+							if (isWorking)
+							{
+								IsCheckedIn = !IsCheckedIn;
+								foreach (var o in FilteredList)
+								{
+									o.IsCheckedIn = IsCheckedIn;
+								}
 							}
 						}
-						RaisePropertyChanged(() => ButtonLabel);
-						RaisePropertyChanged(() => FilteredList);
-						IsLoading = false;
+						catch (System.Exception ex)
+						{
+							Mvx.Resolve<IUserInteraction>()
+							   .ToastAlert(ex.Message, ToastGravity.Top, 2000);
+						}
+						finally
+						{
+							RaisePropertyChanged(() => ButtonLabel);
+							RaisePropertyChanged(() => FilteredList);
+							IsLoading = false;
+						}
 					});
 				}
 			}
@@ -471,9 +493,20 @@ namespace TechnicianTool.Core
 			// check-in state back in line with the global state.
 			Task.Run(async () =>
 			{
-				await FetchWorkOrders();
-				SwitchBack();                
-				IsFetchingOrders = false;
+				try
+				{
+					await FetchWorkOrders();
+					SwitchBack();
+				}
+				catch (System.Exception ex)
+				{
+					Mvx.Resolve<IUserInteraction>()
+					   .ToastAlert(ex.Message, ToastGravity.Top, 2000);
+				}
+				finally
+				{
+					IsFetchingOrders = false;
+				}
 			});
 		}
 	}
