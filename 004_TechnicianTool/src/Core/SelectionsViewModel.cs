@@ -232,7 +232,8 @@ namespace TechnicianTool.Core
 		public async Task GetOrgsAndSites(bool clearCache = false)
 		{
 			IsRefreshing = true;
-
+			try
+			{
 			if (clearCache)
 			{
 				await _dataService.ClearCache();
@@ -258,8 +259,12 @@ namespace TechnicianTool.Core
 			}
 
             await DoOptionsDetails();
-			// An exception above leaves IsRefreshing true, which blocks NavigateToView.
-			IsRefreshing = false;
+			}
+			finally
+			{
+				// IsRefreshing is cleared even when a call above throws, so NavigateToView is not blocked.
+				IsRefreshing = false;
+			}
 		}
 		#endregion
 
