@@ -86,7 +86,9 @@ namespace TechnicianTool.Core
 
         private static void UpdateServerList(ObservableCollection<KeyValuePair<string, string>> newServerList)
         {
+#if DEBUG
             newServerList.Add(new KeyValuePair<string, string>("alpha.example", "http://10.34.203.158"));
+#endif
             _fetched = true;
             _collection = newServerList;
         }
