@@ -139,9 +139,8 @@ namespace TechnicianTool.Core.Services
             CalibrationResult calibrationResult = new CalibrationResult();
             if (endPulse > startPulse)
             {
-                // The difference is cast to ushort, so counts above 65535 wrap, e.g. 70000 pulses
-                // become 4464.
-                ushort pulses = (ushort)(endPulse - startPulse);
+                // The difference is cast to int to match the divisor's type.
+                int pulses = (int)(endPulse - startPulse);
 
                 var CalibrationDataObj = new MobileUnitConfig.Entities.CalibrationData();
                 // Example: 500 becomes 1,800,000. The int cast and multiply are unchecked, so
