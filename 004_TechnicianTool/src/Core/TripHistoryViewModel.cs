@@ -164,7 +164,16 @@ namespace TechnicianTool.Core
 
         public List<TripModel> TripList { get; set; }
         
-        public TripModel LastTrip { get; set; }
+        private TripModel _lastTrip;
+        public TripModel LastTrip
+        {
+            get => _lastTrip;
+            set
+            {
+                _lastTrip = value;
+                RaisePropertyChanged(() => LastTrip);
+            }
+        }
         #endregion Properties
 
         /// <summary>
