@@ -244,7 +244,15 @@ namespace TechnicianTool.Core.ViewModels
 
             // Both tasks have already completed at this point, so this await mainly rethrows any
             // fault before .Result is read.
-            await Task.WhenAll(getAssetsTask, getSelectedOrgTask);
+            try
+            {
+                await Task.WhenAll(getAssetsTask, getSelectedOrgTask);
+            }
+            catch
+            {
+                IsSearching = false;
+                throw;
+            }
 
             // The backing field is assigned directly, so AssetList notifies only once, after the
             // organisation names have been filled in.
@@ -252,7 +260,7 @@ namespace TechnicianTool.Core.ViewModels
 
             var selectedOrganisation = getSelectedOrgTask.Result;
 
-            if (selectedOrganisation != null)
+            if (selectedOrganisation != null && _assetList != null)
             {
                 foreach (var asset in _assetList)
                 {
