@@ -93,7 +93,7 @@ namespace TechnicianTool.Core.ViewModels
             _assetList = await _dataService.FetchAssetList(_searchString);
             
             var selectedSite = await _dataService.GetSelectedSite();
-            foreach (var asset in _assetList)
+            foreach (var asset in _assetList ?? Enumerable.Empty<AssetViewModel>())
             {
                 if (selectedSite != null)
                     asset.Site = selectedSite.Name ?? string.Empty;
