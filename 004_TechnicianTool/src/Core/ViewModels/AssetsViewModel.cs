@@ -128,7 +128,7 @@ namespace TechnicianTool.Core.ViewModels
 
                 Messenger.Publish(new SelectionsChangeMessage(this, string.Empty));
 
-                // Reached only on success; after a failure IsLoading stays true.
+                // Reached only on success; after a failure the catch below clears IsLoading.
                 IsLoading = false;
             }
             catch (Exception e)
@@ -136,6 +136,7 @@ namespace TechnicianTool.Core.ViewModels
                 // Any failure in the steps above is routed to the error handler and not rethrown.
                 ErrorHandler.HandleError("AssetsViewModel failed to select asset!", e, GetType().Name,
                     nameof(SelectAsset));
+                IsLoading = false;
             }
         }
 
