@@ -26,10 +26,11 @@ namespace TechnicianTool.Core.ViewModels
             set
             {
                 _isLoading = value;
-                RaisePropertyChanged(() => IsLoading);
-                // BusyMessage raises no notification of its own, so views see it change only on
-                // the IsLoading notification.
                 BusyMessage = _isLoading ? "Refreshing..." : string.Empty;
+                RaisePropertyChanged(() => IsLoading);
+                // BusyMessage raises no notification of its own, so it is notified here
+                // alongside IsLoading.
+                RaisePropertyChanged(() => BusyMessage);
             }
         }
 
