@@ -97,17 +97,16 @@ namespace TechnicianTool.Core.ViewModels
             set
             {
                 _searchString = value;
-                // An empty or null search shows a copy of every site. This needs SiteList to be
-                // set already, because the ObservableCollection constructor throws on a null
-                // source.
+                // An empty or null search shows a copy of every site. Before SiteList is set,
+                // an empty list is used instead.
                 if (string.IsNullOrEmpty(value))
-                    _filteredList = new ObservableCollection<SiteViewModel>(_siteList);
+                    _filteredList = new ObservableCollection<SiteViewModel>(_siteList ?? Enumerable.Empty<SiteViewModel>());
                 else
                 {
                     // Matching ignores case and checks the name and the bread crumb. For example,
                     // "dep" matches a site named "North Depot". A site with a null Name throws
                     // here.
-                    var filteredList = _siteList.Where((o) =>
+                    var filteredList = (_siteList ?? Enumerable.Empty<SiteViewModel>()).Where((o) =>
                        o.Name.ToLowerInvariant().Contains(value.ToLowerInvariant()) ||
                        (!string.IsNullOrEmpty(o.BreadCrumb) && o.BreadCrumb.ToLowerInvariant().Contains(value.ToLowerInvariant()))
                        );
@@ -250,6 +249,8 @@ namespace TechnicianTool.Core.ViewModels
                     }
                     _assetDetailsViewModel.SiteId = oldSiteId;
                     _assetDetailsViewModel.SiteName = oldSiteName;
+                    IsLoading = false;
+                    IsSaving = false;
                     Mvx.IoCProvider.Resolve<IUserInteraction>().ToastErrorAlert(LanguageResolver.AssetUpdateSiteError, Common.ToastGravity.Top);
                 }
             }
@@ -257,6 +258,8 @@ namespace TechnicianTool.Core.ViewModels
             {
                 _assetDetailsViewModel.SiteId = oldSiteId;
                 _assetDetailsViewModel.SiteName = oldSiteName;
+                IsLoading = false;
+                IsSaving = false;
                 ErrorHandler.HandleError("SitesViewModel failed to select site!", ex, this.GetType().Name, nameof(UpdateAssetSite));
             }
         }
