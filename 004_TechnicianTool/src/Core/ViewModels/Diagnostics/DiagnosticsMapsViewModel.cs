@@ -37,6 +37,7 @@ namespace TechnicianTool.Core.ViewModels.Diagnostics
         private bool _shouldGetUserLocation;
         private ISharedBluetoothLEService _sharedBluetoothLeService;
         private bool _isLoading;
+        private int _connectLoadRunning;
         private bool _canAccessMap;
         private double _latitudeValue;
         private double _longitudeValue;
@@ -327,14 +328,21 @@ namespace TechnicianTool.Core.ViewModels.Diagnostics
 
         public void OnConnectionStateChanged(ConnectionStateMessage message)
         {
-            if (message != null && message.State == ConnectionState.Connected)
+            if (message != null && message.State == ConnectionState.Connected && Interlocked.CompareExchange(ref _connectLoadRunning, 1, 0) == 0)
             {
                 IsLoading = false;
                 // Runs in the background so the messenger callback does not wait for the Bluetooth
                 // read.
                 System.Threading.Tasks.Task.Run(async () =>
                 {
-                    await LoadData();
+                    try
+                    {
+                        await LoadData();
+                    }
+                    finally
+                    {
+                        Interlocked.Exchange(ref _connectLoadRunning, 0);
+                    }
                 });
             }
         }
