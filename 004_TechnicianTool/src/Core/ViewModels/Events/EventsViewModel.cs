@@ -145,9 +145,15 @@ namespace TechnicianTool.Core.ViewModels.Events
             const string LongDateFormat = "yyyy-MM-ddTHH:mm:ss";
             // Stored on tripVM, so each later refresh starts from the same start time and only
             // moves the end time forward.
-            tripVM.EndDateTimeUTC = DateTime.UtcNow.ToString(LongDateFormat);
-            EventsList = await _dataService.FetchActiveEventsListForTrip(tripVM.StartDateTimeUTC,tripVM.EndDateTimeUTC,tripVM.DateOfTrip);
-            IsLoading = false;
+            try
+            {
+                tripVM.EndDateTimeUTC = DateTime.UtcNow.ToString(LongDateFormat);
+                EventsList = await _dataService.FetchActiveEventsListForTrip(tripVM.StartDateTimeUTC,tripVM.EndDateTimeUTC,tripVM.DateOfTrip);
+            }
+            finally
+            {
+                IsLoading = false;
+            }
         }
 
 
@@ -184,6 +190,7 @@ namespace TechnicianTool.Core.ViewModels.Events
             catch (Exception e)
             {
                 var m = "Failed to load Events , err=" + e.Message;
+                Analytics.TrackEvent(m);
             }
 
             IsLoading = false;
