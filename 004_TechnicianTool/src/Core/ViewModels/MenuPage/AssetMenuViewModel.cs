@@ -447,8 +447,8 @@ namespace TechnicianTool.Core.ViewModels.MenuPage
 
         /// <summary>
         /// The install summary is fetched only while the device type is empty. Once a type is
-        /// known, only the menu state is recalculated. IsLoading is cleared, and the menu state
-        /// recalculated, only when a summary with a device name comes back.
+        /// known, only the menu state is recalculated. The menu state is recalculated only when a
+        /// summary with a device name comes back; otherwise loading ends and the buttons unlock.
         /// </summary>
         public async Task GetMobileDeviceName()
         {
@@ -469,6 +469,8 @@ namespace TechnicianTool.Core.ViewModels.MenuPage
                         IsLoading = false;
                     }
                 }
+                IsLoading = false;
+                MenuButtonsEnabled = true;
             }
             else
             {
