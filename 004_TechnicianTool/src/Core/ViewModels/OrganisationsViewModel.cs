@@ -194,7 +194,11 @@ namespace TechnicianTool.Core.ViewModels
 
                 var currentOrg = await _dataService.GetSelectedOrganisation();
                 if (currentOrg != null)
-                    _orgList.FirstOrDefault(o => o.OrgId == currentOrg.Id).Selected = false;
+                {
+                    var previousOrg = _orgList.FirstOrDefault(o => o.OrgId == currentOrg.Id);
+                    if (previousOrg != null)
+                        previousOrg.Selected = false;
+                }
 
                 if (selectedOrg != null)
                 {
