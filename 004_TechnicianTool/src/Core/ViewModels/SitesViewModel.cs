@@ -134,7 +134,7 @@ namespace TechnicianTool.Core.ViewModels
                         // Matches on the name or on the breadcrumb, case-insensitively, so "north"
                         // finds both a site named "North Yard" and any site whose breadcrumb
                         // contains "North".
-                        return o.Name.ToLowerInvariant().Contains(value.ToLowerInvariant()) 
+                        return (!string.IsNullOrEmpty(o.Name) && o.Name.ToLowerInvariant().Contains(value.ToLowerInvariant())) 
                        || (!string.IsNullOrEmpty(o.BreadCrumb) && o.BreadCrumb.ToLowerInvariant().Contains(value.ToLowerInvariant()));
                     });
 
@@ -191,8 +191,9 @@ namespace TechnicianTool.Core.ViewModels
                 if (currentSite != null)
                 {
                     // The stored site id is a string and is parsed to long here; a non-numeric id
-                    // or a site missing from the list throws, and the catch below handles it.
-                    _siteList.FirstOrDefault(s => s.SiteId == long.Parse(currentSite.Id)).Selected = false;
+                    // throws, and the catch below handles it. A site missing from the list is skipped.
+                    var previousSite = _siteList.FirstOrDefault(s => s.SiteId == long.Parse(currentSite.Id));
+                    if (previousSite != null) previousSite.Selected = false;
                 }
 
                 if (selectedSite != null)
