@@ -251,7 +251,18 @@ namespace TechnicianTool.Core.ViewModels.Upload
             IsFromDiagnostics = parameter.IsFromDiagnostics;
             // The refresh is started without being awaited, so Prepare returns before the status
             // is loaded. Property changes raised from it may arrive off the UI thread.
-            Task.Run(async () => { await DoRefresh(); });
+            Task.Run(async () =>
+            {
+                try
+                {
+                    await DoRefresh();
+                }
+                catch (Exception ex)
+                {
+                    IsLoading = false;
+                    ConfigurationStatus = ex.Message;
+                }
+            });
         }
 
         /// <summary>
