@@ -122,14 +122,20 @@ namespace TechnicianTool.Core
             IsLoading = true;
 
             // The accept runs on a background task that is not awaited, so the command finishes at
-            // once; the flags are only restored when AcceptWorkOrder returns, and the screen then
-            // closes itself.
+            // once; the flags are restored when AcceptWorkOrder completes or fails, and the screen
+            // then closes itself unless the accept threw.
             Task.Run(async () =>
             {
-                await Mvx.Resolve<IDataService>().AcceptWorkOrder(Order.Id);
-                IsLoading = false;
-                PreventNavigation = false;
-                AcceptButtonEnabled = true;
+                try
+                {
+                    await Mvx.Resolve<IDataService>().AcceptWorkOrder(Order.Id);
+                }
+                finally
+                {
+                    IsLoading = false;
+                    PreventNavigation = false;
+                    AcceptButtonEnabled = true;
+                }
                 await NavigationService.Close(this);
             });
         }
