@@ -98,7 +98,13 @@ namespace TechnicianTool.Droid
                         _unitVM._messenger.Publish<InventoryUpdateMessage>(new InventoryUpdateMessage(true));
                         _selectedItem.ParentId = _unitVM.Id;
                         await _unitVM.SaveNewInventoryItem(_selectedItem);
-                    });
+                    }).ContinueWith(t =>
+                    {
+                        if (t.Exception != null)
+                        {
+                            Mvx.Resolve<IUserInteraction>().ToastErrorAlert(LanguageResolver.AddNewItemError, ToastGravity.Top, 2000);
+                        }
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                     this.Dismiss();
 
                 }
