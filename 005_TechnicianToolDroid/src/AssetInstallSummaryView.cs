@@ -80,6 +80,7 @@ namespace TechnicianTool.Droid
             // Controls the asset details expander
             this.asset_details_content = _view.FindViewById<LinearLayout>(Resource.Id.asset_info_container);
             this.assetDetailsHeader = _view.FindViewById<LinearLayout>(Resource.Id.AssetDetailsHeader);
+            this.assetDetailsHeader.Click += OnAssetDetailsClicked;
             // Details start expanded, so the first header tap collapses them.
             this.asset_details_content.Visibility = ViewStates.Visible;
 

@@ -86,7 +86,7 @@ namespace TechnicianTool.Droid.Views.Assets
                     listItem = _adapter.GetView(i, listItem, _listView);
                     if (i == 0)
                     {
-                        listItem.LayoutParameters = new ViewGroup.LayoutParams(desiredWidth, ViewGroup.LayoutParams.WrapContent);
+                        listItem.LayoutParameters = new ViewGroup.LayoutParams(_listView.Width, ViewGroup.LayoutParams.WrapContent);
                     }
 
                     // Width spec comes from the list's current width; the height argument 0 is an
