@@ -67,8 +67,8 @@ namespace TechnicianTool.Droid
                 options.InJustDecodeBounds = false;
                 Bitmap resizedBitmap = BitmapFactory.DecodeFile(fileName, options);
 
-                // Only orientation "1" leaves the bitmap as decoded. "6", any other value and a
-                // missing tag all rotate it 90 degrees.
+                // Orientations "6", "3" and "8" rotate the bitmap 90, 180 and 270 degrees. "1", any
+                // other value and a missing tag leave it as decoded.
                 switch (rotation)
                 {
                     case "6":
@@ -79,11 +79,14 @@ namespace TechnicianTool.Droid
                         break;
                     case "1":
                         break;
-                    default:
-                        matrix.PreRotate(90);
+                    case "3":
+                    case "8":
+                        matrix.PreRotate(rotation == "3" ? 180 : 270);
                         resizedBitmap = Bitmap.CreateBitmap(resizedBitmap, 0, 0, resizedBitmap.Width, resizedBitmap.Height, matrix, false);
                         matrix.Dispose();
                         matrix = null;
+                        break;
+                    default:
                         break;
                 }
 

@@ -24,16 +24,16 @@ namespace TechnicianTool.Tests
             Assert.DoesNotContain("(bitmap", OpenSummary(runner)); // Van 3 has no photo yet
 
             var screen = runner.Execute("tap Take a picture");
-            Assert.Contains("ImageView ImageView (bitmap 48x64)", screen);
+            Assert.Contains("ImageView ImageView (bitmap 64x48)", screen);
             Assert.Contains("toast: " + LanguageResolver.AssetImageSaved, screen);
 
             var asset = await Mvx.Resolve<ITechnicianToolMobileApiClient>().GetAssetSummary("INT", 2003);
             var stored = await new HttpClient().GetByteArrayAsync(asset.ImageUrl);
             var picture = BitmapFactory.DecodeByteArray(stored, 0, stored.Length);
-            Assert.Equal((48, 64), (picture.Width, picture.Height));
+            Assert.Equal((64, 48), (picture.Width, picture.Height));
 
             runner.Execute("back");
-            Assert.Contains("existingImageView ImageView (bitmap 48x64)", PhotoShown(runner, OpenSummary(runner)));
+            Assert.Contains("existingImageView ImageView (bitmap 64x48)", PhotoShown(runner, OpenSummary(runner)));
         }
 
         [Fact]
@@ -43,11 +43,11 @@ namespace TechnicianTool.Tests
             Assert.Contains("existingImageView ImageView (bitmap 1x1)", PhotoShown(runner, OpenSummary(runner))); // Van 12's photo
 
             var screen = runner.Execute("tap Pick a picture");
-            Assert.Contains("ImageView ImageView (bitmap 48x64)", screen);
+            Assert.Contains("ImageView ImageView (bitmap 64x48)", screen);
             Assert.Contains("toast: " + LanguageResolver.AssetImageSaved, screen);
 
             runner.Execute("back");
-            Assert.Contains("existingImageView ImageView (bitmap 48x64)", PhotoShown(runner, OpenSummary(runner)));
+            Assert.Contains("existingImageView ImageView (bitmap 64x48)", PhotoShown(runner, OpenSummary(runner)));
         }
 
         [Fact]

@@ -55,7 +55,7 @@ namespace TechnicianTool.Tests
 
             Assert.Equal(Crossed, Marks(Reopen(runner, "00001006"), "Exterior"));
             var notes = runner.Execute("tap Fault 2");
-            Assert.Contains("1. constraintLayout_background MvxImageView \"Remove note\" | notes_checkmark ImageButton (bitmap 48x64) | notes_input EditText \"Dented rear door\"", notes);
+            Assert.Contains("1. constraintLayout_background MvxImageView \"Remove note\" | notes_checkmark ImageButton (bitmap 64x48) | notes_input EditText \"Dented rear door\"", notes);
 
             Assert.Contains("listview MvxListView, 0 rows", runner.Execute("tap Remove note"));
             Assert.Equal("CheckBox \"OK\" [ ] CheckBox \"Fault\" [ ]", Marks(runner.Execute("tap BACK"), "Exterior"));

@@ -128,11 +128,11 @@ namespace TechnicianTool.Tests
 
             var api = ApiDataService.Instance();
             var stored = await new HttpClient().GetByteArrayAsync((await api.GetAssetSummary(api.DefaultEnvironment, 2004)).ImageUrl);
-            Assert.Equal(48, BitmapFactory.DecodeByteArray(stored, 0, stored.Length).Width);
+            Assert.Equal(64, BitmapFactory.DecodeByteArray(stored, 0, stored.Length).Width);
 
             runner.Execute("back");
             runner.Execute("type search_bar 00001004");
-            Assert.Contains("existingImageView ImageView (bitmap 48x64)", AssetPhotoTests.PhotoShown(runner, runner.Execute("pick listview 1")));
+            Assert.Contains("existingImageView ImageView (bitmap 64x48)", AssetPhotoTests.PhotoShown(runner, runner.Execute("pick listview 1")));
         }
 
         [Fact]
