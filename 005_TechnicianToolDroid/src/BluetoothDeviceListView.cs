@@ -134,7 +134,7 @@ namespace TechnicianTool.Droid
 		{
 			base.OnResume();
 			ViewModel.NextEnabled = false;
-			if (Mvx.Resolve<ISharedBluetoothLeService>().SkipBLEScanning == false)
+			if (mBluetoothAdapter != null && Mvx.Resolve<ISharedBluetoothLeService>().SkipBLEScanning == false)
 			{
 				// HasShownBTEnabledMsg stops the enable prompt from reopening on every resume
 				// after the user has cancelled it once.
@@ -187,6 +187,7 @@ namespace TechnicianTool.Droid
 
 		public override void OnPause()
 		{
+			ScanLeDevice(false);
 			base.OnPause();
 		}
 
@@ -229,14 +230,14 @@ namespace TechnicianTool.Droid
 					if ((int)Android.OS.Build.VERSION.SdkInt < (int)BuildVersionCodes.Lollipop)
 						mBluetoothAdapter.StartLeScan(_api18ScanCallback);
 					else
-						mBluetoothAdapter.BluetoothLeScanner.StartScan(_api21ScanCallback);
+						mBluetoothAdapter.BluetoothLeScanner?.StartScan(_api21ScanCallback);
 				}
 				else
 				{
 					if ((int)Android.OS.Build.VERSION.SdkInt < (int)BuildVersionCodes.Lollipop)
 						mBluetoothAdapter.StopLeScan(_api18ScanCallback);
 					else
-						mBluetoothAdapter.BluetoothLeScanner.StopScan(_api21ScanCallback);
+						mBluetoothAdapter.BluetoothLeScanner?.StopScan(_api21ScanCallback);
 				}
 			}
 		}
@@ -303,7 +304,7 @@ namespace TechnicianTool.Droid
 					else
 					{
 
-						mBluetoothAdapter.BluetoothLeScanner.StopScan(_api21ScanCallback);
+						mBluetoothAdapter.BluetoothLeScanner?.StopScan(_api21ScanCallback);
 					}
 					ViewModel.CLearDeviceList();
 					ScanLeDevice(false);
