@@ -129,7 +129,7 @@ namespace TechnicianTool.Droid.Classes.Bluetooth
         /// </summary>
         private string DecodeIMEI(string serviceData)
         {
-            if (serviceData == null)
+            if (string.IsNullOrEmpty(serviceData))
             {
                 return "";
             }
