@@ -50,8 +50,8 @@ namespace TechnicianTool.Droid.Classes.Extensions
                 options.InJustDecodeBounds = false;
 
                 var resizedBitmap = BitmapFactory.DecodeFile(fileName, options);
-                // Orientation "1" is left as decoded; every other value, including a missing tag,
-                // is rotated 90 degrees clockwise.
+                // Orientations "6", "3" and "8" are rotated 90, 180 and 270 degrees clockwise;
+                // every other value, including a missing tag, is left as decoded.
                 switch (orientation)
                 {
                     case "1": //Portrait
@@ -62,11 +62,14 @@ namespace TechnicianTool.Droid.Classes.Extensions
                         matrix.Dispose();
                         matrix = null;
                         break;
-                    default:
-                        matrix.PreRotate(90);
+                    case "3":
+                    case "8":
+                        matrix.PreRotate(orientation == "3" ? 180 : 270);
                         resizedBitmap = Bitmap.CreateBitmap(resizedBitmap, 0, 0, resizedBitmap.Width, resizedBitmap.Height, matrix, false);
                         matrix.Dispose();
                         matrix = null;
+                        break;
+                    default:
                         break;
                 }
 
