@@ -96,7 +96,7 @@ namespace TechnicianTool.Droid
             set {
                 _clear = value;
                 // Any change clears the pad, including a change to false.
-                _signature.Clear();
+                _signature?.Clear();
             }
         }
 
@@ -138,7 +138,7 @@ namespace TechnicianTool.Droid
             int heightBtn = _view.FindViewById<Button>(Resource.Id.ButtonLayout).LayoutParameters.Height;
 
             _view.FindViewById<LinearLayout>(Resource.Id.MainLayout).LayoutParameters.Height
-                = heightPixelDp - (heightBtn * 3);
+                = metrics.HeightPixels - (heightBtn * 3);
 
             _view.FindViewById<LinearLayout>(Resource.Id.FrameLayout1).LayoutParameters.Height = signatureHeight;
 
