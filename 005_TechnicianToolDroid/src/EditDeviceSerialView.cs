@@ -128,7 +128,7 @@ namespace TechnicianTool.Droid
         /// </summary>
         public override int GetItemViewType(int position)
         {
-            return 1;
+            return 0;
         }
 
         public override int ViewTypeCount
