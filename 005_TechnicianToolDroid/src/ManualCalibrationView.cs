@@ -115,6 +115,7 @@ namespace TechnicianTool.Droid
                     }
                     else
                     {
+                        ViewModel.IsLoading = false;
                         _userInteraction.Alert(LanguageResolver.CalibrationErrorText, null, LanguageResolver.CalibrationHeaderErrorText, LanguageResolver.Ok);
                     }
                 }
