@@ -76,7 +76,7 @@ namespace TechnicianTool.Droid.Views.Assets
                 int totalHeight = 0;
                 // If the list has not been laid out yet its width is 0, so rows are measured
                 // without a width limit.
-                int desiredWidth = View.MeasureSpec.MakeMeasureSpec(_listView.Width, MeasureSpecMode.Unspecified);
+                int desiredWidth = View.MeasureSpec.MakeMeasureSpec(_listView.Width, _listView.Width > 0 ? MeasureSpecMode.AtMost : MeasureSpecMode.Unspecified);
 
                 View listItem = null;
                 for (int i = 0; i < _adapter.Count; i++)
