@@ -144,10 +144,10 @@ namespace TechnicianTool.Droid.Views.Assets
             else
             {
                 var inputMethodManager = (InputMethodManager)Activity.GetSystemService(Context.InputMethodService);
-                inputMethodManager.ShowSoftInput(_searchEditText, ShowFlags.Implicit);
-                // Toggle follows ShowSoftInput to force the keyboard open when focus alone does
-                // not show it; with ImplicitOnly it can also close a keyboard that is already up.
-                inputMethodManager.ToggleSoftInput(ShowFlags.Implicit, HideSoftInputFlags.ImplicitOnly);
+                // Toggle runs only when ShowSoftInput did not take effect, to force the keyboard
+                // open when focus alone does not show it.
+                if (!inputMethodManager.ShowSoftInput(_searchEditText, ShowFlags.Implicit))
+                    inputMethodManager.ToggleSoftInput(ShowFlags.Implicit, HideSoftInputFlags.ImplicitOnly);
             }
         }
 
