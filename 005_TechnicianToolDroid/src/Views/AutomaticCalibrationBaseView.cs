@@ -185,8 +185,8 @@ namespace TechnicianTool.Droid.Views
 
         /// <summary>
         /// Writes the given speed source to the unit together with the frequency input config
-        /// parameter. It leaves calibration disabled and loading, and on success it does not
-        /// re-enable them here.
+        /// parameter. On success it leaves calibration disabled and loading and does not
+        /// re-enable them here; on failure it re-enables calibration and stops loading.
         /// </summary>
         public async Task ChangeSpeedSource(SystemSource systemSource)
         {
@@ -226,6 +226,9 @@ namespace TechnicianTool.Droid.Views
             if (result != "Success")
             {
                 _userInteraction.Alert(LanguageResolver.CalibrationErrorText, null, LanguageResolver.CalibrationHeaderErrorText, LanguageResolver.Ok);
+
+                ViewModel.CanCalibrate = true;
+                ViewModel.IsLoading = false;
             }
         }
     }
