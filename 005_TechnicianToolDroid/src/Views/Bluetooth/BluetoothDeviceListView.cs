@@ -80,7 +80,7 @@ namespace TechnicianTool.Droid.Views.Bluetooth
             var bluetoothManager = (BluetoothManager)_view.Context.GetSystemService("bluetooth");
             _bluetoothAdapter = bluetoothManager?.Adapter;
 
-            // A null adapter means no BLE; later OnResume still reads _bluetoothAdapter.IsEnabled.
+            // A null adapter means no BLE; OnResume then skips the Bluetooth checks and scanning.
             if (_bluetoothAdapter == null)
             {
                 Toast.MakeText(Context, Resource.String.BLE_NotSupported, ToastLength.Short).Show();
@@ -121,7 +121,7 @@ namespace TechnicianTool.Droid.Views.Bluetooth
             // Next stays disabled until a fresh scan yields a selection.
             ViewModel.NextEnabled = false;
 
-            if (!Mvx.IoCProvider.Resolve<ISharedBluetoothLEService>().SkipBLEScanning)
+            if (_bluetoothAdapter != null && !Mvx.IoCProvider.Resolve<ISharedBluetoothLEService>().SkipBLEScanning)
             {
                 // HasShownBTEnabledMsg stops the enable prompt being reshown on every resume after
                 // a refusal.
@@ -210,6 +210,7 @@ namespace TechnicianTool.Droid.Views.Bluetooth
 
         public override void OnPause()
         {
+            StopScanning();
             base.OnPause();
         }
 
