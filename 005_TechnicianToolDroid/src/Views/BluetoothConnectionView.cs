@@ -274,9 +274,16 @@ namespace TechnicianTool.Droid.Views
 
         public void UnregisterReceiver()
         {
-            // This throws if the receiver is not registered, for example when the dialog is
-            // cancelled before Connect registers it.
-            Android.App.Application.Context.UnregisterReceiver(ServiceConnection);
+            // The call throws if the receiver is not registered, for example when the dialog is
+            // cancelled before Connect registers it. That is ignored so cancelling still proceeds.
+            try
+            {
+                Android.App.Application.Context.UnregisterReceiver(ServiceConnection);
+            }
+            catch (Exception)
+            {
+                //ignored
+            }
         }
 
         public void OnBluetoothServiceConnected()
