@@ -218,6 +218,8 @@ namespace TechnicianTool.Droid.Views
                 _sharedBluetoothLeService.HexStrings.Clear();
                 if(Classes.Bluetooth.BluetoothLE.ServiceConnection.GetParameterData() != "Success")
                 {
+                    ViewModel.CanCalibrate=true;
+                    ViewModel.IsLoading=false;
                     _userInteraction.ToastErrorAlert(LanguageResolver.DataExtractError);
                 }
             }
