@@ -29,6 +29,7 @@ namespace TechnicianTool.Droid.Views.MenuPage
         IList<int> buttonTVResIdList;
         private bool _refreshView;
         private AssetMenuViewModel viewModel;
+        private readonly Dictionary<int, System.EventHandler> buttonClickHandlers = new Dictionary<int, System.EventHandler>();
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -233,10 +234,13 @@ namespace TechnicianTool.Droid.Views.MenuPage
                 tv_button.Visibility = ViewStates.Visible;
                 tv_button.SetTextColor(Android.Graphics.Color.White);
 
-                // A new handler is added every time this runs, and this runs again on each refresh
-                // and after each action. A control that is shown more than once keeps every
-                // earlier handler, so one tap can start the action more than once.
-                button.Click += async (o, e) =>
+                // This runs again on each refresh and after each action, so the handler added
+                // earlier for this control is removed before the new one is added.
+                if (buttonClickHandlers.TryGetValue(button_resId, out var oldHandler))
+                {
+                    button.Click -= oldHandler;
+                }
+                System.EventHandler handler = async (o, e) =>
                 {
 
                     // Diagnostics and trips check their own enable flag again at click time,
@@ -270,6 +274,8 @@ namespace TechnicianTool.Droid.Views.MenuPage
                         ClearView();
                     }
                 };
+                buttonClickHandlers[button_resId] = handler;
+                button.Click += handler;
             }
             else if (menuButton.ButtonVisibility.Equals(Visibility.GreyedOut))
             {
