@@ -57,6 +57,7 @@ namespace TechnicianTool.Droid.Views.Navigation
         {
             private readonly NavigationViewModel _navModel;
             private readonly Context _context;
+            private int? _rowHeight;
 
             public CustomAdapter(Context context, IMvxAndroidBindingContext bindingContext, NavigationViewModel navModel) : base(context, bindingContext)
             {
@@ -123,9 +124,13 @@ namespace TechnicianTool.Droid.Views.Navigation
                 var layoutParams = layout.LayoutParameters;
 
                 // The item with MenuIndex 0 collapses to a one-pixel row, so it stays in the list
-                // without showing. Other rows keep the parameters the template gave them.
+                // without showing. Other rows get back the height the template gave them.
+                if (_rowHeight == null)
+                    _rowHeight = layoutParams.Height;
                 if(myMenu.MenuIndex == 0)
                     layoutParams.Height = 1;
+                else
+                    layoutParams.Height = _rowHeight.Value;
                 // Layout parameters are reassigned even when unchanged, so the height above takes
                 // effect.
                 layout.LayoutParameters = layoutParams;
