@@ -1052,7 +1052,7 @@ namespace TechnicianTool.Mobile.Api.Client
             if (UserProfile.LoggedInUser == UserType.SalesForce && !_techToolMobileRepos[environment].IsAuthenticated("x-auth"))
             {
                 // Uses the service hash given to the constructor, not any per-call hash.
-                PriratorAuthenticateByHash(environment, ServiceHash).Wait();
+                Task.Run(() => PriratorAuthenticateByHash(environment, ServiceHash)).Wait();
             }
         }
 
