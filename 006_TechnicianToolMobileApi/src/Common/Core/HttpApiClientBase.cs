@@ -166,6 +166,7 @@ namespace TechnicianTool.Mobile.Api.Common.Core
             }
             if (sever.Headers != null )
             {
+                headers = headers == null ? new Dictionary<string, string>() : new Dictionary<string, string>(headers);
                 foreach (var serverHeader in sever.Headers.Keys)
                 {
                     if (headers == null)
@@ -173,7 +174,10 @@ namespace TechnicianTool.Mobile.Api.Common.Core
                         headers = new Dictionary<string, string>();
                     }
 
-                    headers.Add(serverHeader, sever.Headers[serverHeader]);
+                    if (!headers.ContainsKey(serverHeader))
+                    {
+                        headers.Add(serverHeader, sever.Headers[serverHeader]);
+                    }
                 }
             }
 
