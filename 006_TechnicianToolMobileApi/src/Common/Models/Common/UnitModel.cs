@@ -68,7 +68,7 @@ namespace TechnicianTool.Mobile.Api.Common.Models.Common
 
                 if (ValueDataType == UnitModelDataType.None)
                 {
-                    return $"0 {Unit}".Trim();
+                    return $"{Value} {Unit}".Trim();
                 }
 
                 if (ValueDataType == UnitModelDataType.Int)
