@@ -36,7 +36,7 @@ namespace TechnicianTool.Mobile.Api.Common.Models.Fleet
 		}
 
 		/// <summary>
-		/// An empty, non-null SubTrips list throws here, because Max has no elements to compare.
+		/// An empty, non-null SubTrips list gives zero, like a null one.
 		/// </summary>
 		public decimal MaxSpeed
 		{
@@ -44,7 +44,7 @@ namespace TechnicianTool.Mobile.Api.Common.Models.Fleet
 			{
 				if (SubTrips != null)
 				{
-					var maxSpeed = SubTrips.Max(t => t.MaxSpeed);
+					var maxSpeed = SubTrips.Select(t => t.MaxSpeed).DefaultIfEmpty(decimal.Zero).Max();
 
 					return maxSpeed;
 				}
