@@ -39,7 +39,7 @@ namespace TechnicianTool.Mobile.Api.Common.Routes
 			// if we flag as being neither query or extra path, add the default seperator.
 			// if either of these are true we will not use the default seperator, the expected reason:
 			// the seperator is already in place, for example "/" (extra path), "?" (first query) or "&" (second and beyond query)
-			if (!(source.EndsWith("?") || source.EndsWith("/") || source.EndsWith("\\") || urlToAppend.StartsWith("?") || urlToAppend.StartsWith("/") || urlToAppend.StartsWith("\\")))
+			if (!(source.EndsWith("?") || source.EndsWith("/") || source.EndsWith("\\") || urlToAppend.StartsWith("?") || urlToAppend.StartsWith("/") || urlToAppend.StartsWith("\\") || urlToAppend.StartsWith("&")))
 				source += seperator;
 
 			source += urlToAppend;
