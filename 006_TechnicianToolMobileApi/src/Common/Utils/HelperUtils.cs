@@ -143,9 +143,9 @@ namespace TechnicianTool.Mobile.Api.Common.Utils
                 return 0;
             }
 
-            // A failed parse leaves 0 and raises no error. Parsing uses the current culture, so
-            // "1,5" and "1.5" can read differently.
-            double.TryParse(doubleString, out var doubleResult);
+            // A failed parse leaves 0 and raises no error. Parsing uses the invariant culture, so
+            // the dot decimal written by ToTechToolString reads the same on every device.
+            double.TryParse(doubleString, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var doubleResult);
 
             // Rounds half to even by default: 2.345 becomes 2.34 if represented exactly.
             return Math.Round(doubleResult, DoubleDecimalPlaces);
