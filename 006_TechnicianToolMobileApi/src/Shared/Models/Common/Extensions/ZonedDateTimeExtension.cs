@@ -1,3 +1,4 @@
+using System.Globalization;
 using TechnicianTool.Mobile.Api.Shared.Models.Common;
 
 namespace TechnicianTool.Mobile.Api.Shared.Models.Common.Extensions
@@ -26,9 +27,9 @@ namespace TechnicianTool.Mobile.Api.Shared.Models.Common.Extensions
         internal static string ToIsoString(this System.DateTimeOffset value, bool includeOffset = true)
         {
             if (includeOffset)
-                return value.ToString("yyyy-MM-ddTHH:mm:sszzz");
+                return value.ToString("yyyy-MM-ddTHH:mm:sszzz", CultureInfo.InvariantCulture);
             else
-                return value.ToString("yyyy-MM-ddTHH:mm:ss");
+                return value.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -36,7 +37,7 @@ namespace TechnicianTool.Mobile.Api.Shared.Models.Common.Extensions
         /// </summary>
         internal static string ToIsoString(this System.DateTime value)
         {
-            return value.ToString("yyyy-MM-ddTHH:mm:ss");
+            return value.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
         }
 
         
