@@ -49,7 +49,7 @@ namespace TechnicianTool.Mobile.Api.Shared.Models.Common
                     return string.Format("{0} {1}", Convert.ToDouble(Value, CultureInfo.InvariantCulture).ToString("#.#", CultureInfo.CurrentCulture), Unit).Trim();
                 
                 if(ValueDataType == UnitModelDataType.None)
-                    return string.Format("{0} {1}", 0, Unit).Trim();
+                    return string.Format("{0} {1}", Value, Unit).Trim();
                 
                 // Rounds to a whole number and then converts it to Int16. A value outside ±32767
                 // throws and falls back to the raw "Value Unit".
