@@ -33,9 +33,9 @@ namespace TechnicianTool.Mobile.Api.Shared.Models.Fleet
         {
             get
             {
-                // Max over an empty SubTrips list throws InvalidOperationException; Sum on the
-                // next property returns 0 instead.
-                return SubTrips.Max(t => t.MaxSpeed);
+                // An empty SubTrips list gives 0, as Sum on the
+                // next property does.
+                return SubTrips.Select(t => t.MaxSpeed).DefaultIfEmpty(0m).Max();
             }
         }
 
