@@ -99,6 +99,7 @@ namespace TechnicianTool.Droid
 
             asset_details_content = _view.FindViewById<LinearLayout>(Resource.Id.asset_details_content);
             assetDetailsHeader = _view.FindViewById<LinearLayout>(Resource.Id.asset_details_content_header);
+            assetDetailsHeader.Click += OnAssetDetailsClicked;
             asset_details_content.Visibility = ViewStates.Visible;
 
             var progressBar = _view.FindViewById<ProgressBar>(Resource.Id.myBar);

@@ -118,6 +118,7 @@ namespace TechnicianTool.Droid
 
             asset_details_content = _view.FindViewById<LinearLayout>(Resource.Id.asset_details_content);
             assetDetailsHeader = _view.FindViewById<LinearLayout>(Resource.Id.asset_details_header);
+            assetDetailsHeader.Click += OnAssetDetailsClicked;
 
             // The details panel starts expanded; the header click toggles it.
             asset_details_content.Visibility = ViewStates.Visible;
