@@ -142,8 +142,9 @@ namespace TechnicianTool.Droid
             int totalHeight = 0;
             View view = null;
 
-            // The width mode is Unspecified, so items measure at their natural width.
-            int desiredWidth = View.MeasureSpec.MakeMeasureSpec(_listView.Width, MeasureSpecMode.Unspecified);
+            // Items measure within the list's width once it is laid out, so wrapped rows count
+            // their full height; before that they measure at their natural width.
+            int desiredWidth = View.MeasureSpec.MakeMeasureSpec(_listView.Width, _listView.Width > 0 ? MeasureSpecMode.AtMost : MeasureSpecMode.Unspecified);
 
             // When the adapter honours convertView, one view is reused for every item. Its layout
             // params are set only on the first pass.
@@ -152,7 +153,7 @@ namespace TechnicianTool.Droid
                 view = _adapter.GetView(i, view, _listView);
                 if (i == 0)
                 {
-                    view.LayoutParameters = new ViewGroup.LayoutParams(desiredWidth, ViewGroup.LayoutParams.WrapContent);
+                    view.LayoutParameters = new ViewGroup.LayoutParams(_listView.Width, ViewGroup.LayoutParams.WrapContent);
                 }
                 // A height spec of 0 is Unspecified, so each item reports its full height.
                 view.Measure(desiredWidth, 0);
