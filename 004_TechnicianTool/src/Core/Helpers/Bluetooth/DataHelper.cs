@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using TechnicianTool.Core.Extensions;
+using TechBluetooth = TechnicianTool.Common.Constants.Bluetooth;
 
 namespace TechnicianTool.Core.Helpers.Bluetooth
 {
@@ -23,12 +24,12 @@ namespace TechnicianTool.Core.Helpers.Bluetooth
                 return new byte[0];
             }
             int messageLengthCount = 0;
-            var memoryStream = new MemoryStream(2);
-            var memoryStream2 = new MemoryStream(2);
+            var memoryStream = new MemoryStream(TechBluetooth.TOTAL_DATA_LENGTH_TYPE_SIZE);
+            var memoryStream2 = new MemoryStream(TechBluetooth.PACKET_LENGTH_TYPE_SIZE);
             // Four hex characters give 2 bytes, so the buffer is 2 + 6 = 8 bytes long. An odd
             // trailing character is not counted here.
             int byteCount = parameterValue.Length / 2;
-            var hexBytes = new byte[byteCount + 6];
+            var hexBytes = new byte[byteCount + TechBluetooth.HEADER_SIZE];
 
             try
             {
@@ -63,7 +64,7 @@ namespace TechnicianTool.Core.Helpers.Bluetooth
 
                 // A value shorter than 122 bytes fits in one packet. The packet length written
                 // here equals the total length.
-                if (byteArrayValue.Length != 0 && byteArrayValue.Length < 122)
+                if (byteArrayValue.Length != 0 && byteArrayValue.Length < TechBluetooth.MAX_BLE_DATA_SIZE)
                 {
                     using (var binaryWriter2 = new BinaryWriter(memoryStream2))
                     {
@@ -74,25 +75,25 @@ namespace TechnicianTool.Core.Helpers.Bluetooth
 
                     // because our start of bluetooth payload already contains 6 bytes of Stuff
                     //we must offset our starting pointer to take that into account. 
-                    Array.Copy(byteArrayValue, 0, hexBytes, 6, byteArrayValue.Length);
+                    Array.Copy(byteArrayValue, 0, hexBytes, TechBluetooth.HEADER_SIZE, byteArrayValue.Length);
                     messageLengthCount = 0;
                 }
-                else if (byteArrayValue.Length >= 122) // 122 bytes or more
+                else if (byteArrayValue.Length >= TechBluetooth.MAX_BLE_DATA_SIZE) // 122 bytes or more
                 {
                     using (var binaryWriter2 = new BinaryWriter(memoryStream2))
                     {
                         // Max transfer value of 122
-                        binaryWriter2.Write(122);
+                        binaryWriter2.Write(TechBluetooth.MAX_BLE_DATA_SIZE);
                     }
                     hexBytes[4] = memoryStream2.ToArray()[0];
                     hexBytes[5] = memoryStream2.ToArray()[1];
 
                     // because our start of bluetooth payload already contains 6 bytes of Stuff
                     // we must offset our starting pointer to take that into account. 
-                    Array.Copy(byteArrayValue, messageLengthCount, hexBytes, 6, 122);
+                    Array.Copy(byteArrayValue, messageLengthCount, hexBytes, TechBluetooth.HEADER_SIZE, TechBluetooth.MAX_BLE_DATA_SIZE);
 
                     // Increment message length counter
-                    messageLengthCount += 122;
+                    messageLengthCount += TechBluetooth.MAX_BLE_DATA_SIZE;
                 }
             }
             catch (Exception ex)
