@@ -237,7 +237,7 @@ namespace TechnicianTool.Droid
             }
         }
 
-        void fg(object senderAlert, DialogClickEventArgs args)
+        void RequestStoragePermission(object senderAlert, DialogClickEventArgs args)
         {
             ActivityCompat.RequestPermissions(Activity, Permissions, REQUEST_WRITE_STORAGE);
         }
