@@ -82,9 +82,8 @@ namespace TechnicianTool.Mobile.Api.Common.Models.Common
                 // the fallback.
                 return $"{Convert.ToInt16(Convert.ToDouble(Value, CultureInfo.InvariantCulture).ToString("#", CultureInfo.CurrentCulture))} {Unit}".Trim();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var it = ex.Message;
             }
 
             // Unparseable values are shown as given, followed by the unit.
