@@ -104,10 +104,10 @@ namespace TechnicianTool.Core.ViewModels
                 else
                 {
                     // Matching ignores case and checks the name and the bread crumb. For example,
-                    // "dep" matches a site named "North Depot". A site with a null Name throws
-                    // here.
+                    // "dep" matches a site named "North Depot". A site without a name is matched
+                    // on its bread crumb only.
                     var filteredList = (_siteList ?? Enumerable.Empty<SiteViewModel>()).Where((o) =>
-                       o.Name.ToLowerInvariant().Contains(value.ToLowerInvariant()) ||
+                       (!string.IsNullOrEmpty(o.Name) && o.Name.ToLowerInvariant().Contains(value.ToLowerInvariant())) ||
                        (!string.IsNullOrEmpty(o.BreadCrumb) && o.BreadCrumb.ToLowerInvariant().Contains(value.ToLowerInvariant()))
                        );
                     // The filter result is copied into a new collection and the change is raised
