@@ -18,7 +18,7 @@ namespace AndroidHost
 {
     public sealed class Runner
     {
-        public const string Help = "commands: tap <id or text> [n], type <id or hint> <text>, enter <id or hint>, pick <list-id> <row>, button <n>, back, wait, quit";
+        public const string Help = "commands: tap <id or text> [n], type <id or hint> <text>, enter <id or hint>, pull <id or text>, pick <list-id> <row>, button <n>, back, wait, quit";
         static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(500);
         static readonly TimeSpan Longest = TimeSpan.FromSeconds(20);
         int toastsSeen, errorsSeen;
@@ -73,6 +73,9 @@ namespace AndroidHost
                     case "enter":
                         var typed = Find(rest) as TextView ?? throw new CommandException("that view takes no text");
                         AndroidPlatform.RunOnUiThread(() => typed.OnEditorAction(typed.ImeOptions));
+                        break;
+                    case "pull":
+                        AndroidPlatform.PullDown(Find(rest));
                         break;
                     case "pick":
                         int last = rest.LastIndexOf(' ');
@@ -284,6 +287,10 @@ namespace AndroidHost
             else if (v is Spinner spinner)
             {
                 shows = spinner.ChildCount > 0 ? OneLine(spinner.GetChildAt(0)) : "(empty)";
+            }
+            else if (v is SwipeRefreshLayout refresh && refresh.Refreshing)
+            {
+                shows = "(refreshing)";
             }
             else if (v is ViewGroup && !(name != null && v.Clickable))
                 return null;
