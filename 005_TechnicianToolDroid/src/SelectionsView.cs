@@ -50,9 +50,10 @@ namespace TechnicianTool.Droid
             _refresher.SetColorSchemeResources(Resource.Color.orange, Resource.Color.green, Resource.Color.lightblue, Resource.Color.blue);
 
             var bindings = this.CreateBindingSet<SelectionsView, SelectionsViewModel>();
-            // Only the refresh command is bound here; nothing binds Refreshing, so the refresh
-            // indicator is not tied to any loading flag on this screen.
+            // The refresh indicator follows the view model's refresh flag, so it stops when the
+            // refresh ends.
             bindings.Bind<MvxSwipeRefreshLayout>(_refresher).For(r => r.RefreshCommand).To(vm => vm.RefreshCommand);
+            bindings.Bind<MvxSwipeRefreshLayout>(_refresher).For(r => r.Refreshing).To(vm => vm.IsRefreshing);
 
             bindings.Apply();
 

@@ -35,6 +35,7 @@ namespace TechnicianTool.Tests
         public void OrganisationAndSiteArePickedAndKeptForTheNextStart()
         {
             var runner = FleetUser();
+            Assert.DoesNotContain("(refreshing)", runner.Execute("pull refresher"));
             runner.Execute("pick MvxListView 1");
             Assert.Contains("1 rows", runner.Execute("type search_tb north"));
             runner.Execute("pick MvxListView 1");
