@@ -31,6 +31,9 @@ namespace TechnicianTool.Tests
             Assert.Contains("\"4.2.1\"", diagnostics);
             Assert.Contains("TextView \"internet.fleet\"", diagnostics);
             Assert.Contains("\"447700900029\"", diagnostics);
+            var refreshed = runner.Execute("pull swipe_refresh_layout");
+            Assert.DoesNotContain("(refreshing)", refreshed);
+            Assert.Contains("\"5.0.3\"", refreshed);
 
             runner.Execute("tap NEXT");
             var selections = runner.Execute("button 2");
