@@ -75,15 +75,15 @@ namespace TechnicianTool.Droid
             bindings.Bind(this).For(v => v.IsTimeFormatDataFetched).To(vm => vm.IsTimeFormatDataFetched);
 
 
-            bindings.Apply();
-
             // Spinner fields are assigned here and used by the flag setters and item handlers
-            // below.
+            // below, so they are set before the bindings apply.
             _spinnerMeasure = _view.FindViewById<Spinner>(Resource.Id.spinner_measure);
             _spinnerConsumption = _view.FindViewById<Spinner>(Resource.Id.spinner_consumption);
             _spinnerDateSeparator = _view.FindViewById<Spinner>(Resource.Id.spinner_date_separator);
             _spinnerDateFormat = _view.FindViewById<Spinner>(Resource.Id.spinner_date_format);
             _spinnerTimeFormat = _view.FindViewById<Spinner>(Resource.Id.spinner_time_format);
+
+            bindings.Apply();
 
             // Handlers are added on every OnCreateView; the spinners come from a freshly inflated
             // view each time, so each spinner gets one handler.

@@ -54,16 +54,15 @@ namespace TechnicianTool.Droid.Views
             set.Bind(this).For(v => v.IsDateSeparatorDataFetched).To(vm => vm.IsDateSeparatorDataFetched);
             set.Bind(this).For(v => v.IsDateFormatDataFetched).To(vm => vm.IsDateFormatDataFetched);
             set.Bind(this).For(v => v.IsTimeFormatDataFetched).To(vm => vm.IsTimeFormatDataFetched);
-            set.Apply();
 
-            // The spinners are looked up after the binding set is applied, so a flag that is
-            // already true when bindings apply reaches a setter while its spinner field is still
-            // null.
+            // The spinners are looked up before the binding set is applied, so a flag that is
+            // already true when bindings apply reaches a setter with its spinner in place.
             _spinnerMeasure = _view.FindViewById<Spinner>(Resource.Id.SpinnerMeasure);
             _spinnerConsumption = _view.FindViewById<Spinner>(Resource.Id.SpinnerConsumption);
             _spinnerDateSeparator = _view.FindViewById<Spinner>(Resource.Id.SpinnerDateSeparator);
             _spinnerDateFormat = _view.FindViewById<Spinner>(Resource.Id.SpinnerDateFormat);
             _spinnerTimeFormat = _view.FindViewById<Spinner>(Resource.Id.SpinnerTimeFormat);
+            set.Apply();
             
 
             // The selected position is mapped back into the view model's list; ElementAtOrDefault
