@@ -35,10 +35,9 @@ namespace TechnicianTool.Droid
     public class SettingsView : MvxFragment
     {
         /// <summary>
-        /// Raw resource id used as the item layout for every spinner adapter below; it is not
-        /// looked up through the generated Resource class, so it has to match the built resources.
+        /// The item layout for every spinner adapter below.
         /// </summary>
-        private const int SpinnerItemLayout = 2130837732;
+        private const int SpinnerItemLayout = Resource.Layout.item_spinner;
 
         private View _view;
         private Spinner _spinnerMeasure;
