@@ -34,22 +34,23 @@ namespace TechnicianTool.Core
                                     tuple.Item1(tuple.Item2);
                                 else
                                     await Task.Run(() => tuple.Item1(tuple.Item2));
-
-
-                                try
-                                {
-                                    // Cancellation during the wait is swallowed; the loop
-                                    // condition then ends the timer.
-                                    await Task.Delay(millisecondsPeriod, Token).ConfigureAwait(false);
-                                }
-                                catch (TaskCanceledException)
-                                {
-                                }
                             }
                             catch (Exception ex)
                             {
                                 // A failing callback is reported and the loop keeps going.
                                 ErrorHandler.HandleError("Time failed to fire!", ex, this.GetType().Name);
+                            }
+
+
+                            try
+                            {
+                                // Cancellation during the wait is swallowed; the loop
+                                // condition then ends the timer. The period is waited after a
+                                // failing callback too.
+                                await Task.Delay(millisecondsPeriod, Token).ConfigureAwait(false);
+                            }
+                            catch (TaskCanceledException)
+                            {
                             }
                         }
                     }, Tuple.Create(callback, state),
