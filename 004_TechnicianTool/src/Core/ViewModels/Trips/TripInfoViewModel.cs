@@ -117,14 +117,24 @@ namespace TechnicianTool.Core.ViewModels.Trips
         }
 
         /// <summary>
-        /// Queries by the trip's UTC start and end. IsLoading stays true if the call throws.
-        /// HasFetchedTripInfo is not set here.
+        /// Queries by the trip's UTC start and end. A failing call is reported and IsLoading is
+        /// cleared all the same. HasFetchedTripInfo is not set here.
         /// </summary>
         public async Task FetchTripInfo()
         {
             IsLoading = true;
-            TripInfo = await _dataService.GetDetailedTripInfo(tripVM.StartDateTimeUTC, tripVM.EndDateTimeUTC);
-            IsLoading = false;
+            try
+            {
+                TripInfo = await _dataService.GetDetailedTripInfo(tripVM.StartDateTimeUTC, tripVM.EndDateTimeUTC);
+            }
+            catch (Exception e)
+            {
+                ErrorHandler.HandleError("Failed to load trip info", e, GetType().Name, nameof(FetchTripInfo));
+            }
+            finally
+            {
+                IsLoading = false;
+            }
         }
 
         public override async Task DoBack()
