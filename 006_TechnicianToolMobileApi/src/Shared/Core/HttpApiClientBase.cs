@@ -165,17 +165,17 @@ namespace TechnicianTool.Mobile.Api.Shared.Core
                 request.Headers.Accept.Add(_mediaTypeWithQualityHeaderValue);
             }
 
-            // Server headers are added into the caller's dictionary, which changes the caller's
-            // object. A key that already exists makes Add throw.
+            // Server headers are added into a copy, so the caller's dictionary is left as it was;
+            // a header the caller already gives is kept.
             if (sever.Headers != null)
             {
+                headers = headers == null ? new Dictionary<string, string>() : new Dictionary<string, string>(headers);
                 foreach (var key in sever.Headers.Keys)
                 {
-                    if (headers == null)
+                    if (!headers.ContainsKey(key))
                     {
-                        headers = new Dictionary<string, string>();
+                        headers.Add(key, sever.Headers[key]);
                     }
-                    headers.Add(key, sever.Headers[key]);
                 }
             }
 
