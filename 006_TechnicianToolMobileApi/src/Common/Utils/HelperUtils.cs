@@ -85,10 +85,10 @@ namespace TechnicianTool.Mobile.Api.Common.Utils
             }
 
             // Casting to int wraps values above int.MaxValue to negative numbers. Example: 3725
-            // seconds gives "01:02:05".
+            // seconds gives "01:02:05", and 90000 gives "1.01:00:00", as the TimeSpan overload.
             var result = new TimeSpan(0, 0, (int)seconds);
 
-            return result.ToString(TimeFormat);
+            return result.ToString();
         }
 
         /// <summary>

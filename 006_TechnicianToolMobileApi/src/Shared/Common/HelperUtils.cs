@@ -85,7 +85,7 @@ namespace TechnicianTool.Mobile.Api.Shared.Common
             {
                 // The cast to int overflows for values above int.MaxValue.
                 TimeSpan t = new TimeSpan(0,0,(int)seconds);
-                return t.ToString(HelperUtils.TimeFormat);
+                return t.ToString();
             }
         }
 
